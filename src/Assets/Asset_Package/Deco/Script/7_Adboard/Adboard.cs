@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Adboard : MonoBehaviour
+{
+	public Transform[] standPoint;
+	public Transform[] lookPoint;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class HeatPipe : MonoBehaviour{
+	public GridPanel grid;
+	public GameObject pipeObj;
+	public int pipeType = -1;
+}

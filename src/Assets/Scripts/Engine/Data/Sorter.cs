@@ -1,0 +1,6 @@
+public class Sorter
+{
+	public string tavernName;
+	public int value;
+	public bool isPlayer;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ZoneBoxManipulator : MonoBehaviour
+{
+	public Vector2 size;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CurveBank : MonoBehaviour {
+	public AnimationCurve rotationLerpCurve;
+ 
+	void Awake ()
+	{
+		Global.curve = this; // Refer after Awake.
+	}
+}

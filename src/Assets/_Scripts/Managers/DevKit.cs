@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DevKit : MonoBehaviour
+{
+    void Awake()
+    {
+        if(Application.isEditor == false)
+            enabled = false;
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class AnimationEventListener : MonoBehaviour
+{
+	public EnemySpawnSequencer ess;
+
+	public void OnDropOff()
+	{
+		ess.StartCoroutine("DropCo");
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public class Baggage
+{
+	public int spawningMonth;
+
+	public float spawnProbability;
+
+	public BaggageController.bType bagToSpawn;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+public class BaggageHolder : MonoBehaviour
+{
+    public BaggageController.bType type;
+}

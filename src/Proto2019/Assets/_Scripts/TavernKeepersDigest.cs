@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class TavernKeepersDigest : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class TempDelete : MonoBehaviour
+{
+	[ContextMenu ("Delete")]
+	public void DeleteD()
+	{
+		DestroyImmediate(this.transform.parent.gameObject);
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CoinDrop : MonoBehaviour {
+    public GameObject coinObj;
+    public FPSDisplayer fpsD;
+}

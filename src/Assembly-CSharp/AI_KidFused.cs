@@ -52,7 +52,7 @@ public class AI_KidFused : MonoBehaviour {
 			moveToNextBuildingCounter = 0;
 			StartCoroutine (GoToAnotherProperty ());
 		} else if (moveToNextBuildingCounter <= 5) {
-			StartCoroutine (ai.nav.FreeRoam (false, false));
+			StartCoroutine (ai.nav.FreeRoam (false, false, false));
 		}
 
 		canBeKickedOut = true;

@@ -38,7 +38,7 @@ public class AI_StaffRoom : MonoBehaviour
 		ai.StopExpression(FXPivot.Particle.heal);
 	}
 
-	public IEnumerator RestAtStaffRoom(Room _tsr, bool _inRoom)
+	public IEnumerator RestAtStaffRoom(Room _tsr = null, bool _inRoom = false)
 	{
 		currentInteractable = null;
 		if (!_inRoom)

@@ -87,7 +87,7 @@ public class AI_Workshop : MonoBehaviour
 		SendMessage("Decide", SendMessageOptions.DontRequireReceiver);
 	}
 
-	public IEnumerator ResearchBarrel(Room _r, bool _inRoom)
+	public IEnumerator ResearchBarrel(Room _r = null, bool _inRoom = false)
 	{
 		currentInteractable = null;
 		if (!_inRoom)

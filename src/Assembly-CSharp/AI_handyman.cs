@@ -106,7 +106,7 @@ public class AI_handyman : MonoBehaviour {
 				} else if (Global.deskDirector.sr_Couch.Count == 0) {
 					Global.messageCenter.WantStaffRoom ();
 					ai.aState = "Too tired to work";
-					StartCoroutine (nav.FreeRoam (false, true));
+					StartCoroutine (nav.FreeRoam (false, true, false));
 					none = false;
 				}
 			}
@@ -122,7 +122,7 @@ public class AI_handyman : MonoBehaviour {
 					}
 				} else if (ai.tiredness >= Global.policy.handymanTolerance) {
 					ai.aState = "Too tired to work";
-					StartCoroutine (nav.FreeRoam (false, true));
+					StartCoroutine (nav.FreeRoam (false, true, false));
 					none = false;
 				}
 			}
@@ -138,7 +138,7 @@ public class AI_handyman : MonoBehaviour {
 					}
 				} else if (ai.tiredness >= Global.policy.handymanTolerance) {
 					ai.aState = "Too tired to work";
-					StartCoroutine (nav.FreeRoam (false, true));
+					StartCoroutine (nav.FreeRoam (false, true, false));
 					none = false;
 				}
 			}
@@ -154,14 +154,14 @@ public class AI_handyman : MonoBehaviour {
 					}
 				} else if (ai.tiredness >= Global.policy.handymanTolerance) {
 					ai.aState = "Too tired to work";
-					StartCoroutine (nav.FreeRoam (false, true));
+					StartCoroutine (nav.FreeRoam (false, true, false));
 					none = false;
 				}
 			}
 		}
 
 		if (none) { 
-			StartCoroutine (nav.FreeRoam (true, true));
+			StartCoroutine (nav.FreeRoam (true, true, false));
 			none = false;
 		}
 
@@ -246,7 +246,7 @@ public class AI_handyman : MonoBehaviour {
 
 		nav.CheckPath (currentTargetDirt.transform.position);
 		yield return new WaitForEndOfFrame ();
-		while (nav.currentPathStatus == NavMeshPathStatus.PathComplete) {
+		while (nav.currentPathStatus == Apex.PathFinding.PathingStatus.Complete) {
 			yield return null;
 		}
 
@@ -307,7 +307,7 @@ public class AI_handyman : MonoBehaviour {
 					}
 					d.Fade = 0f;
 
-					if (currentTargetDirt.type == DirtController.Type.Dirt) {
+					if (currentTargetDirt.type == DirtController.Type.Dust) {
 						currentTargetDirt.gameObject.SetActive (false);
 						currentTargetDirt.transform.localPosition = Vector3.zero;
 						Global.dirt.dirtPool.Add (currentTargetDirt.gameObject);

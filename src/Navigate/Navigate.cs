@@ -90,7 +90,7 @@ public class Navigate : MonoBehaviour
             if (Global.deskDirector.io_barObj.Count > 0)
             {
                 _targetExists = true;
-                GameObject nearestItem = Global.deskDirector.JustFindNearestItem(Global.deskDirector.io_barObj, transform.position);
+                GameObject nearestItem = Global.deskDirector.JustFindNearestItem(Global.deskDirector.io_barObj, transform.position).gameObject;
                 _target = nearestItem.transform.position;          
             }
         }
@@ -100,7 +100,7 @@ public class Navigate : MonoBehaviour
             if (Global.deskDirector.io_tableObj.Count > 0)
             {
                 _targetExists = true;
-                GameObject nearestItem = Global.deskDirector.JustFindNearestItem(Global.deskDirector.io_tableObj, transform.position);
+                GameObject nearestItem = Global.deskDirector.JustFindNearestItem(Global.deskDirector.io_tableObj, transform.position).gameObject;
                 _target = nearestItem.transform.position;          
             }
         }
@@ -110,7 +110,7 @@ public class Navigate : MonoBehaviour
             if (Global.deskDirector.io_receptionDeskObj.Count > 0)
             {
                 _targetExists = true;
-                GameObject nearestItem = Global.deskDirector.JustFindNearestItem(Global.deskDirector.io_receptionDeskObj, transform.position);
+                GameObject nearestItem = Global.deskDirector.JustFindNearestItem(Global.deskDirector.io_receptionDeskObj, transform.position).gameObject;
                 _target = nearestItem.transform.position;          
             }
         }
@@ -276,12 +276,12 @@ public class Navigate : MonoBehaviour
         }
     }
 
-    public IEnumerator FreeRoam(bool _updateThought, bool _staffRoam, bool _returnToThread)
+    public IEnumerator FreeRoam(bool _updateThought = false, bool _staffRoam = false, bool _returnToThread = true, bool _goAfterWork = false, bool _goAfterTrain = false, bool _bypassChecks = false)
     {
         if (!isSeated)
         {
             Item benchItem = null;
-            if (canSitAtBench)
+            if (canSitAtBench && !_bypassChecks)
             {
                 if (!ai.isDrunk)
                 {
@@ -385,7 +385,7 @@ public class Navigate : MonoBehaviour
             yield return new WaitForSeconds(2.0f);
         }
 
-        if (!_returnToThread)
+        if (!_returnToThread || _goAfterWork || _goAfterTrain)
         {
             SendMessage("Decide", SendMessageOptions.DontRequireReceiver);
         }
@@ -446,7 +446,7 @@ public class Navigate : MonoBehaviour
         return Vector3.zero;
     }    
 
-    public IEnumerator ExitRoom(bool _returnToThread)
+    public IEnumerator ExitRoom(bool _returnToThread = false)
     {
         bool openedHimSelf = false;
         RaycastHit targetHit;
@@ -493,9 +493,19 @@ public class Navigate : MonoBehaviour
         }
     }
 
-    public IEnumerator MoveToFixedDestination(Transform _target, bool _turn, bool _highRadius, bool _mustArrive)
+    public IEnumerator MoveToFixedDestination(Transform _target, bool _turn = false, bool _highRadius = false, bool _mustArrive = true, bool _findAdjustedPoint = false, bool _waitCompletion = false, bool _faceInteract = false)
     {
         arrived = false;
+        Vector3 targetPos = _target.position;
+        if (_findAdjustedPoint)
+        {
+            targetPos = Global.pathChecker.FindNearestWalkable(_target.position);
+        }
+
+        if (_waitCompletion)
+        {
+            _mustArrive = true;
+        }
 
         while (!arrived)
         {
@@ -595,13 +605,13 @@ public class Navigate : MonoBehaviour
                 if (queue[i].type == NavQueue.Type.SameRoom)
                 {
                     queue[i].room.AddAI(ai);
-                    yield return StartCoroutine(Move(_target.position, _mustArrive));
+                    yield return StartCoroutine(Move(targetPos, _mustArrive));
                     if (!arrived)
                     {
                         break;
                     }
 
-                    if (_turn)
+                    if (_turn || _faceInteract)
                     {
                         yield return StartCoroutine("Turn", _target.rotation);
                     }
@@ -609,13 +619,13 @@ public class Navigate : MonoBehaviour
 
                 if (queue[i].type == NavQueue.Type.Simple)
                 {
-                    yield return StartCoroutine(Move(_target.position, _mustArrive));
+                    yield return StartCoroutine(Move(targetPos, _mustArrive));
                     if (!arrived)
                     {
                         break;
                     }
 
-                    if (_turn)
+                    if (_turn || _faceInteract)
                     {
                         yield return StartCoroutine("Turn", _target.rotation);
                     }
@@ -800,7 +810,7 @@ public class Navigate : MonoBehaviour
         SendMessage("Decide", SendMessageOptions.DontRequireReceiver);
     }
 
-    public IEnumerator LeaveTavern(bool _run)
+    public IEnumerator LeaveTavern(bool _run = false)
     {
         yield return null;
 
@@ -1096,7 +1106,7 @@ public class Navigate : MonoBehaviour
         yield return new WaitForEndOfFrame();
     }
 
-    public IEnumerator MoveHeightAware(Transform _target, bool _returnToDefaultHeightAtEnd)
+    public IEnumerator MoveHeightAware(Transform _target, bool _returnToDefaultHeightAtEnd = false)
     {
         arrived = false;
         StartCoroutine(Move(_target.position, true));

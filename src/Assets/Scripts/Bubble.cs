@@ -74,7 +74,7 @@ public class Bubble : MonoBehaviour
         availableTB.Add(_incoming);
     }
 
-    public void AddBubble(int _recipeRef, Transform _position, float _vertOffSet, bool _showNo)
+    public void AddBubble(int _recipeRef, Transform _position, float _vertOffSet, bool _showNo = false)
     {
         if (availableBox.Count == 0)
         {

@@ -64,7 +64,7 @@ public class AutoSaveController : MonoBehaviour
 					{
 						coastIsClear = false;
 					}
-					if (Global.midGameReport.midAnnualReport)
+					if (Global.midGameReport.isMidReporting)
 					{
 						coastIsClear = false;
 					}

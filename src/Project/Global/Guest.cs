@@ -589,7 +589,7 @@ public class Guest : MonoBehaviour
             bagLevel = Global.currentLevel.bagJester;
         }
 
-        if (bagLevel.bagToSpawn != Baggage.BaggageType.none)
+        if (bagLevel.bagToSpawn != BaggageController.bType.None)
         {
             int nowInMonths = Global.date.month + (Global.date.year * 12);
             if (nowInMonths >= bagLevel.spawningMonth)

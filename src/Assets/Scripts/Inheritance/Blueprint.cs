@@ -226,7 +226,7 @@ public class Blueprint : MonoBehaviour {
 			Global.zone.protectRoom=false;
 			Global.zone.cubeGridSelector.position=Global.defaultVector;
 			Global.zone.canvasTransform.position=Global.offScreenPos;
-			if (Global.controller.t==Clock.TimeStatus.paused) {
+			if (Global.controller.t==Controller.TimeScaleMode.Paused) {
 				for (int i=0;i<cr.roomGrid.Count;i++) {
 					cr.roomGrid[i].previewFloor.SetActive(false);
 				}
@@ -1034,7 +1034,7 @@ public class Blueprint : MonoBehaviour {
 		yield return new WaitForEndOfFrame();
 
 		bool isPaused=false;
-		if (Global.controller.t==Clock.TimeStatus.paused) {
+		if (Global.controller.t==Controller.TimeScaleMode.Paused) {
 			isPaused=true;
 			Global.controller.SetNormalSpeed();
 		}

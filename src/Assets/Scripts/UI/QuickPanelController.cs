@@ -709,7 +709,7 @@ public class QuickPanelController : MonoBehaviour
         waitingForV = false;
 
         
-        if (previousTime == Controller.TimeScaleMode.Pause)
+        if (previousTime == Controller.TimeScaleMode.Paused)
         {
             Global.controller.SetPauseSpeed();
         }
@@ -747,7 +747,7 @@ public class QuickPanelController : MonoBehaviour
 
             waitingForV = false;
 
-            if (previousTime == Controller.TimeScaleMode.Pause)
+            if (previousTime == Controller.TimeScaleMode.Paused)
             {
                 Global.controller.SetPauseSpeed();
             }

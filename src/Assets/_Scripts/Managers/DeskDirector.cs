@@ -359,7 +359,7 @@ public class DeskDirector : MonoBehaviour {
         }
     }
 
-    public void AddFurnitureRoomInt(RoomInt _r, bool _forceAdd) {
+    public void AddFurnitureRoomInt(RoomInt _r, bool _forceAdd = false) {
         bool found = false;
 
         AddRI("StaffCouch", _r, sr_CouchObj, sr_Couch, ref found, _forceAdd);

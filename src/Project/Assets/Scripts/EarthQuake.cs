@@ -155,7 +155,7 @@ public class EarthQuake : MonoBehaviour
             {
                 freeToQuake = false;
             }
-            if (Global.controller.t == MouseTool.Tool.Nothing)
+            if (Global.controller.t == Controller.TimeScaleMode.Paused)
             {
                 freeToQuake = false;
             }

@@ -130,7 +130,7 @@ public class AI_Spa : MonoBehaviour
 
                 ai.anim.SetBool("Bath", false);
 
-                yield return StartCoroutine(nav.MoveHeightAware(bath.exitPoint));
+                yield return StartCoroutine(nav.MoveHeightAware(bath.exitPoint, true));
 
                 GetComponent<CapsuleCollider>().enabled = true;
 

@@ -168,7 +168,7 @@ public class AI_bartender : MonoBehaviour
             {
                 Global.messageCenter.WantStaffRoom();
                 ai.aState = "Too tired to work";
-                StartCoroutine(nav.FreeRoam(false, true));
+                StartCoroutine(nav.FreeRoam(false, true, false));
                 decisionState = false;
             }
         }
@@ -189,7 +189,7 @@ public class AI_bartender : MonoBehaviour
             else if (ai.tiredness >= Global.policy.bartenderTolerance)
             {
                 ai.aState = "Too tired to research";
-                StartCoroutine(nav.FreeRoam(false, true));
+                StartCoroutine(nav.FreeRoam(false, true, false));
                 decisionState = false;
             }
         }
@@ -204,14 +204,14 @@ public class AI_bartender : MonoBehaviour
             else if (ai.tiredness >= Global.policy.bartenderTolerance)
             {
                 ai.aState = "Too tired to work";
-                StartCoroutine(nav.FreeRoam(false, true));
+                StartCoroutine(nav.FreeRoam(false, true, false));
                 decisionState = false;
             }
         }
 
         if (decisionState)
         {
-            StartCoroutine(nav.FreeRoam(true, true));
+            StartCoroutine(nav.FreeRoam(true, true, false));
             decisionState = false;
         }
     }

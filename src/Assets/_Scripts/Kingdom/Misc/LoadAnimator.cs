@@ -159,7 +159,7 @@ public class LoadAnimator : MonoBehaviour
 		cg.alpha = 1f;
 	}
 
-	public void SetLoadFill(int _num, int _max, bool _continue)
+	public void SetLoadFill(int _num, int _max, bool _continue = true)
 	{
 		loadText.text = "LOADING..." + _num.ToString() + "%";
 		if (LoadFiller != null)

@@ -1099,7 +1099,7 @@ public class AI_guest : MonoBehaviour
             //leave the room
             switch (Global.pathChecker.rem)
             {
-                case PathChecker.RoomExitMethod.NoAltMethodNeeded:
+                case PathChecker.RoomExitMethod.ExitPoint:
                     yield return StartCoroutine(nav.MoveToFixedDestination(_cRoom.door.exitPoint, false, false, true));
                     break;
                 case PathChecker.RoomExitMethod.ExitPointLargeRadius:
@@ -1160,7 +1160,7 @@ public class AI_guest : MonoBehaviour
             //leave the room
             switch (Global.pathChecker.rem)
             {
-                case PathChecker.RoomExitMethod.NoAltMethodNeeded:
+                case PathChecker.RoomExitMethod.ExitPoint:
                     yield return StartCoroutine(nav.MoveToFixedDestination(_cRoom.door.exitPoint, false, false, true));
                     break;
                 case PathChecker.RoomExitMethod.ExitPointLargeRadius:

@@ -77,7 +77,7 @@ public class AI_GuestRoom : MonoBehaviour
 
                 switch (Global.pathChecker.rem)
                 {
-                    case PathChecker.RoomExitMethod.Default:
+                    case PathChecker.RoomExitMethod.ExitPoint:
                         yield return StartCoroutine(nav.MoveToFixedDestination(cRoom.door.exitPoint, false, false, true));
                         break;
                     case PathChecker.RoomExitMethod.ExitPointLargeRadius:
@@ -259,7 +259,7 @@ public class AI_GuestRoom : MonoBehaviour
 
             switch (Global.pathChecker.rem)
             {
-                case PathChecker.RoomExitMethod.Default:
+                case PathChecker.RoomExitMethod.ExitPoint:
                     yield return StartCoroutine(nav.MoveToFixedDestination(cRoom.door.exitPoint, false, false, true));
                     break;
                 case PathChecker.RoomExitMethod.ExitPointLargeRadius:

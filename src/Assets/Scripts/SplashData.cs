@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SplashData : ScriptableObject {
+    public List<string> previousVersionNames = new List<string>();
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class LevelPerks
+{
+    public int perk;
+    public float FreshHireProb;
+}

@@ -1,0 +1,114 @@
+// Stand-in for Unity's Component, Behaviour, MonoBehaviour and ScriptableObject.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        GameObject owner;
+        internal void Attach(GameObject go) => owner = go;
+
+        public GameObject gameObject => owner;
+        public Transform transform => owner?.transform;
+        public override string name { get => owner?.name; set { if (owner != null) owner.name = value; } }
+        public string tag { get => owner.tag; set => owner.tag = value; }
+
+        public T GetComponent<T>() => owner.GetComponent<T>();
+        public Component GetComponent(Type type) => owner.GetComponent(type);
+        public Component GetComponent(string type) => owner.GetComponent(type);
+        public bool TryGetComponent<T>(out T component) => owner.TryGetComponent(out component);
+        public T[] GetComponents<T>() => owner.GetComponents<T>();
+        public Component[] GetComponents(Type type) => owner.GetComponents(type);
+        public void GetComponents<T>(List<T> results) => owner.GetComponents(results);
+        public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
+        public Component GetComponentInChildren(Type type, bool includeInactive = false) => owner.GetComponentInChildren(type, includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => owner.GetComponentsInChildren(type, includeInactive);
+        public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
+        public T[] GetComponentsInParent<T>(bool includeInactive = false) => owner.GetComponentsInParent<T>(includeInactive);
+        public bool CompareTag(string tag) => owner.CompareTag(tag);
+        public void SendMessage(string methodName) => owner.SendMessage(methodName);
+        public void SendMessage(string methodName, object value) => owner.SendMessage(methodName, value);
+        public void SendMessage(string methodName, SendMessageOptions options) => owner.SendMessage(methodName, options);
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => owner.SendMessage(methodName, value, options);
+        public void BroadcastMessage(string methodName) => owner.BroadcastMessage(methodName);
+        public void BroadcastMessage(string methodName, object parameter) => owner.BroadcastMessage(methodName, parameter);
+        public void BroadcastMessage(string methodName, SendMessageOptions options) => owner.BroadcastMessage(methodName, options);
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => owner.BroadcastMessage(methodName, parameter, options);
+
+        internal override void DestroyNow()
+        {
+            if (this is Transform) { owner.DestroyNow(); return; }
+            DestroyComponent(false);
+        }
+        internal void DestroyComponent(bool withObject)
+        {
+            if (destroyed) return;
+            if (this is Behaviour b && !withObject && b.isActiveAndEnabled) Host.Disable(b);
+            if (this is Behaviour bh && bh.awoken) Host.Invoke(bh, "OnDestroy", null, false);
+            destroyed = true;
+            Host.StopAll(this);
+            if (!withObject) owner.RemoveComponent(this);
+        }
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool enabledValue = true;
+        internal bool awoken, started, onEnabledCalled;
+
+        public bool enabled
+        {
+            get => enabledValue;
+            set
+            {
+                if (enabledValue == value) return;
+                enabledValue = value;
+                if (gameObject == null || !gameObject.activeInHierarchy || !awoken) return;
+                if (value) Host.Enable(this); else Host.Disable(this);
+            }
+        }
+        public bool isActiveAndEnabled => enabledValue && gameObject != null && gameObject.activeInHierarchy && !destroyed;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        public bool useGUILayout { get; set; } = true;
+
+        public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine, null);
+        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            var routine = Host.Call(this, methodName, value) as IEnumerator;
+            if (routine == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+            return Host.StartCoroutine(this, routine, methodName);
+        }
+        public void StopCoroutine(IEnumerator routine) => Host.StopCoroutine(this, c => c.Root == routine);
+        public void StopCoroutine(Coroutine routine) => Host.StopCoroutine(this, c => c == routine);
+        public void StopCoroutine(string methodName) => Host.StopCoroutine(this, c => c.methodName == methodName);
+        public void StopAllCoroutines() => Host.StopAll(this);
+
+        public void Invoke(string methodName, float time) => Host.AddInvoke(this, methodName, time, -1f);
+        public void InvokeRepeating(string methodName, float time, float repeatRate) => Host.AddInvoke(this, methodName, time, repeatRate);
+        public void CancelInvoke() => Host.CancelInvoke(this, null);
+        public void CancelInvoke(string methodName) => Host.CancelInvoke(this, methodName);
+        public bool IsInvoking() => Host.IsInvoking(this, null);
+        public bool IsInvoking(string methodName) => Host.IsInvoking(this, methodName);
+
+        public static void print(object message) => Debug.Log(message);
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            var so = (ScriptableObject)Activator.CreateInstance(type);
+            Host.Invoke(so, "Awake", null, false);
+            Host.Invoke(so, "OnEnable", null, false);
+            return so;
+        }
+    }
+}

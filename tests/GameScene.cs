@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Object = UnityEngine.Object;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -63,6 +64,10 @@ public class GameScene : IDisposable
     }
 
     public static void Frames(int count) { for (int i = 0; i < count; i++) Host.Step(); }
+
+    // The player's click on a button, toggle or other widget.
+    public static void Click(Component widget) =>
+        ExecuteEvents.Execute(widget.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
 
     void Fill(object target, int depth)
     {

@@ -246,7 +246,7 @@ public class AI_handyman : MonoBehaviour {
 
 		nav.CheckPath (currentTargetDirt.transform.position);
 		yield return new WaitForEndOfFrame ();
-		while (nav.currentPathStatus == Apex.PathFinding.PathingStatus.Complete) {
+		while (nav.currentPathStatus == Apex.PathFinding.PathingStatus.Running) {
 			yield return null;
 		}
 

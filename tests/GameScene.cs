@@ -15,18 +15,26 @@ using Object = UnityEngine.Object;
 
 public class GameScene : IDisposable
 {
-    static readonly HashSet<Type> singletons = new HashSet<Type>(typeof(Global).GetFields(BindingFlags.Public | BindingFlags.Static).Select(f => f.FieldType));
+    static readonly FieldInfo[] globals = typeof(Global).GetFields(BindingFlags.Public | BindingFlags.Static);
+    static readonly HashSet<Type> singletons = new HashSet<Type>(globals.Select(f => f.FieldType).Where(t => t.Assembly == typeof(Global).Assembly));
     readonly List<GameObject> roots = new List<GameObject>();
     public readonly string gameFolder;
 
     public GameScene()
     {
-        Host.Reset();
-        Host.logToConsole = false;
-        typeof(Global).TypeInitializer.Invoke(null, null);
+        Restart();
         gameFolder = Path.Combine(Path.GetTempPath(), "tavern-" + Guid.NewGuid().ToString("N"));
         Application.dataPath = Path.Combine(gameFolder, "TavernTycoon_Data");
         Directory.CreateDirectory(Application.dataPath);
+    }
+
+    // The game quits and starts again: a clean engine and fresh statics; the game folder stays.
+    public static void Restart()
+    {
+        Host.Reset();
+        Host.logToConsole = false;
+        foreach (var f in globals) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+        typeof(Global).TypeInitializer.Invoke(null, null);
     }
 
     public void Dispose()
@@ -54,6 +62,14 @@ public class GameScene : IDisposable
         var c = go.AddComponent(type);
         Fill(c, 2);
         return c;
+    }
+
+    // A child object under parent, holding T with its inspector fields filled.
+    public T Child<T>(Component parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return (T)AddTo(go, typeof(T));
     }
 
     // Activates the scene: Awake and OnEnable run with every field in place, Start on the first frame.

@@ -28,6 +28,7 @@ public class AchievementTests : GameScene
     {
         Add<SteamController>();
         lobby = Add<Lobby>();
+        AddTo<LobbyAnimator>(lobby);
         lobby.masterMixer = new AudioMixer("Master");
         lobby.panels = Enumerable.Range(0, 6).Select(i => Child<CanvasGroup>(lobby, "Panel" + i)).ToArray();
         foreach (var cg in lobby.panels.Append(lobby.menuCG))

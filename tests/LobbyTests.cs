@@ -10,6 +10,7 @@ using Xunit;
 public class LobbyTests : GameScene
 {
     Lobby lobby;
+    LobbyAnimator animator;
 
     // The Lobby scene's menu object: Lobby with the Options beside it, whose Config.dat says the
     // first-run wizard was done. Call Wake() after adding what the test needs.
@@ -37,6 +38,8 @@ public class LobbyTests : GameScene
             int stage = i;
             button.onClick.AddListener(() => lobby.SelectLevel(stage));
         }
+        animator = AddTo<LobbyAnimator>(lobby);
+        animator.animationToggle.onValueChanged.AddListener(_ => animator.MenuAnimation(animator.animationToggle));
         AddTo<CanvasGroup>(lobby.namePrompt);
         lobby.namePrompt.sizeDelta = new Vector2(40, 100);
         lobby.menuCG.alpha = 0;
@@ -167,16 +170,13 @@ public class LobbyTests : GameScene
     }
 
     [Fact]
-    public void TurningOffTheMenuAnimationShowsTheStaticMenuAndSavesTheChoice()
+    public void TurningOffTheMenuAnimationIsSavedAndKeptOnTheNextStart()
     {
         WriteUser("Bob", 2);
         BuildLobby();
-        var animator = AddTo<LobbyAnimator>(lobby);
-        animator.staticCG.alpha = 0;
-        animator.animationToggle.SetIsOnWithoutNotify(true);
-        animator.animationToggle.onValueChanged.AddListener(_ => animator.MenuAnimation(animator.animationToggle));
         Wake();
         Assert.True(Host.RunUntil(MenuShown, 10f));
+        Assert.True(Host.RunUntil(() => animator.toggleCG.interactable, 2f));
 
         Click(animator.animationToggle);
         Host.Run(1f);
@@ -185,6 +185,16 @@ public class LobbyTests : GameScene
         Assert.Equal("Bob", ReadUser().nickName);
         Assert.Equal(1f, animator.staticCG.alpha);
         Assert.False(animator.animationRoot.activeSelf);
+
+        Restart();
+        BuildLobby();
+        Wake();
+        Assert.True(Host.RunUntil(MenuShown, 10f));
+
+        Assert.False(animator.animationToggle.isOn);
+        Assert.Equal(1f, animator.staticCG.alpha);
+        Assert.False(animator.animationRoot.activeSelf);
+        Assert.False(ReadUser().showMenuAnimation);
     }
 
     [Fact]

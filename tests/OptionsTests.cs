@@ -56,6 +56,7 @@ public class OptionsTests : GameScene
         var bf = new BinaryFormatter();
         using (var stream = File.Create(GamePath("User.dat"))) bf.Serialize(stream, new Lobby.UserData { nickName = "Ada" });
         lobby = Add<Lobby>();
+        AddTo<LobbyAnimator>(lobby);
         lobby.masterMixer = new AudioMixer("Master");
         lobby.panels = Enumerable.Range(0, 6).Select(i => Child<CanvasGroup>(lobby, "Panel" + i)).ToArray();
         wizard = AddTo<LobbyWizard>(lobby);

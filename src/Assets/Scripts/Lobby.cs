@@ -126,6 +126,7 @@ public class Lobby : MonoBehaviour
 
         Global.userData = (UserData)bf.Deserialize(stream);
         nnText.text = "<size=20><color=#c7b59fff>User: </color></size>" + Global.userData.nickName;
+        GetComponent<LobbyAnimator>().SetFromLoad(Global.userData.showMenuAnimation);
 
         
         stream.Close();
@@ -211,6 +212,7 @@ public class Lobby : MonoBehaviour
         menuCG.transform.localScale = Vector3.one;
         menuCG.interactable = true;
         menuCG.blocksRaycasts = true;
+        GetComponent<LobbyAnimator>().StartCoroutine("ShowToggle");
     }
 
     public IEnumerator NameCo()

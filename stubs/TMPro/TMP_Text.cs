@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro's text classes: they hold their text and style; nothing is drawn.
+// Stand-in for TextMesh Pro's text classes: they hold their text; nothing is drawn.
 using UnityEngine.UI;
 
 namespace TMPro
@@ -7,9 +7,6 @@ namespace TMPro
     {
         string value = "";
         public virtual string text { get => value; set => this.value = value; }
-        public float fontSize { get; set; } = 36f;
-        public bool richText { get; set; } = true;
-        public void SetText(string sourceText) => text = sourceText;
     }
 
     public class TextMeshProUGUI : TMP_Text { }

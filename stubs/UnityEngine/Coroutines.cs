@@ -80,9 +80,7 @@ namespace UnityEngine
         internal Action onActivate;
         internal bool activated;
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public bool isDone => activated;
-        public float progress => activated ? 1f : 0.9f;
         public event Action<AsyncOperation> completed;
         internal void Complete() { activated = true; onActivate?.Invoke(); completed?.Invoke(this); }
     }

@@ -174,8 +174,6 @@ namespace UnityEngine
             return methods[(type, name)] = list.ToArray();
         }
 
-        internal static bool HasMethod(object target, string name) => Methods(target.GetType(), name).Length > 0;
-
         internal static object Call(object target, string name, object value)
         {
             var candidates = Methods(target.GetType(), name);

@@ -17,7 +17,6 @@ namespace Apex.Services
             Host.endFrameHook += () =>
             {
                 (pathService as PathService)?.AnswerQueued();
-                (messageBus as BasicMessageBus)?.DeliverPosted();
             };
             Host.resetHook += () =>
             {

@@ -31,15 +31,13 @@ namespace Apex.Services
     {
         void Subscribe<T>(IHandleMessage<T> subscriber);
         void Unsubscribe<T>(IHandleMessage<T> subscriber);
-        void Post<T>(T message);
         void PostImmediate<T>(T message);
     }
 
-    // PostImmediate delivers at once; Post delivers at the end of the frame.
+    // PostImmediate delivers at once.
     public class BasicMessageBus : IMessageBus
     {
         readonly Dictionary<Type, List<object>> subscribers = new Dictionary<Type, List<object>>();
-        readonly List<Action> posted = new List<Action>();
 
         public void Subscribe<T>(IHandleMessage<T> subscriber)
         {
@@ -52,20 +50,11 @@ namespace Apex.Services
             if (subscribers.TryGetValue(typeof(T), out var list)) list.Remove(subscriber);
         }
 
-        public void Post<T>(T message) => posted.Add(() => PostImmediate(message));
-
         public void PostImmediate<T>(T message)
         {
             if (!subscribers.TryGetValue(typeof(T), out var list)) return;
             foreach (IHandleMessage<T> s in list.ToArray())
                 if (list.Contains(s)) s.Handle(message);
-        }
-
-        internal void DeliverPosted()
-        {
-            var batch = posted.ToArray();
-            posted.Clear();
-            foreach (var a in batch) a();
         }
     }
 }

@@ -8,26 +8,12 @@ namespace Apex.PathFinding
 {
     public enum PathingStatus { Running, Complete, NoRouteExists, StartOutsideGrid, EndOutsideGrid, DestinationBlocked, Decayed, Failed }
 
-    public interface IPathFinderOptions
-    {
-        bool usePathSmoothing { get; set; }
-        bool allowCornerCutting { get; set; }
-        bool navigateToNearestIfBlocked { get; set; }
-    }
+    public interface IPathFinderOptions { }
 
-    public class PathOptionsComponent : MonoBehaviour, IPathFinderOptions
-    {
-        [field: SerializeField] public bool usePathSmoothing { get; set; } = true;
-        [field: SerializeField] public bool allowCornerCutting { get; set; }
-        [field: SerializeField] public bool navigateToNearestIfBlocked { get; set; }
-    }
+    public class PathOptionsComponent : MonoBehaviour, IPathFinderOptions { }
 
     public interface IPathRequest
     {
-        Vector3 from { get; set; }
-        Vector3 to { get; set; }
-        IUnitProperties requesterProperties { get; set; }
-        IPathFinderOptions pathFinderOptions { get; set; }
         void Complete(PathResult result);
     }
 
@@ -59,7 +45,6 @@ namespace Apex.PathFinding
     public interface IPathService
     {
         void QueueRequest(IPathRequest request);
-        void QueueRequest(IPathRequest request, int priority);
     }
 
     public class PathService : IPathService
@@ -67,7 +52,6 @@ namespace Apex.PathFinding
         readonly List<IPathRequest> queued = new List<IPathRequest>();
 
         public void QueueRequest(IPathRequest request) => queued.Add(request);
-        public void QueueRequest(IPathRequest request, int priority) => queued.Add(request);
 
         internal void AnswerQueued()
         {

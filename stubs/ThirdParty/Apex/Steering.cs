@@ -12,11 +12,9 @@ namespace Apex.Steering
     public interface IMovable
     {
         UnitNavigationEventMessage.Event lastNavigationEvent { get; }
-        Vector3? finalDestination { get; }
         void MoveTo(Vector3 position, bool append = false);
         void Stop();
         void Wait(float? seconds = null);
-        void Resume();
     }
 
     public class SteerableUnitComponent : MonoBehaviour, IMovable
@@ -27,9 +25,6 @@ namespace Apex.Steering
 
         public Vector3 actualVelocity { get; private set; }
         public UnitNavigationEventMessage.Event lastNavigationEvent { get; private set; }
-        public Vector3? finalDestination => waypoints.Count > 0 ? waypoints[waypoints.Count - 1] : (Vector3?)null;
-        public bool isStopped => stopped;
-        public bool isWaiting => waiting;
 
         public void MoveTo(Vector3 position, bool append = false)
         {
@@ -78,7 +73,6 @@ namespace Apex.Steering.Components
     public class HumanoidSpeedComponent : MonoBehaviour
     {
         public float walkSpeed = 3f;
-        public float runSpeed = 6f;
         float? preferred;
 
         public float preferredSpeed => preferred ?? walkSpeed;

@@ -6,8 +6,6 @@ namespace Apex.Units
 {
     public interface IUnitProperties
     {
-        GameObject gameObject { get; }
-        Transform transform { get; }
         Vector3 position { get; }
     }
 
@@ -21,15 +19,12 @@ namespace Apex.Units
         public UnitFacade(GameObject gameObject) { this.gameObject = gameObject; }
 
         public GameObject gameObject { get; }
-        public Transform transform => gameObject.transform;
         public Vector3 position => gameObject.transform.position;
         public IPathFinderOptions pathFinderOptions => gameObject.GetComponent<PathOptionsComponent>();
     }
 
     public class UnitComponent : MonoBehaviour
     {
-        public float radius = 0.5f;
-        public float height = 2f;
         public float groundOffset;
     }
 }

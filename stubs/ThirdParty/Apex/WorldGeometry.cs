@@ -8,11 +8,7 @@ namespace Apex.WorldGeometry
     public interface IGrid
     {
         Bounds bounds { get; }
-        int sizeX { get; }
-        int sizeZ { get; }
-        float cellSize { get; }
         bool Contains(Vector3 position);
-        Cell GetCell(Vector3 position, bool adjustToBounds = false);
         Cell GetNearestWalkableCell(Vector3 position, Vector3 inRangeOf, bool requireWalkableFromPosition, int maxCellDistance, IUnitProperties unitProps);
     }
 
@@ -47,9 +43,6 @@ namespace Apex.WorldGeometry
         Vector3 builtCorner;
         float builtCellSize;
 
-        int IGrid.sizeX => sizeX;
-        int IGrid.sizeZ => sizeZ;
-        float IGrid.cellSize => cellSize;
         public Vector3 origin => transform.position + originOffset;
         public Bounds bounds => new Bounds(origin + Vector3.up * ((upperBoundary - lowerBoundary) * 0.5f),
             new Vector3(sizeX * cellSize, lowerBoundary + upperBoundary, sizeZ * cellSize));
@@ -134,8 +127,6 @@ namespace Apex.WorldGeometry
             updateInterval = interval;
             repeatingUpdates = repeating;
         }
-
-        public void DeactivateUpdates() => updatesActive = false;
     }
 
     public class DynamicObstacle : DynamicObstacleBase { }

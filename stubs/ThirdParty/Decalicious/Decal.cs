@@ -5,9 +5,6 @@ namespace ThreeEyedGames
 {
     public class Decal : MonoBehaviour
     {
-        public enum DecalRenderMode { Deferred, Unlit }
-
-        public DecalRenderMode RenderMode = DecalRenderMode.Deferred;
         public Material Material;
         public float Fade = 1f;
         public GameObject LimitTo;

@@ -23,10 +23,7 @@ namespace FSG.MeshAnimator
         float time;
         bool playing;
 
-        public int currentAnimIndex => index;
         public MeshAnimation currentAnimation => index >= 0 && index < animations.Length ? animations[index] : null;
-        public float currentAnimTime => time;
-        public bool isPlaying => playing;
         public int currentFrame
         {
             get => (int)(time * (currentAnimation?.frameRate ?? 30));
@@ -43,8 +40,6 @@ namespace FSG.MeshAnimator
             playing = true;
         }
         public void Crossfade(int animationIndex, float speed = 0.1f) => Play(animationIndex);
-        public void Crossfade(string animationName, float speed = 0.1f) => Play(animationName);
-        public void Pause() => playing = false;
 
         void Update()
         {

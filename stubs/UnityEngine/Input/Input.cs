@@ -25,7 +25,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; set; }
         public static Vector2 mouseScrollDelta => Time.frameCount == scrollFrame ? scroll : Vector2.zero;
-        public static bool mousePresent => true;
         public static bool anyKey => keys.Values.Any(s => s.held) || buttons.Values.Any(s => s.held);
         public static bool anyKeyDown => keys.Values.Any(s => s.downFrame == Time.frameCount) || buttons.Values.Any(s => s.downFrame == Time.frameCount);
 

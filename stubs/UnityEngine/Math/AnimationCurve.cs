@@ -44,9 +44,6 @@ namespace UnityEngine
             }
         }
 
-        public int length => m_Keys.Length;
-        public Keyframe this[int index] => m_Keys[index];
-
         public float Evaluate(float time)
         {
             int n = m_Keys.Length;

@@ -5,8 +5,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public class Camera : Behaviour
     {
         static readonly List<Camera> cameras = new List<Camera>();
@@ -20,20 +18,14 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
         public int eventMask { get; set; } = -1;
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public RenderTexture targetTexture { get; set; }
         public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
         public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
         public float aspect { get => aspectValue ?? (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); set => aspectValue = value; }
-        public void ResetAspect() => aspectValue = null;
 
         public static Camera main => cameras.FirstOrDefault(c => !c.destroyed && c.isActiveAndEnabled && c.gameObject.CompareTag("MainCamera"));
-        public static Camera[] allCameras => cameras.Where(c => !c.destroyed && c.isActiveAndEnabled).ToArray();
-        public static int allCamerasCount => allCameras.Length;
 
         // Viewport (0..1, origin bottom-left) and depth along the camera's forward <-> world.
         public Vector3 ViewportToWorldPoint(Vector3 position)

@@ -5,8 +5,6 @@ using UnityEngine.Audio;
 
 namespace UnityEngine
 {
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
-
     public sealed class AudioClip : Object
     {
         public int samples { get; private set; }
@@ -30,7 +28,7 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        [NonSerialized] bool playing, paused;
+        [NonSerialized] bool playing;
         [NonSerialized] float playTime, delay;
         [NonSerialized] List<(AudioClip clip, float left)> oneShots = new List<(AudioClip, float)>();
 
@@ -38,23 +36,12 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public bool ignoreListenerPause { get; set; }
         public float spatialBlend { get; set; }
-        public int priority { get; set; } = 128;
-        public float panStereo { get; set; }
-        public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
-        public AudioRolloffMode rolloffMode { get; set; } = AudioRolloffMode.Logarithmic;
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
-        public bool isPlaying => (playing && !paused && delay <= 0f) || OneShots().Count > 0;
-        public float time
-        {
-            get => playTime;
-            set => playTime = clip == null ? 0f : Mathf.Clamp(value, 0f, clip.length);
-        }
+        public bool isPlaying => (playing && delay <= 0f) || OneShots().Count > 0;
         public AudioClip lastOneShot { get; private set; }
 
         public void Play() => PlayDelayed(0f);
@@ -63,18 +50,15 @@ namespace UnityEngine
         {
             if (clip == null || !isActiveAndEnabled) { playing = false; return; }
             playing = true;
-            paused = false;
             playTime = 0f;
             this.delay = Mathf.Max(0f, delay);
         }
         public void Stop()
         {
-            playing = paused = false;
+            playing = false;
             playTime = delay = 0f;
             OneShots().Clear();
         }
-        public void Pause() { if (playing) paused = true; }
-        public void UnPause() => paused = false;
 
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
         public void PlayOneShot(AudioClip clip, float volumeScale)
@@ -103,7 +87,7 @@ namespace UnityEngine
                 float left = shots[i].left - dt;
                 if (left <= 0f) shots.RemoveAt(i); else shots[i] = (shots[i].clip, left);
             }
-            if (!playing || paused) return;
+            if (!playing) return;
             if (delay > 0f) { delay -= Time.unscaledDeltaTime; return; }
             playTime += dt;
             float length = clip != null ? clip.length : 0f;

@@ -9,19 +9,13 @@ namespace UnityEngine
     public class ParticleSystem : Behaviour
     {
         float duration = 5f, lifetime = 5f, simulationSpeed = 1f, rate = 10f, radius = 1f;
-        bool loop = true, playOnAwake = true, unscaled, emissionEnabled = true, shapeEnabled = true;
-        [NonSerialized] bool playing, paused;
+        bool loop = true, playOnAwake = true, emissionEnabled = true;
+        [NonSerialized] bool playing;
         [NonSerialized] float playTime;
         [NonSerialized] List<(int count, float until)> emitted = new List<(int, float)>();
 
-        public bool isPlaying => playing && !paused;
-        public bool isPaused => paused;
-        public bool isStopped => !playing && !paused;
-        public bool isEmitting => isPlaying && emissionEnabled;
-        public float time { get => playTime; set => playTime = Mathf.Max(0f, value); }
-        public int particleCount { get { int n = 0; foreach (var e in Emitted()) n += e.count; return n; } }
+        public bool isPlaying => playing;
 
-        public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
         public ShapeModule shape => new ShapeModule(this);
 
@@ -33,7 +27,6 @@ namespace UnityEngine
                 if (!ps.isActiveAndEnabled) continue;
                 if (!ps.playing) ps.playTime = 0f;
                 ps.playing = true;
-                ps.paused = false;
             }
         }
 
@@ -43,34 +36,15 @@ namespace UnityEngine
         {
             foreach (var ps in Systems(withChildren))
             {
-                ps.playing = ps.paused = false;
+                ps.playing = false;
                 ps.playTime = 0f;
                 if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) ps.Emitted().Clear();
             }
         }
 
-        public void Pause() => Pause(true);
-        public void Pause(bool withChildren)
-        {
-            foreach (var ps in Systems(withChildren)) if (ps.playing) ps.paused = true;
-        }
-
-        public void Clear() => Clear(true);
-        public void Clear(bool withChildren)
-        {
-            foreach (var ps in Systems(withChildren)) ps.Emitted().Clear();
-        }
-
         public void Emit(int count)
         {
             if (count > 0) Emitted().Add((count, Now() + lifetime));
-        }
-
-        public bool IsAlive() => IsAlive(true);
-        public bool IsAlive(bool withChildren)
-        {
-            foreach (var ps in Systems(withChildren)) if (ps.playing || ps.particleCount > 0) return true;
-            return false;
         }
 
         IEnumerable<ParticleSystem> Systems(bool withChildren) =>
@@ -83,7 +57,7 @@ namespace UnityEngine
             return emitted;
         }
 
-        float Now() => unscaled ? Time.unscaledTime : Time.time;
+        float Now() => Time.time;
 
         void Advance(float dt)
         {
@@ -101,19 +75,7 @@ namespace UnityEngine
 
         void Update()
         {
-            if (playing && !paused) Advance(unscaled ? Time.unscaledDeltaTime : Time.deltaTime);
-        }
-
-        public struct MainModule
-        {
-            readonly ParticleSystem ps;
-            internal MainModule(ParticleSystem ps) { this.ps = ps; }
-            public float duration { get => ps.duration; set => ps.duration = value; }
-            public bool loop { get => ps.loop; set => ps.loop = value; }
-            public bool playOnAwake { get => ps.playOnAwake; set => ps.playOnAwake = value; }
-            public float startLifetimeMultiplier { get => ps.lifetime; set => ps.lifetime = value; }
-            public float simulationSpeed { get => ps.simulationSpeed; set => ps.simulationSpeed = value; }
-            public bool useUnscaledTime { get => ps.unscaled; set => ps.unscaled = value; }
+            if (playing) Advance(Time.deltaTime);
         }
 
         public struct EmissionModule
@@ -128,7 +90,6 @@ namespace UnityEngine
         {
             readonly ParticleSystem ps;
             internal ShapeModule(ParticleSystem ps) { this.ps = ps; }
-            public bool enabled { get => ps.shapeEnabled; set => ps.shapeEnabled = value; }
             public float radius { get => ps.radius; set => ps.radius = value; }
         }
     }

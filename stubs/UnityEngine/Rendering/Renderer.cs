@@ -1,6 +1,5 @@
 // Stand-in for Unity's renderers and MeshFilter: they hold materials, meshes and flags; nothing is drawn.
 using System;
-using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
@@ -13,11 +12,7 @@ namespace UnityEngine
         [NonSerialized] bool[] instanced = new bool[0];
 
         public bool enabled { get => enabledValue; set => enabledValue = value; }
-        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
-        public bool receiveShadows { get; set; } = true;
         public MotionVectorGenerationMode motionVectorGenerationMode { get; set; } = MotionVectorGenerationMode.Object;
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
 
         public bool isVisible
         {
@@ -57,20 +52,6 @@ namespace UnityEngine
             }
         }
 
-        public Material[] materials
-        {
-            get
-            {
-                for (int i = 0; i < shared.Length; i++) InstanceAt(i);
-                return (Material[])shared.Clone();
-            }
-            set
-            {
-                sharedMaterials = value;
-                for (int i = 0; i < instanced.Length; i++) instanced[i] = true;
-            }
-        }
-
         void SetShared(Material[] mats)
         {
             shared = mats;
@@ -102,16 +83,10 @@ namespace UnityEngine
     public class SkinnedMeshRenderer : Renderer
     {
         public Mesh sharedMesh { get; set; }
-        public Transform rootBone { get; set; }
-        public Transform[] bones { get; set; } = new Transform[0];
-        public bool updateWhenOffscreen { get; set; }
     }
 
     public class TrailRenderer : Renderer
     {
-        public float time { get; set; } = 5f;
-        public bool emitting { get; set; } = true;
-        public float widthMultiplier { get; set; } = 1f;
         public int positionCount { get; private set; }
 
         public void Clear() => positionCount = 0;

@@ -1,11 +1,8 @@
 // Stand-in for Unity's Screen, Cursor, QualitySettings, SystemInfo and RenderSettings: they hold what is set; the host resets them.
-using System;
-
 namespace UnityEngine
 {
     public enum CursorLockMode { None, Locked, Confined }
     public enum CursorMode { Auto, ForceSoftware }
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
     public enum ShadowQuality { Disable, HardOnly, All }
     public enum ShadowResolution { Low, Medium, High, VeryHigh }
     public enum AnisotropicFiltering { Disable, Enable, ForceEnable }
@@ -23,13 +20,7 @@ namespace UnityEngine
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
         public static bool fullScreen { get; set; } = true;
-        public static FullScreenMode fullScreenMode
-        {
-            get => fullScreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed;
-            set => fullScreen = value != FullScreenMode.Windowed;
-        }
         public static float dpi { get; set; } = 96f;
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static Resolution[] resolutions { get; set; } = { new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
 
         public static void SetResolution(int width, int height, bool fullscreen)
@@ -38,8 +29,6 @@ namespace UnityEngine
             Screen.height = height;
             fullScreen = fullscreen;
         }
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) => SetResolution(width, height, fullscreen);
-        public static void SetResolution(int width, int height, FullScreenMode mode) => SetResolution(width, height, mode != FullScreenMode.Windowed);
 
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void Register() => Host.resetHook += ResetSettings;
@@ -101,8 +90,6 @@ namespace UnityEngine
             if (index < 0 || index >= names.Length) return;
             level = index;
         }
-        public static void IncreaseLevel(bool applyExpensiveChanges = false) => SetQualityLevel(Math.Min(level + 1, names.Length - 1));
-        public static void DecreaseLevel(bool applyExpensiveChanges = false) => SetQualityLevel(Math.Max(level - 1, 0));
 
         internal static void Reset()
         {
@@ -121,10 +108,6 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string graphicsDeviceVersion => "Stand-in 1.0";
-        public static string graphicsDeviceName => "Stand-in renderer";
-        public static string operatingSystem => Environment.OSVersion.ToString();
-        public static int processorCount => Environment.ProcessorCount;
-        public static string deviceUniqueIdentifier => "stand-in-device";
     }
 
     public static class RenderSettings

@@ -9,8 +9,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded => true;
-        public bool IsValid() => name != null;
     }
 
     public static class SceneManager
@@ -18,8 +16,6 @@ namespace UnityEngine.SceneManagement
         internal static string activeName = "";
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static int sceneCount => 1;
-        public static int sceneCountInBuildSettings => Host.buildScenes.Count;
 
         public static Scene GetActiveScene() => new Scene { name = activeName, buildIndex = Host.buildScenes.IndexOf(activeName) };
 

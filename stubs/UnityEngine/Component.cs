@@ -19,6 +19,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
+        public T[] GetComponentsInParent<T>(bool includeInactive = false) => owner.GetComponentsInParent<T>(includeInactive);
         public bool CompareTag(string tag) => owner.CompareTag(tag);
         public void SendMessage(string methodName) => owner.SendMessage(methodName);
         public void SendMessage(string methodName, SendMessageOptions options) => owner.SendMessage(methodName, options);

@@ -82,12 +82,76 @@ namespace UnityEngine.EventSystems
     {
         internal static readonly List<BaseRaycaster> all = new List<BaseRaycaster>();
         public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
+        public abstract Camera eventCamera { get; }
         protected override void OnEnable() { if (!all.Contains(this)) all.Add(this); }
         protected override void OnDisable() => all.Remove(this);
     }
 
     public abstract class BaseInputModule : UIBehaviour
     {
+        public EventSystem eventSystem => GetComponent<EventSystem>();
         public abstract void Process();
+    }
+
+    // Mouse only: enter/exit over the topmost UI hit, down/up/click with the left button, selection on press.
+    public class StandaloneInputModule : BaseInputModule
+    {
+        PointerEventData pointer;
+
+        public override void Process()
+        {
+            var system = eventSystem;
+            if (pointer == null) pointer = new PointerEventData(system);
+            Vector2 pos = Input.mousePosition;
+            pointer.delta = pos - pointer.position;
+            pointer.position = pos;
+            var hits = new List<RaycastResult>();
+            system.RaycastAll(pointer, hits);
+            pointer.pointerCurrentRaycast = hits.FirstOrDefault();
+            GameObject over = pointer.pointerCurrentRaycast.gameObject;
+            EnterExit(over);
+
+            if (Input.GetMouseButtonDown(0))
+            {
+                pointer.Reset();
+                pointer.button = PointerEventData.InputButton.Left;
+                pointer.pressPosition = pos;
+                pointer.eligibleForClick = true;
+                if (ExecuteEvents.GetEventHandler<ISelectHandler>(over) != system.currentSelectedGameObject) system.SetSelectedGameObject(null, pointer);
+                GameObject press = ExecuteEvents.ExecuteHierarchy(over, pointer, ExecuteEvents.pointerDownHandler);
+                pointer.pointerPress = press != null ? press : ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
+                pointer.rawPointerPress = over;
+                pointer.clickTime = Time.unscaledTime;
+                pointer.clickCount = 1;
+            }
+            if (Input.GetMouseButtonUp(0) && pointer.eligibleForClick)
+            {
+                ExecuteEvents.Execute(pointer.pointerPress, pointer, ExecuteEvents.pointerUpHandler);
+                GameObject click = ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
+                if (click != null && pointer.pointerPress == click) ExecuteEvents.Execute(click, pointer, ExecuteEvents.pointerClickHandler);
+                pointer.eligibleForClick = false;
+                pointer.pointerPress = null;
+                pointer.rawPointerPress = null;
+            }
+        }
+
+        void EnterExit(GameObject target)
+        {
+            if (target == pointer.pointerEnter) return;
+            Transform common = null;
+            for (Transform t = target != null ? target.transform : null; t != null && common == null; t = t.parent)
+                if (pointer.pointerEnter != null && pointer.pointerEnter.transform.IsChildOf(t)) common = t;
+            for (Transform t = pointer.pointerEnter != null ? pointer.pointerEnter.transform : null; t != null && t != common; t = t.parent)
+            {
+                ExecuteEvents.Execute(t.gameObject, pointer, ExecuteEvents.pointerExitHandler);
+                pointer.hovered.Remove(t.gameObject);
+            }
+            pointer.pointerEnter = target;
+            for (Transform t = target != null ? target.transform : null; t != null && t != common; t = t.parent)
+            {
+                ExecuteEvents.Execute(t.gameObject, pointer, ExecuteEvents.pointerEnterHandler);
+                pointer.hovered.Add(t.gameObject);
+            }
+        }
     }
 }

@@ -1,4 +1,5 @@
 // Stand-in for Unity's Canvas and CanvasGroup: a root screen-space canvas spans the screen in pixels; groups hold their values.
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -11,9 +12,15 @@ namespace UnityEngine
 
         public RenderMode renderMode { get => mode; set { mode = value; Drive(); } }
         public float scaleFactor { get => scale; set { scale = value > 0f ? value : 1f; Drive(); } }
+        public Camera worldCamera;
+        public int sortingOrder;
+        public string sortingLayerName = "Default";
+        public bool overrideSorting;
         public float referencePixelsPerUnit = 100f;
 
         public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
+        public Canvas rootCanvas => GetComponentsInParent<Canvas>(true).LastOrDefault() ?? this;
+        internal int order => overrideSorting || isRootCanvas ? sortingOrder : rootCanvas.sortingOrder;
 
         public static void ForceUpdateCanvases()
         {
@@ -48,7 +55,7 @@ namespace UnityEngine
         public bool blocksRaycasts = true;
         public bool ignoreParentGroups;
 
-        // What Selectable asks: every enabled group up to one that ignores its parents.
+        // What Selectable and the raycaster ask: every enabled group up to one that ignores its parents.
         internal static bool Allows(GameObject go, bool forInteraction)
         {
             for (Transform t = go.transform; t != null; t = t.parent)

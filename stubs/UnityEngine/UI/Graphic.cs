@@ -8,6 +8,8 @@ namespace UnityEngine.UI
         public virtual Color color { get; set; } = Color.white;
         public virtual bool raycastTarget { get; set; } = true;
         public virtual Material material { get; set; }
+        public RectTransform rectTransform => RectTransform.Ensure(gameObject);
+        public Canvas canvas => GetComponentInParent<Canvas>();
 
         protected override void Awake() => RectTransform.Ensure(gameObject);
     }
@@ -16,8 +18,11 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+
         float fill = 1f;
         public Sprite sprite { get; set; }
+        public Type type { get; set; }
         public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
     }
 

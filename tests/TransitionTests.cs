@@ -16,8 +16,6 @@ public class TransitionTests : GameScene
     {
         var lobby = Add<Lobby>();
         lobby.masterMixer = new AudioMixer("Master");
-        lobby.musicSpeaker = Child<AudioSource>(lobby, "Music");
-        lobby.voiceSpeaker = Child<AudioSource>(lobby, "Ambient");
         var panel = Add<EndlessModePanel>();
         panel.lobby = lobby;
         panel.availableScenes = new[] { "Stage_E1", "Stage_E2", "Stage_E3" };
@@ -61,7 +59,6 @@ public class TransitionTests : GameScene
         tc.levelTitle = Enumerable.Range(0, 10).Select(i => "Title " + i).ToArray();
         tc.levelStageNum = Enumerable.Range(0, 10).Select(i => "Stage " + (i + 1)).ToArray();
         tc.masterMixer = new AudioMixer("Master");
-        tc.fxSpeaker = Child<AudioSource>(tc, "FX");
         tc.horseGallop = Add<AudioSource>("HorseGallop");
         tc.horseGallop.playOnAwake = false;
         tc.horseGallop.loop = true;
@@ -104,7 +101,6 @@ public class TransitionTests : GameScene
     public void TransitionShowsTheStageFillsTheLoadingBarAndLoadsTheStageWithTheGallopKept()
     {
         Global.levelToLoad = 3;
-        Global.elmc = null;
         bool stageBuilt = false;
         Host.sceneBuilders["Stage_3"] = () => stageBuilt = true;
         var tc = BuildTransition();
@@ -127,7 +123,6 @@ public class TransitionTests : GameScene
     public void AfterTheLastStageTheTransitionGoesToTheEndCredits()
     {
         Global.levelToLoad = 10;
-        Global.elmc = null;
         BuildTransition();
 
         Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "EndCredit", 1f));
@@ -148,8 +143,6 @@ public class TransitionTests : GameScene
     public void EndCreditsReturnToTheLobbyOnceTheRollHasFinished()
     {
         var credits = Add<EndCreditController>();
-        credits.background = Child<RectTransform>(credits, "Background").gameObject;
-        credits.finishedObj = Child<RectTransform>(credits, "Finished").gameObject;
         credits.background.SetActive(false);
         credits.finishedObj.SetActive(false);
         Wake();

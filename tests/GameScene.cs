@@ -90,7 +90,7 @@ public class GameScene : IDisposable
         for (Type t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
             foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
             {
-                if (f.IsNotSerialized || f.IsInitOnly || f.GetValue(target) is object v && !(v is Object o && !o)) continue;
+                if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || f.GetValue(target) is object v && !(v is Object o && !o)) continue;
                 object value = Make(f.FieldType, target as Component, f.Name, depth);
                 if (value != null) f.SetValue(target, value);
             }
@@ -114,7 +114,7 @@ public class GameScene : IDisposable
             if (type.Assembly != typeof(Object).Assembly) Fill(c, depth - 1);
             return c;
         }
-        if (type.IsClass && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null && depth > 0)
+        if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null && depth > 0)
         {
             var obj = Activator.CreateInstance(type);
             Fill(obj, depth - 1);

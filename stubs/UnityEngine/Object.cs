@@ -135,7 +135,7 @@ namespace UnityEngine
                 {
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (f.IsNotSerialized || f.IsInitOnly) continue;
+                        if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly) continue;
                         if (!all && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                         list.Add(f);
                     }
@@ -177,8 +177,8 @@ namespace UnityEngine
                 return true;
             }
             if (vt.IsValueType) return true;
-            if (!vt.IsSerializable && vt.Assembly != typeof(Object).Assembly) return false;
-            if (vt.Assembly == typeof(Object).Assembly && !vt.IsSerializable) return true;
+            if (!vt.IsDefined(typeof(SerializableAttribute), false) && vt.Assembly != typeof(Object).Assembly) return false;
+            if (vt.Assembly == typeof(Object).Assembly && !vt.IsDefined(typeof(SerializableAttribute), false)) return true;
             object copy = vt.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(vt) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(vt);
             foreach (var f in CopiedFields(vt, false, null))
                 if (CopyValue(f.GetValue(value), f.FieldType, map, depth + 1, out var e)) f.SetValue(copy, e);

@@ -1,7 +1,6 @@
 // Stand-in for Post Processing Stack v2: layers, profiles and effect settings hold their values; nothing is rendered.
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace UnityEngine.Rendering.PostProcessing
 {

@@ -17,7 +17,9 @@ public class GameScene : IDisposable
 {
     static readonly FieldInfo[] globals = typeof(Global).GetFields(BindingFlags.Public | BindingFlags.Static);
     static readonly HashSet<Type> singletons = new HashSet<Type>(globals.Select(f => f.FieldType).Where(t => t.Assembly == typeof(Global).Assembly));
-    readonly List<GameObject> roots = new List<GameObject>();
+    static readonly HashSet<FieldInfo> assigned = AssignedFields();
+    public const int ArrayLength = 12;
+    protected readonly List<GameObject> roots = new List<GameObject>();
     public readonly string gameFolder;
 
     public GameScene()
@@ -72,9 +74,16 @@ public class GameScene : IDisposable
         return (T)AddTo(go, typeof(T));
     }
 
-    // Activates the scene: Awake and OnEnable run with every field in place, Start on the first frame.
+    // Activates the scene: the references to the scene's managers are linked, then Awake and OnEnable run
+    // with every field in place, and Start on the first frame.
     public void Wake()
     {
+        var all = roots.SelectMany(r => r.GetComponentsInChildren<Component>(true)).ToArray();
+        foreach (var c in all)
+            for (Type t = c.GetType(); t.Assembly == typeof(Global).Assembly; t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                    if (singletons.Contains(f.FieldType) && !assigned.Contains(f) && !(Object)f.GetValue(c) && all.Count(f.FieldType.IsInstanceOfType) == 1)
+                        f.SetValue(c, all.First(f.FieldType.IsInstanceOfType));
         foreach (var go in roots.ToArray()) go.SetActive(true);
         roots.Clear();
     }
@@ -90,7 +99,7 @@ public class GameScene : IDisposable
         for (Type t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
             foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
             {
-                if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || f.GetValue(target) is object v && !(v is Object o && !o)) continue;
+                if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || assigned.Contains(f) && typeof(Object).IsAssignableFrom(f.FieldType) || f.GetValue(target) is object v && !(v is Object o && !o)) continue;
                 object value = Make(f.FieldType, target as Component, f.Name, depth);
                 if (value != null) f.SetValue(target, value);
             }
@@ -99,17 +108,40 @@ public class GameScene : IDisposable
     object Make(Type type, Component owner, string name, int depth)
     {
         if (type == typeof(string)) return "";
-        if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+        // Missing art: a sheet or a set of clips holds one blank placeholder.
+        if (type == typeof(Sprite[])) return new[] { Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero) };
+        if (type == typeof(Texture2D[])) return new[] { new Texture2D(1, 1) };
+        if (type == typeof(AudioClip[])) return new[] { AudioClip.Create(name, 44100, 1, 44100, false) };
+        if (type.IsArray)
+        {
+            // An inspector array of values or widgets: the helper gives it a year's worth of entries.
+            var element = type.GetElementType();
+            bool widgets = element.IsValueType || element == typeof(string) || typeof(Component).IsAssignableFrom(element) && element.Assembly == typeof(Object).Assembly;
+            var array = Array.CreateInstance(element, owner == null || depth <= 0 || !widgets ? 0 : ArrayLength);
+            for (int i = 0; i < array.Length; i++) array.SetValue(element.IsValueType ? Activator.CreateInstance(element) : Make(element, owner, name + i, depth), i);
+            return array;
+        }
         if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
         if (typeof(Object).IsAssignableFrom(type))
         {
             if (owner == null || depth <= 0) return null;
             if (singletons.Contains(type)) return null;
+            if (type.Assembly == typeof(Global).Assembly && roots.SelectMany(r => r.GetComponentsInChildren(type, true)).ToArray() is var held && held.Length == 1) return held[0];
             if (type == typeof(GameObject)) return Child(owner, name).gameObject;
             if (type == typeof(Transform)) return Child(owner, name);
             if (type.IsAbstract) type = type.Assembly.GetTypes().FirstOrDefault(t => type.IsAssignableFrom(t) && !t.IsAbstract);
+            if (type == typeof(AnimationClip)) return new AnimationClip { name = name };
+            if (type == typeof(Material)) return new Material((Shader)null) { name = name };
+            if (type == typeof(UnityEngine.Audio.AudioMixer)) return new UnityEngine.Audio.AudioMixer(name);
+            if (type != null && typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                var asset = ScriptableObject.CreateInstance(type);
+                if (type.Assembly != typeof(Object).Assembly) Fill(asset, depth - 1);
+                return asset;
+            }
             if (type == null || !typeof(Component).IsAssignableFrom(type)) return null;
             var child = Child(owner, name).gameObject;
+            if (type.Namespace == "UnityEngine.UI" || type == typeof(CanvasGroup)) child.AddComponent<RectTransform>();
             var c = child.AddComponent(type);
             if (type.Assembly != typeof(Object).Assembly) Fill(c, depth - 1);
             return c;
@@ -121,6 +153,37 @@ public class GameScene : IDisposable
             return obj;
         }
         return null;
+    }
+
+    // The fields the game itself stores to (or passes by ref) at run time, editor menu tools aside: Unity leaves them null until it does.
+    static HashSet<FieldInfo> AssignedFields()
+    {
+        var codes = typeof(System.Reflection.Emit.OpCodes).GetFields().Select(f => (System.Reflection.Emit.OpCode)f.GetValue(null)).ToDictionary(o => (ushort)o.Value);
+        var found = new HashSet<FieldInfo>();
+        foreach (var type in typeof(Global).Assembly.GetTypes())
+            foreach (var m in type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Cast<MethodBase>()
+                .Concat(type.GetConstructors(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)))
+            {
+                if (m.IsConstructor && !m.IsStatic || m.IsDefined(typeof(ContextMenu), false)) continue;
+                byte[] il = m.GetMethodBody()?.GetILAsByteArray();
+                for (int i = 0; il != null && i < il.Length;)
+                {
+                    ushort value = il[i] == 0xFE ? (ushort)(0xFE00 | il[i + 1]) : il[i];
+                    var op = codes[value];
+                    i += op.Size;
+                    if (op == System.Reflection.Emit.OpCodes.Stfld || op == System.Reflection.Emit.OpCodes.Ldflda) found.Add(type.Module.ResolveField(BitConverter.ToInt32(il, i), type.IsGenericType ? type.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null));
+                    i += op.OperandType switch
+                    {
+                        System.Reflection.Emit.OperandType.InlineNone => 0,
+                        System.Reflection.Emit.OperandType.ShortInlineBrTarget or System.Reflection.Emit.OperandType.ShortInlineI or System.Reflection.Emit.OperandType.ShortInlineVar => 1,
+                        System.Reflection.Emit.OperandType.InlineVar => 2,
+                        System.Reflection.Emit.OperandType.InlineI8 or System.Reflection.Emit.OperandType.InlineR => 8,
+                        System.Reflection.Emit.OperandType.InlineSwitch => 4 + 4 * BitConverter.ToInt32(il, i),
+                        _ => 4
+                    };
+                }
+            }
+        return found;
     }
 
     static Transform Child(Component owner, string name)

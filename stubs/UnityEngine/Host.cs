@@ -53,7 +53,8 @@ namespace UnityEngine
             RunStarts();
             float target = Time.time + Time.deltaTime;
             float frameDelta = Time.deltaTime;
-            while (Time.fixedTime + Time.fixedDeltaTime <= target + 1e-5f)
+            float fixedEnd = Mathf.Min(target, Time.fixedTime + Time.maximumDeltaTime);
+            while (frameDelta > 0f && Time.fixedTime + Time.fixedDeltaTime <= fixedEnd + 1e-5f)
             {
                 Time.BeginFixed();
                 ForEachBehaviour("FixedUpdate");

@@ -16,14 +16,23 @@ using Object = UnityEngine.Object;
 public class GameScene : IDisposable
 {
     static readonly FieldInfo[] globals = typeof(Global).GetFields(BindingFlags.Public | BindingFlags.Static);
+    static readonly object[] globalsAtStart = globals.Select(f => f.GetValue(null)).ToArray();
     static readonly HashSet<Type> singletons = new HashSet<Type>(globals.Select(f => f.FieldType).Where(t => t.Assembly == typeof(Global).Assembly));
     static readonly HashSet<FieldInfo> assigned = AssignedFields();
     public const int ArrayLength = 12;
     protected readonly List<GameObject> roots = new List<GameObject>();
     public readonly string gameFolder;
 
-    public GameScene()
+    public GameScene() : this(null) { }
+
+    // A scene that the running game loads next: the engine, Global and the game folder stay as they are.
+    protected GameScene(GameScene running)
     {
+        if (running != null)
+        {
+            gameFolder = running.gameFolder;
+            return;
+        }
         Restart();
         gameFolder = Path.Combine(Path.GetTempPath(), "tavern-" + Guid.NewGuid().ToString("N"));
         Application.dataPath = Path.Combine(gameFolder, "TavernTycoon_Data");
@@ -35,8 +44,8 @@ public class GameScene : IDisposable
     {
         Host.Reset();
         Host.logToConsole = false;
-        foreach (var f in globals) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-        typeof(Global).TypeInitializer.Invoke(null, null);
+        UnityEngine.Random.InitState(0);
+        for (int i = 0; i < globals.Length; i++) globals[i].SetValue(null, globalsAtStart[i]);
     }
 
     public void Dispose()

@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -28,8 +29,10 @@ public class LevelScene : GameScene
     public readonly Camera cam;
     public readonly GridPanel[,] grid;
     public readonly Button closeInstructions;
+    // The grid panels' layer (the furniture's grid mask is 1 << 10).
+    public const int GridLayer = 10;
 
-    public LevelScene(int stage = 1, int size = 8)
+    public LevelScene(int stage = 1, int size = 8, GameScene running = null) : base(running)
     {
         Global.levelToLoad = stage;
         cam = Add<Camera>("Main Camera");
@@ -52,20 +55,45 @@ public class LevelScene : GameScene
             for (int z = 0; z < size; z++)
             {
                 var tile = grid[x, z] = Child<GridPanel>(gridRoot, "Grid_" + x + "_" + z);
-                tile.transform.position = new Vector3(x, 0f, z);
+                tile.transform.position = new Vector3(2f * x, 0.1f, 2f * z);
                 tile.gridID = x * size + z;
-                AddTo<BoxCollider>(tile).size = new Vector3(1f, 0.1f, 1f);
+                tile.gameObject.layer = GridLayer;
+                AddTo<BoxCollider>(tile).size = new Vector3(2f, 0.1f, 2f);
+                tile.previewFloor.AddComponent<MeshRenderer>();
             }
         for (int x = 0; x < size; x++)
             for (int z = 0; z < size; z++)
-                grid[x, z].nextTo = new[] { (x, z + 1), (x + 1, z), (x, z - 1), (x - 1, z) }
-                    .Where(p => p.Item1 >= 0 && p.Item2 >= 0 && p.Item1 < size && p.Item2 < size).Select(p => grid[p.Item1, p.Item2]).ToArray();
+                grid[x, z].nextTo = new[] { (x - 1, z), (x, z + 1), (x + 1, z), (x, z - 1) }
+                    .Select(p => p.Item1 >= 0 && p.Item2 >= 0 && p.Item1 < size && p.Item2 < size ? grid[p.Item1, p.Item2] : null).ToArray();
         level.gridCount = size * size;
+
+        // Before the gate: the signboard showing the opening countdown (its detector, shown with the countdown, speeds it up
+        // while pressed), the main gate opening on its "Open" trigger, and the long signboard the player clicks to name the tavern.
+        var signboard = Add<Signboard>("Signboard");
+        signboard.tag = "Signboards";
+        signboard.transform.position = new Vector3(3f, 1f, -3f);
+        signboard.signBoardDetector.AddComponent<BoxCollider>();
+        AddTo(signboard.signBoardDetector, typeof(SignboardDetector));
+        signboard.signBoardDetector.SetActive(false);
+        level.signBoards.Add(signboard.gameObject);
+        var mainGate = Add<MainDoor>("MainGate");
+        mainGate.tag = "MainGate";
+        mainGate.transform.position = new Vector3(3f, 0f, -1.5f);
+        AddTo<Animator>(mainGate);
+        AddTo<AudioSource>(mainGate).playOnAwake = false;
+        mainGate.gateOpenSound = AudioClip.Create("GateOpen", 44100, 1, 44100, false);
+        level.mainGates.Add(mainGate.gameObject);
+        var longboard = Add<Longboard>("LongSignboard");
+        longboard.tag = "LongSignboard";
+        longboard.transform.position = new Vector3(6f, 1f, -3f);
+        AddTo<BoxCollider>(longboard);
+        level.longBoards.Add(longboard);
 
         Directory.CreateDirectory(GamePath("Saves"));
         Directory.CreateDirectory(GamePath("Lang"));
         var panel = Add<Panel>("Panels");
         panel.panels = Enumerable.Range(0, 9).Select(i => Child<CanvasGroup>(panel, "Panel" + i)).ToArray();
+        foreach (var cg in panel.panels) cg.gameObject.AddComponent<RectTransform>();
         foreach (var cg in panel.panels) AddTo<PanelAnimator>(cg);
         foreach (var cg in panel.panels) cg.alpha = 0f;
         var itemPanel = AddTo<ItemPanel>(panel.panels[1]);
@@ -87,35 +115,438 @@ public class LevelScene : GameScene
         foreach (var type in onMaster.Skip(1)) AddTo(loader.gameObject, type);
         foreach (var type in Managers().Except(onMaster).Except(elsewhere).Except(new[] { typeof(Panel), typeof(StaffPanel), typeof(StaffManager) })) Add(type);
 
+        // The tavern's name prompt (each field ticks its name as it is typed, the set button keeps the new names),
+        // and the opening fireworks: launchers that wait for the opening, and their launch sound.
+        var namePrompt = loader.GetComponent<Tavern>();
+        namePrompt.tnIF.onValueChanged.AddListener(_ => namePrompt.CheckFirstIF());
+        namePrompt.sbIF.onValueChanged.AddListener(_ => namePrompt.CheckSecondIF());
+        namePrompt.nameSetButton.onClick.AddListener(() => namePrompt.CloseNamePrompt(true));
+        var fireworks = namePrompt.fireworks;
+        foreach (var launcher in fireworks.fireWorks)
+        {
+            var main = launcher.main;
+            (main.playOnAwake, main.loop) = (false, false);
+        }
+        fireworks.launchSound = AudioClip.Create("FireworkLaunch", 22050, 1, 44100, false);
+        // The guests the stage sends (local guests, with one look and no wants yet), and the group reservations beside them.
+        var guests = FindIn<Guest>();
+        AddTo<EmergencyControl>(guests);
+        var localGuest = Host.NewPrefab("LocalGuest", typeof(Animator), typeof(Apex.Units.UnitComponent), typeof(Apex.Steering.SteerableUnitComponent),
+            typeof(Apex.Steering.Components.HumanoidSpeedComponent), typeof(Apex.Steering.Components.SteerForPathComponent));
+        AddTo(localGuest, typeof(AIController));
+        AddTo(localGuest, typeof(Navigate));
+        ((AI_guest)AddTo(localGuest, typeof(AI_guest))).aiClass = AI_guest.AIClass.localGuest;
+        guests.guestObj = new[] { localGuest };
+        guests.localGuestMat = new[] { new Material((Shader)null) { name = "LocalGuest" } };
+        level.probLocalGuest = 100;
+        level.attLocalGuests = new bool[10];
+        // The end scroll: it flies from its entry point to before the camera and opens on its yes and no buttons.
+        var endLevel = loader.GetComponent<EndLevel>();
+        endLevel.scrollObj.SetParent(endLevel.root.transform, false);
+        endLevel.scrollbtns.transform.SetParent(endLevel.scrollObj, false);
+        endLevel.scrollbtns.SetActive(false);
+        endLevel.scrollScreenPos.SetParent(cam.transform, false);
+        endLevel.scrollScreenPos.localPosition = new Vector3(0f, 0f, 3f);
+        foreach (var yes in new[] { true, false })
+        {
+            var scrollButton = Child<ScrollButton>(endLevel.scrollbtns.transform, yes ? "Yes" : "No");
+            scrollButton.isYes = yes;
+            scrollButton.transform.localPosition = new Vector3(yes ? -0.8f : 0.8f, -0.6f, 0f);
+            AddTo<BoxCollider>(scrollButton).size = new Vector3(0.8f, 0.3f, 0.1f);
+        }
+
         var menu = FindIn<InGameMenu>();
         menu.panels = new[] { menu.slp.transform, menu.lp.transform, menu.op.transform }.Select(t => t.gameObject.AddComponent<RectTransform>()).ToArray();
         foreach (var rt in menu.panels) AddTo<CanvasGroup>(rt);
+        // The menu, its panels and the save prompts start hidden; the save and load bars (the autosave's is load bar 8) and the option sliders with their labels.
+        foreach (var g in menu.panels.Select(p => p.GetComponent<CanvasGroup>()).Append(menu.menuCG).Append(menu.cg).Append(menu.slp.saveNameCG).Append(menu.slp.overwriteCG))
+        {
+            g.alpha = 0f;
+            g.interactable = g.blocksRaycasts = false;
+        }
         menu.lp.isLobby = false;
         menu.lp.sgb = Enumerable.Range(0, 8).Select(i => Child<SaveGameBar>(menu.lp, "LoadBar" + i)).ToArray();
         menu.slp.sgb = Enumerable.Range(0, 8).Select(i => Child<SaveGameBar>(menu.slp, "SaveBar" + i)).ToArray();
         menu.slp.lgb = menu.lp.sgb;
-        menu.topVector = new Vector2[3];
+        menu.lp.asgb = Child<SaveGameBar>(menu.lp, "AutoSaveBar");
+        for (int i = 0; i < 9; i++) SaveBarParts(i < 8 ? menu.lp.sgb[i] : menu.lp.asgb, i);
+        for (int i = 0; i < 8; i++) SaveBarParts(menu.slp.sgb[i], i).isSavebar = true;
+        menu.lp.sdList = EmptySlots();
+        menu.slp.sdList = EmptySlots();
+        var op = menu.op;
+        foreach (var (slider, max) in new[] { (op.shadow, 1), (op.antialiasing, 3), (op.texture, 2), (op.master, 100), (op.music, 100), (op.sfx, 100), (op.keyboard, 1), (op.fullScreen, 1),
+            (op.uiScale, 10), (op.worldDetail, 2), (op.ssao, 2), (op.motionBlur, 1), (op.globalIllumination, 3), (op.cursorSettings, 2), (op.autoSave, 5) })
+        {
+            slider.maxValue = max;
+            slider.wholeNumbers = true;
+            foreach (var part in new[] { "Background", "Fill Area", "Handle Slide Area" }) Child<RectTransform>(slider, part);
+            Child<Text>(slider, "Value");
+            AddTo<LobbyOptionSlider>(slider).textNum = Enumerable.Range(0, max + 1).Select(n => n.ToString()).ToArray();
+        }
+        menu.topVector = new Vector2[5];
 
         closeInstructions = Child<Button>(loader.instructionWindow, "Continue");
         closeInstructions.onClick.AddListener(loader.CloseInitialInstructions);
 
         var policy = FindIn<Policy>();
         foreach (var slider in new[] { policy.maidenSlider, policy.bartenderSlider, policy.handymanSlider, policy.receptionistSlider }) AddTo<SliderPolicy>(slider);
+        // Each fee and wage has its own click box.
+        foreach (var field in typeof(Policy).GetFields().Where(f => f.FieldType == typeof(ClickBox))) field.SetValue(policy, Child<ClickBox>(policy, field.Name));
 
         var controller = loader.GetComponent<Controller>();
         controller.managerScrollRect = Child<RectTransform>(Child<RectTransform>(controller, "ManagerView"), "Content");
         controller.mailScrollRect = Child<RectTransform>(Child<RectTransform>(controller, "MailView"), "Content");
         AddTo<CanvasGroup>(FindIn<Feedback>());
+        AddTo<CanvasGroup>(FindIn<TutorialController>().box);
         var options = Add<Options>();
         options.ppp = controller.ppp;
         controller.timeIcon = Enumerable.Range(0, 3).Select(i => Child<Image>(controller, "TimeIcon" + i)).ToArray();
+
+        // The camera rig: the main camera sits on one of three zoom pivots, looking down at the rig.
+        controller.camRig = Add<Transform>("CamRig");
+        controller.camRot = Child<Transform>(controller.camRig, "CamRot");
+        controller.camCenter = Child<Transform>(controller.camRig, "CamCenter");
+        controller.p_transform = Enumerable.Range(0, 3).Select(i => Child<Transform>(controller.camRot, "CamPivot" + i)).ToArray();
+        for (int i = 0; i < 3; i++) controller.p_transform[i].localPosition = new Vector3(-1f, 1.4142f, 1f) * (6f + 4f * i);
+        foreach (var pivot in controller.p_transform) pivot.localRotation = Quaternion.Euler(45f, 135f, 0f);
+        controller.camSize = new[] { 30f, 40f, 50f };
+        controller.clipNear = new[] { 1f, 3f, 5f };
+        controller.clipFar = new[] { 100f, 150f, 200f };
+        controller.p_camSize = new[] { 30f, 40f, 50f };
+        controller.p_clipNear = new[] { 1f, 3f, 5f };
+        controller.p_clipFar = new[] { 100f, 150f, 200f };
+        controller.zoomLevel = 1;
+        cam.transform.SetParent(controller.camRot, false);
+        cam.transform.localPosition = controller.p_transform[1].localPosition;
+        cam.transform.localRotation = controller.p_transform[1].localRotation;
+        cam.fieldOfView = 40f;
+        controller.mainCam = cam;
+        controller.uiCam = Child<Camera>(cam, "UI Camera");
+        controller.antiJitterCam = Child<Camera>(cam, "AntiJitter Camera");
+        controller.zoomNavigation.levelBox = Enumerable.Range(0, 3).Select(i => Child<Image>(controller.zoomNavigation, "LevelBox" + i)).ToArray();
+
+        // The HUD's speed panel: pause, normal and fast buttons in the bottom right, under the clock lock until a clock stands.
+        var hud = Add<RectTransform>("HUD");
+        AddTo<Canvas>(hud);
+        AddTo<GraphicRaycaster>(hud);
+        AddTo<UnityEngine.EventSystems.StandaloneInputModule>(Add<UnityEngine.EventSystems.EventSystem>("EventSystem"));
+        var speedPanel = Child<RectTransform>(hud, "SpeedPanel");
+        speedPanel.sizeDelta = new Vector2(180f, 60f);
+        speedPanel.anchoredPosition = new Vector2(800f, -480f);
+        var speedActions = new UnityEngine.Events.UnityAction[] { controller.SetPauseSpeed, controller.SetNormalSpeed, controller.SetFastSpeed };
+        for (int i = 0; i < 3; i++)
+        {
+            var speedButton = Child<RectTransform>(speedPanel, "SpeedButton" + i);
+            speedButton.sizeDelta = new Vector2(60f, 60f);
+            speedButton.anchoredPosition = new Vector2(-60f + 60f * i, 0f);
+            AddTo<Image>(speedButton);
+            AddTo<Button>(speedButton).onClick.AddListener(speedActions[i]);
+        }
+        controller.speedPanel = AddTo<ChainAnimator>(speedPanel);
+        controller.speedPanel.lockImg.rectTransform.sizeDelta = speedPanel.sizeDelta;
+        controller.speedPanel.unlockAnimation.gameObject.SetActive(false);
         foreach (var animator in roots.SelectMany(r => r.GetComponentsInChildren<SpriteAnimator>(true))) animator.curve = new[] { new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f)) };
         foreach (var effect in new[] { typeof(Bloom), typeof(ChromaticAberration), typeof(AmbientOcclusion), typeof(MotionBlur) }) controller.ppp.AddSettings(effect);
         var date = loader.GetComponent<Date>();
         date.monthName = new[] { "Jan", "Feb", "Mar", "Apr", "May", "Jun", "Jul", "Aug", "Sep", "Oct", "Nov", "Dec" };
         date.fullMonthName = new[] { "January", "February", "March", "April", "May", "June", "July", "August", "September", "October", "November", "December" };
         date.monthDay = new[] { 31, 28, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31 };
+        foreach (var weather in new[] { date.rainFX, date.snowFX })
+        {
+            var emission = weather.emission;
+            emission.enabled = false;
+        }
+        // The league table: the player's tavern first, then the eight rivals.
+        FindIn<Competition>().compList = Enumerable.Range(0, 9).Select(i => new Comp { nameOfComp = i == 0 ? "" : "Rival Tavern " + i, playerTavern = i == 0 }).ToList();
+        // The rivals' goals over the stage, their growth curves (one per curve type), the trade schedule and the opening notice.
+        var competition = FindIn<Competition>();
+        (competition.compData.goalMonth, competition.compData.goalTavernOfTheYear, competition.compData.goalFinance, competition.compData.goalGuest, competition.compData.goalSalary) = (12, 100000, 50000, 2000, 3000);
+        competition.schedule.Add(new TradeOfferSchedule { recipe = TradeOffer.TradeRecipe.Salad, amountMin = 5, amountMax = 10, pricePer = 20, priceVariation = 5, isRepeating = true, appearTime = 1, repeatTime = 1 });
+        var tavern = loader.GetComponent<Tavern>();
+        AnimationCurve[] Rising() => Enumerable.Range(0, 4).Select(i => new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f))).ToArray();
+        (tavern.valCurve, tavern.repCurve, tavern.guestCurve, tavern.finCurve, tavern.salaryCurve) = (Rising(), Rising(), Rising(), Rising(), Rising());
+        loader.GetComponent<MessageCenter>().competitionInTheArea = "{0} has opened nearby.";
+        // The research panel's trade bars with their buy buttons, and its recipe boxes in TradeOffer.TradeRecipe order.
+        var research = loader.GetComponent<Research>();
+        research.tradeBars = Enumerable.Range(0, 3).Select(i => Child<TradeBarController>(panel.panels[6], "TradeBar" + i)).ToArray();
+        foreach (var bar in research.tradeBars) AddTo<Button>(bar.buyBtn).onClick.AddListener(bar.ClickBtnAccept);
+        research.recipes = Enum.GetNames(typeof(TradeOffer.TradeRecipe)).Select(n => Child<RecipeBox>(research, n)).ToArray();
+        research.tradedAvail = new int[research.recipes.Length];
+        for (int i = 0; i < research.recipes.Length; i++)
+        {
+            (research.recipes[i].rName, research.recipes[i].selfRef) = (research.recipes[i].name, i);
+            AddTo<Tip>(research.recipes[i]);
+            research.recipes[i].gameObject.AddComponent<RectTransform>();
+        }
+        // The dust that gathers on the floor over time: a decal the cleaners find by its grid panel.
+        loader.GetComponent<Dirt>().dirtObj = new[] { Host.NewPrefab("Dust", typeof(DirtController), typeof(ThreeEyedGames.Decal)) };
+        // The rats that come with it, running between two points of the level's rat-point group.
+        var ratObj = loader.GetComponent<Dirt>().ratObj = Host.NewPrefab("Rat", typeof(Rat), typeof(Animator), typeof(SkinnedMeshRenderer), typeof(BoxCollider), typeof(NavMeshAgent), typeof(AudioSource));
+        var rat = ratObj.GetComponent<Rat>();
+        (rat.anim, rat.r, rat.bc, rat.agent, rat.speaker) = (ratObj.GetComponent<Animator>(), ratObj.GetComponent<SkinnedMeshRenderer>(), ratObj.GetComponent<BoxCollider>(), ratObj.GetComponent<NavMeshAgent>(), ratObj.GetComponent<AudioSource>());
+        rat.agent.enabled = false;
+        var ratPoints = new GameObject("RatPoints").AddComponent<RatPointsProperty>();
+        ratPoints.transform.SetParent(level.transform, false);
+        foreach (var x in new[] { 0f, 2f * size }) PrefabChild(ratPoints.gameObject, "RatPoint").transform.localPosition = new Vector3(x, 0f, -2f);
+        level.ratPoints.Add(ratPoints.transform);
+        // The staff draft's candidate profiles: four on each job's root.
+        var draft = FindIn<ProspectiveStaff>();
+        foreach (var (root, job) in new[] { (draft.maidenRoot, "Maiden"), (draft.bartenderRoot, "Bartender"), (draft.handymanRoot, "Handyman"), (draft.receptionistRoot, "Receptionist") })
+            for (int i = 0; i < 4; i++)
+            {
+                var candidate = AddTo<ProStaff>(root);
+                candidate.staffName = job + " " + (i + 1);
+                candidate.staffInfo = "A hard-working " + job.ToLower() + ".";
+                candidate.staffAbility = 100 + 50 * i;
+            }
+        FindIn<AvatarBox>().isRoot = true;
+        // The annual report: two animated panels behind a curtain, each with its button on.
+        var report = FindIn<MidGameReport>();
+        report.firstPanel.gameObject.AddComponent<RectTransform>();
+        report.secondPanel.gameObject.AddComponent<RectTransform>();
+        Child<Button>(report.firstPanel, "Next").onClick.AddListener(report.MoveToSecondPanel);
+        Child<Button>(report.secondPanel, "Return").onClick.AddListener(report.ReturnToGame);
+        report.curtain.alpha = report.cg.alpha = 0f;
+        report.curtain.blocksRaycasts = report.cg.interactable = report.cg.blocksRaycasts = false;
+        // The mailbox: one view for each mail type, in Mail.Type order from StaffRaise, and the mail bar prefab of its list.
+        var mailbox = FindIn<MailController>();
+        mailbox.cgType = new[] { typeof(Mail_StaffRaise), typeof(Mail_AgentOffer), typeof(Mail_VipVisit), typeof(Mail_EndOfRound), typeof(Mail_Letter), typeof(Mail_StatusReport), typeof(Mail_Emergency),
+            typeof(Mail_Magazine), typeof(Mail_StraightScam), typeof(Mail_ProbabilityScam), typeof(Mail_Invader), typeof(Mail_RewardScam), typeof(Mail_InspectionResult), typeof(Mail_Recipe) }
+            .Select(view => { var cg = AddTo<CanvasGroup>(Child<RectTransform>(mailbox, view.Name)); AddTo(cg.gameObject, view); return cg; }).ToArray();
+        mailbox.mailbarObj = Host.NewPrefab("MailBar", typeof(RectTransform));
+        AddTo<MailBar>(mailbox.mailbarObj.transform);
+        var jobOffer = mailbox.cgType[(int)Mail.Type.EndOfRound - 1].GetComponent<Mail_EndOfRound>();
+        Child<Button>(jobOffer, "NextStage").onClick.AddListener(jobOffer.BtnEndRound);
         loader.GetComponent<LoadAnimator>().tipTexts.Add("Keep the guests happy.");
+        AddBuilding(panel);
+        AddItems(panel);
+        // The tutorial points at the panels the player opens.
+        var tutorial = FindIn<TutorialController>();
+        tutorial.furniturePanel = panel.panels[1];
+        tutorial.staffPanel = panel.panels[2];
+        tutorial.itemPlacerPanel = panel.itemPlacerPanel;
+        tutorial.blueprintPanel = panel.blueprintPanel;
+    }
+
+    // The build panel's zone buttons, in Level.availableZones order, with the furniture each room takes (its RoomInt's tag).
+    static readonly (string name, Room.RoomType type, string[] furniture)[] zones =
+    {
+        ("Guest Room", Room.RoomType.GuestRoom, new[] { "Bed" }), ("Restroom", Room.RoomType.RestRoom, new[] { "Toilet" }),
+        ("Kitchen", Room.RoomType.Kitchen, new[] { "PrepTable" }), ("Staff Room", Room.RoomType.StaffRoom, new[] { "StaffCouch" }),
+        ("Arcane Study", Room.RoomType.Study, new[] { "StudyDesk", "RuneStage" }), ("Gymnasium", Room.RoomType.Gymnasium, new[] { "BenchPress", "TrainingDummy", "ExerciseMat" }),
+        ("Workshop", Room.RoomType.Workshop, new[] { "ResearchOven", "ResearchBarrel" }), ("Spa", Room.RoomType.Spa, new[] { "SpaBath", "ChangeBooth" }),
+        ("Item Shop", Room.RoomType.ItemShop, new[] { "ShopCounter", "ShopTable" }), ("Gambling Den", Room.RoomType.GamblingDen, new[] { "GamblingTable", "GamblingServe", "GamblingBox" }),
+        ("Archery Range", Room.RoomType.ArcheryRange, new[] { "RangePad", "RangeTarget" }), ("Shared Room", Room.RoomType.SharedGuestRoom, new[] { "BunkBed" }),
+    };
+    // Room building: the zone buttons and the prefabs they hold (walls, column, door, floor, furniture), the room and
+    // roombox prefabs, the drag box over the grid, the blueprint's furniture bars and the room quick panel.
+    void AddBuilding(Panel panel)
+    {
+        const int gridMask = 1 << GridLayer;
+        FindIn<GridController>().gridMask = gridMask;
+        FindIn<DeskDirector>().gridMask = gridMask;
+        var zone = FindIn<Zone>();
+        zone.wallAnimSpeed = 2f;
+        zone.roomObj = Host.NewPrefab("Room", typeof(MeshDistort.Distort), typeof(MeshDistort.AnimatedDistort));
+        zone.roomObj.GetComponent<MeshDistort.Distort>().distort.Add(new MeshDistort.DistortLayer());
+        zone.roomBoxObj = Host.NewPrefab("Roombox", typeof(BoxCollider), typeof(Roombox), typeof(ReflectionProbe));
+        zone.roomBoxObj.GetComponent<BoxCollider>().enabled = false;
+        zone.roomBoxObj.GetComponent<Roombox>().r = PrefabChild(zone.roomBoxObj, "mesh").AddComponent<MeshRenderer>();
+        zone.roomBoxObj.GetComponent<Roombox>().rp = zone.roomBoxObj.GetComponent<ReflectionProbe>();
+        // The drag box rests off the grid until a zone is dragged; it fills the room's grid through the panels' triggers.
+        zone.cubeGridSelector.tag = "DragBox";
+        zone.cubeGridSelector.gameObject.layer = 2;
+        zone.cubeGridSelector.position = Global.defaultVector;
+        zone.cubeGridSelector.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        zone.cubeGridSelector.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+
+        // A wall module: its first child is the nav obstacle the door takes over.
+        var wall = Host.NewPrefab("Wall", typeof(MeshRenderer), typeof(BoxCollider), typeof(NavMeshObstacle), typeof(WallOwner), typeof(DetectionCube));
+        wall.tag = "Wall";
+        wall.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 0.2f);
+        var owner = wall.GetComponent<WallOwner>();
+        owner.owners = new System.Collections.Generic.List<Room>();
+        owner.obs = PrefabChild(wall, "obs");
+        var detection = wall.GetComponent<DetectionCube>();
+        detection.mesh = wall.GetComponent<MeshRenderer>();
+        detection.obs = owner.obs;
+        detection.gridLayer = gridMask;
+        var column = Host.NewPrefab("Column", typeof(MeshRenderer));
+        var door = Host.NewPrefab("Door", typeof(MeshRenderer), typeof(AudioSource), typeof(Door));
+        var doorComponent = door.GetComponent<Door>();
+        doorComponent.speaker = door.GetComponent<AudioSource>();
+        doorComponent.doorAnim = PrefabChild(door, "door").AddComponent<Animator>();
+        doorComponent.doorAnim.gameObject.SetActive(false);
+        doorComponent.entryPoint = PrefabChild(door, "entryPoint").transform;
+        doorComponent.entryExitPoint = PrefabChild(door, "entryExitPoint").transform;
+        doorComponent.exitPoint = PrefabChild(door, "exitPoint").transform;
+        doorComponent.exitExitPoint = PrefabChild(door, "exitExitPoint").transform;
+        doorComponent.furnitureDetectQuad = PrefabChild(door, "furnitureDetectQuad").transform;
+        PrefabChild(doorComponent.furnitureDetectQuad.gameObject, "outside").transform.localPosition = new Vector3(0f, 0f, 1f);
+        PrefabChild(doorComponent.furnitureDetectQuad.gameObject, "inside").transform.localPosition = new Vector3(0f, 0f, -1f);
+        var zoneFloor = Host.NewPrefab("ZoneFloor", typeof(MeshFilter), typeof(MeshRenderer));
+        zoneFloor.GetComponent<MeshFilter>().sharedMesh = new Mesh();
+        var floorDecal = Host.NewPrefab("FloorDecal", typeof(ThreeEyedGames.Decal));
+
+        var blueprint = FindIn<Blueprint>();
+        zone.zoneConfigs = new GameObject[zones.Length];
+        for (int i = 0; i < zones.Length; i++)
+        {
+            var button = Child<RectTransform>(panel.panels[0], "Zone" + i);
+            var config = button.gameObject.AddComponent<ZoneConfig>();
+            button.gameObject.AddComponent<Button>().onClick.AddListener(() => blueprint.BuildZone(config));
+            zone.zoneConfigs[i] = button.gameObject;
+            (config.roomName, config.type, config.panelLine) = (zones[i].name, zones[i].type, i % 2);
+            (config.perBlockPrice, config.roomUnitValue, config.minRoomSize) = (50, 100, new Vector2(2f, 2f));
+            (config.wall, config.column, config.door, config.zoneFloor, config.floorDecal) = (new[] { wall }, column, door, zoneFloor, floorDecal);
+            config.furniture = zones[i].furniture.Select(FurniturePrefab).ToArray();
+            config.canBuildMultiple = config.furniture.Select(f => true).ToArray();
+        }
+
+        // The blueprint's furniture list: one bar per furniture, holding its name, price and add button; its pop-ups start hidden.
+        foreach (var popup in new[] { blueprint.furniturePanel, blueprint.editPanel, blueprint.pathCheckFailMsg, blueprint.waitingForVacancyPanel }) popup.SetActive(false);
+        for (int i = 0; i < blueprint.furnitureText.Length; i++)
+        {
+            var bar = Child<RectTransform>(blueprint.furniturePanel.transform, "FurnitureBar" + i);
+            foreach (Component part in new Component[] { blueprint.furnitureText[i], blueprint.furniturePriceText[i], blueprint.addFurnitureBtn[i] }) part.transform.SetParent(bar, false);
+        }
+
+        // The quick panel: item, room and furniture panels; the room panel's info and waiting pages and its fee boxes.
+        var quick = FindIn<QuickPanelController>();
+        quick.panels = new[] { "ItemPanel", "RoomPanel", "FurniturePanel" }.Select(n => Child<RectTransform>(quick.itemCG, n).gameObject).ToArray();
+        quick.roomPanels = new[] { "RoomInfo", "RoomWaiting" }.Select(n => Child<RectTransform>(quick.panels[1].transform, n).gameObject).ToArray();
+        quick.clickBoxController = Enumerable.Range(0, 5).Select(i => Child<ClickBox>(quick.clickBoxRoot.transform, "ClickBox" + i)).ToArray();
+        foreach (var box in quick.clickBoxController) box.isQuick = true;
+    }
+
+    // A furniture prefab: its mesh, the one-tile spacer that finds its grid, and the RoomInt tagged for DeskDirector.
+    static GameObject FurniturePrefab(string tag)
+    {
+        var prefab = Host.NewPrefab(tag, typeof(Furniture), typeof(RoomInt), typeof(BoxCollider), typeof(AudioSource));
+        prefab.tag = tag;
+        var collider = prefab.GetComponent<BoxCollider>();
+        (collider.isTrigger, collider.enabled, collider.size, collider.center) = (true, false, new Vector3(1.6f, 1f, 1.6f), new Vector3(0f, 0.5f, 0f));
+        var furniture = prefab.GetComponent<Furniture>();
+        (furniture.fName, furniture.price, furniture.hp, furniture.hpMax) = (tag, 100, 300f, 300f);
+        furniture.mesh = PrefabChild(prefab, "mesh").AddComponent<MeshRenderer>();
+        furniture.furnitureSpacer = PrefabChild(prefab, "furnitureSpacer");
+        PrefabChild(furniture.furnitureSpacer, "spacer");
+        furniture.layer = 1 << 13;
+        furniture.dLayer = 1 << GridLayer;
+        prefab.GetComponent<RoomInt>().speaker = prefab.GetComponent<AudioSource>();
+        return prefab;
+    }
+
+    static GameObject PrefabChild(GameObject parent, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    // The item kinds in the item panel's order (Item.itemRef), each with the component its prefab holds (none known for 4 to 6).
+    static readonly Type[] itemKinds =
+    {
+        typeof(Table), typeof(Bar), typeof(ReceptionDesk), typeof(Bench), null, null, null, typeof(PotPlant), typeof(Piano),
+        typeof(PerformStage), typeof(Shelf), typeof(SwordStone), typeof(Adboard), typeof(ChessTable), typeof(InfoDesk)
+    };
+    // Items: the item bars' prefabs, the item placer's panel and kind bars, the gold popup, the repair bubble, a property lot left of the
+    // grid, and the heat-pipe tool with its pipe pieces.
+    void AddItems(Panel panel)
+    {
+        var itemPanel = panel.panels[1].GetComponent<ItemPanel>();
+        for (int i = 0; i < itemPanel.itemListRoot.childCount; i++) ItemPrefab(itemPanel.itemListRoot.GetChild(i).GetComponent<UI_ItemBar>().itemObj, i);
+        var placer = FindIn<ItemPlacer>();
+        panel.itemPlacerPanel = Hidden(AddTo<CanvasGroup>(placer));
+        panel.blueprintPanel = Hidden(AddTo<CanvasGroup>(FindIn<Blueprint>()));
+        placer.itemBar = Enumerable.Range(0, itemKinds.Length).Select(i => Child<RectTransform>(placer, "KindBar" + i).gameObject).ToArray();
+        placer.itemText = placer.itemBar.Select(b => Child<Text>(b.transform, "name")).ToArray();
+        placer.itemCount = placer.itemBar.Select(b => Child<Text>(b.transform, "count")).ToArray();
+        placer.itemRef = new int[itemKinds.Length];
+        var goldbar = Host.NewPrefab("Goldbar", typeof(RectTransform));
+        AddTo(goldbar, typeof(Goldbar));
+        loader.GetComponent<Money>().goldbarPrefab = goldbar;
+        var statusBox = Host.NewPrefab("ItemStatusBox", typeof(RectTransform));
+        AddTo(statusBox, typeof(ItemStatusBox));
+        FindIn<Bubble>().itemStatusObj = statusBox;
+
+        // The lot: 2 x 2 tiles, inactive until bought, its collider over them, its floors and its gate.
+        var property = Add<Property>("Property_A");
+        property.tag = "Property";
+        property.transform.position = new Vector3(-3f, 2f, 1f);
+        property.size = "2 X 2";
+        Object.DestroyImmediate(property.mc.gameObject);
+        property.mc = AddTo<MeshCollider>(property);
+        property.mc.sharedMesh = new Mesh { vertices = new[] { new Vector3(-2f, -0.05f, -2f), new Vector3(2f, 0.05f, 2f) } };
+        property.preFloor.transform.localPosition = new Vector3(0f, -2f, 0f);
+        property.subFloor.enabled = false;
+        property.illuminationObj.SetActive(false);
+        var gate = Add<MainDoor>("Gate_A");
+        AddTo<Animator>(gate);
+        AddTo<AudioSource>(gate);
+        property.subGates = new[] { gate };
+        var lot = new System.Collections.Generic.Dictionary<(int, int), GridPanel>();
+        for (int x = -2; x < 0; x++)
+            for (int z = 0; z < 2; z++)
+            {
+                var tile = lot[(x, z)] = Child<GridPanel>(grid[0, 0].transform.parent, "Grid_" + x + "_" + z);
+                tile.transform.position = new Vector3(2f * x, 0.1f, 2f * z);
+                tile.gameObject.layer = GridLayer;
+                AddTo<BoxCollider>(tile).size = new Vector3(2f, 0.1f, 2f);
+                tile.previewFloor.AddComponent<MeshRenderer>();
+                tile.property = property;
+                property.gp.Add(tile);
+            }
+        GridPanel At(int x, int z) => lot.TryGetValue((x, z), out var t) ? t : x >= 0 && z >= 0 && x < grid.GetLength(0) && z < grid.GetLength(1) ? grid[x, z] : null;
+        foreach (var ((x, z), tile) in lot)
+        {
+            tile.nextTo = new[] { At(x - 1, z), At(x, z + 1), At(x + 1, z), At(x, z - 1) };
+            if (x == -1) grid[0, z].nextTo[0] = tile;
+            tile.gameObject.SetActive(false);
+        }
+        level.properties.Add(property);
+
+        // The heat pipes: the tile's pipe holder, and the pieces by the number of neighbouring pipes (lone, straight, corner, tee, cross).
+        var infrastructure = Add<Infrastructure>("Infrastructure");
+        infrastructure.heatPipeObj = Host.NewPrefab("HeatPipe", typeof(HeatPipe));
+        infrastructure.pipe = new[] { "Lone", "Straight", "Corner", "Tee", "Cross" }.Select(n => Host.NewPrefab("Pipe" + n, typeof(MeshRenderer))).ToArray();
+        infrastructure.connectorPipe = Host.NewPrefab("PipeConnector", typeof(MeshRenderer));
+        infrastructure.infraQuad.gameObject.SetActive(false);
+    }
+
+    // An item prefab: its kind, price and wear, its footprint tiles under itemSpacer (two for the bar), its mesh and
+    // placer arrow, its click box, its kind's component and, for what can break, its repair point.
+    void ItemPrefab(GameObject prefab, int kind)
+    {
+        var item = prefab.GetComponent<Item>();
+        (item.itemRef, item.iName, item.price) = (kind, prefab.name, 100 * (kind + 1));
+        (item.hp, item.hpMax, item.originalMaxHP, item.minMaxHP, item.damageAmount) = (100f, 100f, 100f, 40f, 1f);
+        item.canBreak = kind != 7;
+        item.itemSpacer = prefab.transform.Find("itemSpacer").gameObject;
+        int tiles = kind == 1 ? 2 : 1;
+        for (int i = 0; i < tiles; i++) PrefabChild(item.itemSpacer, "tile" + i).transform.localPosition = new Vector3(2f * i, 0f, 0f);
+        item.mainMesh = PrefabChild(prefab, "mesh").AddComponent<MeshRenderer>();
+        item.subRenderer = new Renderer[0];
+        item.placerAndArrow = new Renderer[] { PrefabChild(prefab, "arrow").AddComponent<MeshRenderer>() };
+        item.relatedAI = new System.Collections.Generic.List<AIController>();
+        item.multi = new ItemProxy[0];
+        var box = prefab.AddComponent<BoxCollider>();
+        (box.isTrigger, box.size, box.center) = (true, new Vector3(2f * tiles - 0.4f, 1f, 1.6f), new Vector3(tiles - 1f, 0.5f, 0f));
+        if (itemKinds[kind] != null) AddTo(prefab, itemKinds[kind]);
+        if (item.canBreak) AddTo(prefab, typeof(RepairController));
+        if (kind == 1) item.multi = new[] { "seat0", "seat1" }.Select(n => PrefabChild(prefab, n).AddComponent<ItemProxy>()).ToArray();
+        foreach (var seat in item.multi) (seat.root, seat.entryPoint) = (item, PrefabChild(seat.gameObject, "entryPoint").transform);
+        if (kind != 7) return;
+        var pot = prefab.GetComponent<PotPlant>();
+        pot.plant = PrefabChild(prefab, "plant").transform;
+        pot.levelMat = Enumerable.Range(0, 4).Select(i => new Material((Shader)null) { name = "Leaf" + i }).ToArray();
+    }
+
+    static CanvasGroup Hidden(CanvasGroup cg)
+    {
+        cg.alpha = 0f;
+        cg.interactable = cg.blocksRaycasts = false;
+        return cg;
     }
 
     // The stage opens: the instruction window drops, the player continues, and the game starts.
@@ -126,6 +557,18 @@ public class LevelScene : GameScene
         Click(closeInstructions);
         Assert.True(Host.RunUntil(() => Global.tavern.gameStarted, 30f));
     }
+
+    // A save bar as its prefab holds it: its slot number, and its texts for a slot in use and for an empty one.
+    public static SaveGameBar SaveBarParts(SaveGameBar bar, int barRef)
+    {
+        bar._barRef = barRef;
+        bar.textObj = new[] { "Saved", "Empty" }.Select(n => new GameObject(n)).ToArray();
+        foreach (var t in bar.textObj) t.transform.SetParent(bar.transform, false);
+        return bar;
+    }
+
+    // The eight save slots of a prompt's inspector array, each an empty save as Unity deserialises it.
+    public static SaveData[] EmptySlots() => Enumerable.Range(0, 8).Select(_ => new SaveData()).ToArray();
 
     public T FindIn<T>() where T : Component => roots.Select(r => r.GetComponentInChildren<T>(true)).First(c => c != null);
 

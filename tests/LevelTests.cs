@@ -24,4 +24,21 @@ public class LevelTests
         Assert.Equal(1, Global.research.bluePotion);
         Assert.Empty(Host.errors);
     }
+
+    [Fact]
+    public void TheFirstStageStartsTheTutorialOnlyWhenThePlayerChoseIt()
+    {
+        foreach (bool chosen in new[] { false, true })
+        {
+            using var scene = new LevelScene(0);
+            scene.level.tutorial = 0;
+            scene.level.levelStartingReputation = 100;
+            Global.playTutorial = chosen;
+            scene.Start();
+            Host.Run(3f);
+            Assert.Equal(chosen, Global.tutorialController.midTutorial);
+            Assert.Equal(chosen, Global.helper.boxText.text.StartsWith("To begin with"));
+            Assert.Empty(Host.errors);
+        }
+    }
 }

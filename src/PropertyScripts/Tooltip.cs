@@ -107,6 +107,6 @@ public class Tooltip : MonoBehaviour
     public void HideSmartHelp()
     {
         cgSH.alpha = 0;
-        if (CoSH != null) { StopCoroutine(CoSH); }
+        if (CoSH != null) { StopCoroutine(CoSH); CoSH = null; }
     }
 }

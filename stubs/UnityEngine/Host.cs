@@ -229,6 +229,9 @@ namespace UnityEngine
                 if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
                 c.wait = y;
                 c.readyFrame = Time.frameCount + 1;
+                // As Unity queues a yielded coroutine behind those already waiting, resumption follows the order of the yields.
+                coroutines.Remove(c);
+                coroutines.Add(c);
                 if (y is WaitForSeconds w) c.resumeAt = Time.time + w.seconds;
                 return;
             }

@@ -460,9 +460,9 @@ public class SaveLoadManager : MonoBehaviour
                 nct2--;
         }
 
+        s.mailArr = new MailData[nct2];
         if(nct2 > 0)
         {
-            s.mailArr = new MailData[nct2];
             int l1 = 0;
             foreach(var m in Global.mailController.mailList)
             {
@@ -587,6 +587,7 @@ public class SaveLoadManager : MonoBehaviour
             food = _in.food,
             study = _in.study,
             gym = _in.gym,
+            range = _in.range,
             spa = _in.spa,
             gamblingDen = _in.gamblingDen,
             itemShop = _in.itemShop,

@@ -298,6 +298,7 @@ public class ItemPlacer : MonoBehaviour
             currentItem = Instantiate(itemPanel.items[itemRef[_ref]].itemObj, toRemove.transform.position, toRemove.transform.rotation);
             itemPanel.numOfItems[lastIntRef]++;
             itemPanel.numOfItems[itemRef[_ref]]--;
+            lastIntRef = itemRef[_ref];
             toRemove.GetComponent<Item>().Trash();
         }
     }

@@ -108,7 +108,7 @@ public class MailController : MonoBehaviour
 				AddMail(newMail);
 			}
 
-			if (newMail.type == Mail.Type.StraightScam)
+			if (newMail.type == Mail.Type.StraightScam | newMail.type == Mail.Type.VIPVisit | newMail.type == Mail.Type.ProbailityScam | newMail.type == Mail.Type.RewardScam | newMail.type == Mail.Type.InspectionResults)
 			{
 				newMail.haveRead = md.haveRead;
 				newMail.haveBeenTrashed = md.haveBeenTrashed;
@@ -117,6 +117,9 @@ public class MailController : MonoBehaviour
 				newMail.dateString = md.dateString;
 				newMail.mainString = md.mainString;
 				newMail.secondaryString = md.secondaryString;
+				newMail.yesString = md.yesString;
+				newMail.noString = md.noString;
+				newMail.intAmount = md.intAmount;
 				newMail.scam = md.scam;
 				AddMail(newMail);
 			}

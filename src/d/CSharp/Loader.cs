@@ -61,6 +61,7 @@ public class Loader : MonoBehaviour {
 
 	void ApplyEndlessSettings () {
 		Global.currentDifficulty = Global.elmc.difficulty;
+		Global.policy.interestRate = Global.difficulty.interestRate [Global.currentDifficulty];
 		Global.currentLevel.startingLoan = Global.elmc.startingLoan;
 		Global.currentLevel.levelStartingGold = Global.elmc.startingGold - Global.currentLevel.startingLoan;
 		Global.currentLevel.levelStartingReputation = Global.elmc.startingReputation;
@@ -91,7 +92,7 @@ public class Loader : MonoBehaviour {
 			Global.currentLevel.redPotionStart = _potions;
 		}
 
-		for (int i = 0; i < 9; i++) {
+		for (int i = 0; i < Global.currentLevel.recipes.Length; i++) {
 			if (i < Global.elmc.recipesUnlocked) {
 				Global.currentLevel.recipes [i] = Global.elmc.recipeLevel;
 			}
@@ -231,6 +232,7 @@ public class Loader : MonoBehaviour {
 			Global.tutorialController.DisableTutorialUI ();
 		}
 
+		StartCoroutine ("LetterFromLord");
 		Global.tavern.CalculateTavernValue ();
 		if (Global.currentLevel.allowFirstSixMonthBuff) {
 			Global.buffController.StartSixMonthBuff ();

@@ -16,6 +16,7 @@ namespace UnityEngine
 
         public bool isPlaying => playing;
 
+        public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
         public ShapeModule shape => new ShapeModule(this);
 
@@ -76,6 +77,14 @@ namespace UnityEngine
         void Update()
         {
             if (playing) Advance(Time.deltaTime);
+        }
+
+        public struct MainModule
+        {
+            readonly ParticleSystem ps;
+            internal MainModule(ParticleSystem ps) { this.ps = ps; }
+            public bool playOnAwake { get => ps.playOnAwake; set => ps.playOnAwake = value; }
+            public bool loop { get => ps.loop; set => ps.loop = value; }
         }
 
         public struct EmissionModule

@@ -75,7 +75,7 @@ public class Competition : MonoBehaviour
         float repDuring = Global.currentLevel.winReputation - Global.currentLevel.levelStartingReputation;
 
         //Normalize time
-        float tDuring = ((((Global.date.year * 12f) + Global.date.month) * Global.date.monthDuration) + Global.date.timeOfMonth) / (compData.goalMonth * Global.date.monthDuration);
+        float tDuring = (((((Global.date.year - 1) * 12f) + Global.date.month) * Global.date.monthDuration) + Global.date.timeOfMonth) / (compData.goalMonth * Global.date.monthDuration);
         tDuring = Mathf.Clamp01(tDuring);
 
         for (int i = 1; i < compList.Count; i++)

@@ -1027,7 +1027,7 @@ public class QuickPanelController : MonoBehaviour
             case Room.RoomType.ItemShop:
                 hasFee = true;
                 typeIndex = 4;
-                clickBoxController[0].SetValueForQuick(Global.policy.itemShopFee, Global.policy._gym);
+                clickBoxController[0].SetValueForQuick(Global.policy.itemShopFee, Global.policy._itemShop);
                 clickBoxController[1].SetValueForQuick(Global.policy.itemShopHealthPotion, Global.policy._itemShopHealthPotion);
                 clickBoxController[2].SetValueForQuick(Global.policy.itemShopManaPotion, Global.policy._itemShopManaPotion);
                 clickBoxController[3].SetValueForQuick(Global.policy.itemShopRuneScrolls, Global.policy._itemShopRuneScrolls);

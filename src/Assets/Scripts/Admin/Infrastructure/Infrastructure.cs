@@ -32,6 +32,7 @@ public class Infrastructure : MonoBehaviour{
 					if(Global.grid.currentGrid.heatPipe != null){
 						heatPipeGrid.Remove(Global.grid.currentGrid);
 						Destroy(Global.grid.currentGrid.heatPipe.gameObject);	
+						Global.grid.currentGrid.heatPipe = null;
 					}else if(Global.grid.currentGrid.heatPipe == null){
 						GameObject hp = Instantiate(heatPipeObj, Global.grid.currentGrid.transform.position, Quaternion.identity, heatPipeRoot) as GameObject;
 						Global.grid.currentGrid.heatPipe = hp.GetComponent<HeatPipe>();

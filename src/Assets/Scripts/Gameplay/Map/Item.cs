@@ -389,13 +389,13 @@ public class Item : MonoBehaviour
         {
             done = true;
 
-            if (Global.deskDirector.io_bench.Contains(this))
+            if (Global.deskDirector.io_pot.Contains(this))
             {
-                Global.deskDirector.io_bench.Remove(this);
+                Global.deskDirector.io_pot.Remove(this);
             }
 			
-			if (Global.deskDirector.io_benchObj.Contains(this)){
-				Global.deskDirector.io_benchObj.Remove(this);					
+			if (Global.deskDirector.io_potObj.Contains(this)){
+				Global.deskDirector.io_potObj.Remove(this);					
 			}
         }
 
@@ -670,8 +670,6 @@ public class Item : MonoBehaviour
         Global.repair.ItemReplacedCheckIfQueuedForRepair(GetComponent<RepairController>());
 
         users = 0;
-        hpMax = originalMaxHP;
-        hp = hpMax;
 
         Global.itemPlacer.ClickNext();
         
@@ -681,6 +679,8 @@ public class Item : MonoBehaviour
         Global.money.AddRefundGold(price * Global.itemRefundAmount * (hpMax / originalMaxHP), transform.position + Vector3.up);
         Global.policy.thisMonth.furnitureConstruction += price;
         Global.policy.thisMonth.refund += (price * Global.itemRefundAmount) * (hpMax / originalMaxHP);
+        hpMax = originalMaxHP;
+        hp = hpMax;
 
         if (isb != null)
         {

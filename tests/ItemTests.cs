@@ -147,8 +147,8 @@ public class ItemTests
         using var scene = OpenStage();
         var property = Global.currentLevel.properties[0];
         property.price = Global.money.gold + 1;
-        Point(property.transform.position);
-        ClickMouse(0);
+        LevelScene.Point(property.transform.position);
+        LevelScene.ClickMouse(0);
         Assert.True(Host.RunUntil(() => Global.panel.panels[7].interactable, 3f));
         Global.propertyController.BuyProperty();
         GameScene.Frames(30);
@@ -192,7 +192,7 @@ public class ItemTests
         Assert.StartsWith("PipeStraight", scene.grid[1, 1].heatPipe.pipeObj.name);
         Assert.Equal(new[] { scene.grid[1, 1], scene.grid[2, 1] }, infrastructure.heatPipeGrid);
 
-        ClickMouse(1);
+        LevelScene.ClickMouse(1);
         Assert.False(infrastructure.infraBuilding);
         Assert.False(infrastructure.infraQuad.gameObject.activeSelf);
         Assert.Empty(Host.errors);
@@ -210,7 +210,7 @@ public class ItemTests
     }
 
     // The player buys one item of a kind in the item panel, places it on the tile and the item placer closes.
-    static Item PlaceItem(int kind, GridPanel tile)
+    internal static Item PlaceItem(int kind, GridPanel tile)
     {
         var itemPanel = Global.panel.panels[1].GetComponent<ItemPanel>();
         itemPanel.AddItem(kind);
@@ -231,31 +231,16 @@ public class ItemTests
     // The mouse comes onto the tile from off the grid and clicks it.
     static void ClickTile(GridPanel tile)
     {
-        Point(new Vector3(8f, 0f, -12f));
-        Point(tile.transform.position);
+        LevelScene.Point(new Vector3(8f, 0f, -12f));
+        LevelScene.Point(tile.transform.position);
         Assert.Same(tile, Global.grid.currentGrid);
-        ClickMouse(0);
+        LevelScene.ClickMouse(0);
     }
 
     static void ClickItem(Item item)
     {
-        Point(item.transform.position + new Vector3(0f, 0.5f, 0f));
-        ClickMouse(0);
+        LevelScene.Point(item.transform.position + new Vector3(0f, 0.5f, 0f));
+        LevelScene.ClickMouse(0);
         GameScene.Frames(2);
-    }
-
-    // The mouse over a point of the world, as the main camera shows it.
-    static void Point(Vector3 world)
-    {
-        Input.mousePosition = Camera.main.WorldToScreenPoint(world);
-        GameScene.Frames(2);
-    }
-
-    static void ClickMouse(int button)
-    {
-        Input.SetMouseButton(button, true);
-        GameScene.Frames(1);
-        Input.SetMouseButton(button, false);
-        GameScene.Frames(1);
     }
 }

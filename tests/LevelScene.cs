@@ -135,8 +135,12 @@ public class LevelScene : GameScene
             typeof(Apex.Steering.Components.HumanoidSpeedComponent), typeof(Apex.Steering.Components.SteerForPathComponent));
         AddTo(localGuest, typeof(AIController));
         AddTo(localGuest, typeof(Navigate));
+        AddTo(localGuest, typeof(TirednessController));
         ((AI_guest)AddTo(localGuest, typeof(AI_guest))).aiClass = AI_guest.AIClass.localGuest;
         guests.guestObj = new[] { localGuest };
+        var pickUpMug = new AnimationClip { name = "PickUpMug" };
+        pickUpMug.AddEvent(new AnimationEvent { functionName = "GrabMug", time = 0.3f });
+        localGuest.GetComponent<Animator>().AddClip("PickUpMug", pickUpMug);
         guests.localGuestMat = new[] { new Material((Shader)null) { name = "LocalGuest" } };
         level.probLocalGuest = 100;
         level.attLocalGuests = new bool[10];
@@ -299,6 +303,74 @@ public class LevelScene : GameScene
                 candidate.staffInfo = "A hard-working " + job.ToLower() + ".";
                 candidate.staffAbility = 100 + 50 * i;
             }
+        // The staff wage by ability, and the perks: one entry per perk, each open to every job.
+        var happinessData = FindIn<LevelHappiness>().data;
+        (happinessData.maidenCurve, happinessData.bartenderCurve, happinessData.handymanCurve, happinessData.receptionistCurve) =
+            (WageCurve(), WageCurve(), WageCurve(), WageCurve());
+        var perkData = ScriptableObject.CreateInstance<StaffPerkData>();
+        for (int i = 0; i < 32; i++)
+        {
+            perkData.perks.Add(new StaffPerkData.Perk { perkName = "Perk " + i, description = "Perk " + i + ".", trainTime = 30f, availability = new[] { true, true, true, true } });
+            perkData.perkString.Add("Perk " + i);
+        }
+        FindIn<Staff>().staffPerkData = level.pData = perkData;
+        // The Apex game world: its status consumer hands each unit's arrival to its Navigate.
+        var gameWorld = Add<UnityEngine.Grid>("GameWorld");
+        AddTo<StatusConsumer>(gameWorld);
+        // The staff: one prefab per job (maiden, bartender, handyman, receptionist) in AI_staff.staffRef order, dropped on the
+        // staff drop plane; the policy's tiredness tolerances and the manager list showing every job.
+        var staff = FindIn<Staff>();
+        staff.staffText = new[] { "Maiden", "Bartender", "Handyman", "Receptionist" };
+        AudioClip[] Voices(string job) => Enumerable.Range(0, 3).Select(i => AudioClip.Create(job + "Voice" + i, 22050, 1, 44100, false)).ToArray();
+        (staff.maidenVoice, staff.bartenderVoice, staff.handymanVoice, staff.receptionistVoice) = (Voices("Maiden"), Voices("Bartender"), Voices("Handyman"), Voices("Receptionist"));
+        staff.staffObj = new[] { (typeof(AI_maiden), "Maiden"), (typeof(AI_bartender), "Bartender"), (typeof(AI_handyman), "Handyman"), (typeof(AI_receptionist), "Receptionist") }
+            .Select((r, i) => StaffPrefab(r.Item1, r.Item2, i)).ToArray();
+        var staffPanel = panel.panels[2].GetComponent<StaffPanel>();
+        (staffPanel.maidenObj, staffPanel.bartenderObj, staffPanel.handymanObj, staffPanel.receptionistObj) = (staff.staffObj[0], staff.staffObj[1], staff.staffObj[2], staff.staffObj[3]);
+        staffPanel.sc.circle = Enumerable.Range(0, 8).Select(i => Child<RectTransform>(staffPanel.sc, "Circle" + i).gameObject).ToArray();
+        staffPanel.sc.dot = staffPanel.sc.circle.Select(c => Child<RectTransform>(c.transform, "Dot").gameObject).ToArray();
+        staffPanel.perkIcons = Enumerable.Range(0, 6).Select(i => Child<Image>(staffPanel, "PerkIcon" + i).gameObject).ToArray();
+        staffPanel.perkTips = staffPanel.perkIcons.Select(icon => AddTo<Tip>(icon.transform)).ToArray();
+        staff.staffDropPlane.layer = StaffDropLayer;
+        staff.staffDropPlane.transform.position = new Vector3(0f, -0.1f, 0f);
+        staff.staffDropPlane.AddComponent<BoxCollider>().size = new Vector3(200f, 0.01f, 200f);
+        staff.dropLayer = 1 << StaffDropLayer;
+        (policy.maidenTolerance, policy.bartenderTolerance, policy.handymanTolerance, policy.receptionistTolerance) = (50f, 50f, 50f, 50f);
+        var staffManager = panel.panels[3].GetComponent<StaffManager>();
+        staffManager.show = new[] { true, true, true, true };
+        // The manager list: one separator per job over the staff bars, and the staff bar prefab with its three job buttons and its perk icons.
+        AddTo<VerticalLayoutGroup>(staffManager.root);
+        staffManager.separatorObj = staff.staffText.Select(job => Child<SeparatorBar>(staffManager.root, job + "Separator")).ToArray();
+        foreach (var separator in staffManager.separatorObj) separator.baseText = separator.name.Replace("Separator", "");
+        staffManager.staffBarObj = Host.NewPrefab("StaffBar", typeof(RectTransform));
+        var staffBar = (StaffBar)AddTo(staffManager.staffBarObj, typeof(StaffBar));
+        staffBar.jobBtnsIcons = Enumerable.Range(0, 3).Select(i => Child<Image>(staffBar, "JobButton" + i)).ToArray();
+        staffBar.jobTip = staffBar.jobBtnsIcons.Select(icon => AddTo<Tip>(icon)).ToArray();
+        staffBar.disableIcons = staffBar.jobBtnsIcons.Select(icon => Child<Image>(icon, "Disabled").gameObject).ToArray();
+        staffBar.perkIcons = Enumerable.Range(0, 6).Select(i => Child<Image>(staffBar, "PerkIcon" + i).gameObject).ToArray();
+        staffBar.perkTips = staffBar.perkIcons.Select(icon => AddTo<Tip>(icon.transform)).ToArray();
+        staffBar.emoticon.baseSprite = Enumerable.Range(0, 10).Select(i => Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero)).ToArray();
+        var aiQuick = FindIn<AIQuickPanel>();
+        (aiQuick.maidenJobsSprite, aiQuick.bartenderJobsSprite, aiQuick.handymanJobsSprite, aiQuick.clerkJobsSprite) = (JobIcons(), JobIcons(), JobIcons(), JobIcons());
+        // The staff quick panel: its area toggle, three job buttons and perk icons, as on the staff bar.
+        aiQuick.toggleGrey = new[] { "NoArea", "Area" }.Select(n => Child<Image>(aiQuick.staffPanelCG, n).gameObject).ToArray();
+        aiQuick.jobBtnsIcons = Enumerable.Range(0, 3).Select(i => Child<Image>(aiQuick.staffPanelCG, "JobButton" + i)).ToArray();
+        aiQuick.jobTip = aiQuick.jobBtnsIcons.Select(icon => AddTo<Tip>(icon)).ToArray();
+        aiQuick.disableIcons = aiQuick.jobBtnsIcons.Select(icon => Child<Image>(icon, "Disabled").gameObject).ToArray();
+        aiQuick.perkIcons = Enumerable.Range(0, 6).Select(i => Child<Image>(aiQuick.staffPanelCG, "PerkIcon" + i).gameObject).ToArray();
+        aiQuick.perkTips = aiQuick.perkIcons.Select(icon => AddTo<Tip>(icon.transform)).ToArray();
+        // The staff history's lines, by History.refNum.
+        FindIn<AI>().aiResponseData.generalStaffResponse.AddRange(Enumerable.Range(0, 10).Select(i => new Response { showDate = true, lineText = "Staff event " + i + ": {0}" }));
+        // The expressions over heads (sleep, heal, drunk, angry, music, vomit, research, fight, confused), each a particle prefab.
+        FindIn<FXPivotController>().particleFX.AddRange(((FXPivot.Particle[])Enum.GetValues(typeof(FXPivot.Particle))).Select(p => new Pivot { particleType = p, obj = Host.NewPrefab(p + "FX", typeof(ParticleSystem)) }));
+        // The thought bubbles over heads: the bubble prefab and one expression per bubble type.
+        var bubble = FindIn<Bubble>();
+        bubble.thoughtBubbleObj = Host.NewPrefab("ThoughtBubble", typeof(RectTransform));
+        AddTo(bubble.thoughtBubbleObj, typeof(ThoughtBubble));
+        // The box over whoever leaves the tavern.
+        bubble.quitBoxObj = Host.NewPrefab("QuitBox", typeof(RectTransform));
+        AddTo(bubble.quitBoxObj, typeof(QuitBox));
+        bubble.expressions = Enum.GetNames(typeof(Bubble.ExpType)).Select(n => Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero)).ToArray();
         FindIn<AvatarBox>().isRoot = true;
         // The annual report: two animated panels behind a curtain, each with its button on.
         var report = FindIn<MidGameReport>();
@@ -402,6 +474,12 @@ public class LevelScene : GameScene
             config.furniture = zones[i].furniture.Select(FurniturePrefab).ToArray();
             config.canBuildMultiple = config.furniture.Select(f => true).ToArray();
         }
+        // The loader's room builder shares the zone's roots, drag box and roombox prefab; its configs go by room type.
+        var loadZone = loader.GetComponent<LoadZone>();
+        (loadZone.roomRoot, loadZone.internRoomRoot, loadZone.boxRoot, loadZone.cubeGridSelector, loadZone.roomBoxObj, loadZone.gridLayer) =
+            (zone.roomRoot, zone.internRoomRoot, zone.boxRoot, zone.cubeGridSelector, zone.roomBoxObj, gridMask);
+        loadZone.zcArr = new ZoneConfig[Enum.GetValues(typeof(Room.RoomType)).Length];
+        foreach (var config in zone.zoneConfigs.Select(z => z.GetComponent<ZoneConfig>())) loadZone.zcArr[(int)config.type] = config;
 
         // The blueprint's furniture list: one bar per furniture, holding its name, price and add button; its pop-ups start hidden.
         foreach (var popup in new[] { blueprint.furniturePanel, blueprint.editPanel, blueprint.pathCheckFailMsg, blueprint.waitingForVacancyPanel }) popup.SetActive(false);
@@ -456,6 +534,7 @@ public class LevelScene : GameScene
     {
         var itemPanel = panel.panels[1].GetComponent<ItemPanel>();
         for (int i = 0; i < itemPanel.itemListRoot.childCount; i++) ItemPrefab(itemPanel.itemListRoot.GetChild(i).GetComponent<UI_ItemBar>().itemObj, i);
+        loader.GetComponent<LoadItemPlacer>().itemObj = itemPanel.itemListRoot.Cast<Transform>().Select(b => b.GetComponent<UI_ItemBar>().itemObj).ToArray();
         var placer = FindIn<ItemPlacer>();
         panel.itemPlacerPanel = Hidden(AddTo<CanvasGroup>(placer));
         panel.blueprintPanel = Hidden(AddTo<CanvasGroup>(FindIn<Blueprint>()));
@@ -519,6 +598,7 @@ public class LevelScene : GameScene
     void ItemPrefab(GameObject prefab, int kind)
     {
         var item = prefab.GetComponent<Item>();
+        prefab.tag = "Item";
         (item.itemRef, item.iName, item.price) = (kind, prefab.name, 100 * (kind + 1));
         (item.hp, item.hpMax, item.originalMaxHP, item.minMaxHP, item.damageAmount) = (100f, 100f, 100f, 40f, 1f);
         item.canBreak = kind != 7;
@@ -541,6 +621,48 @@ public class LevelScene : GameScene
         pot.plant = PrefabChild(prefab, "plant").transform;
         pot.levelMat = Enumerable.Range(0, 4).Select(i => new Material((Shader)null) { name = "Leaf" + i }).ToArray();
     }
+
+    // The staff drop plane's layer.
+    public const int StaffDropLayer = 9;
+
+    // A staff prefab: its job's tag and role script with the staff scripts, the navigation and Apex unit components, and its
+    // Animator's clips with their events (the maiden puts the dish down mid-way through DropDish).
+    GameObject StaffPrefab(Type role, string tag, int staffRef)
+    {
+        var prefab = Host.NewPrefab(tag, typeof(Animator), typeof(Apex.Units.UnitComponent), typeof(Apex.Steering.SteerableUnitComponent),
+            typeof(Apex.Steering.Components.HumanoidSpeedComponent), typeof(Apex.Steering.Components.SteerForPathComponent));
+        prefab.tag = tag;
+        var body = prefab.AddComponent<BoxCollider>();
+        (body.size, body.center) = (new Vector3(0.8f, 1.8f, 0.8f), new Vector3(0f, 0.9f, 0f));
+        var ai = (AIController)AddTo(prefab, typeof(AIController));
+        ai.type = AIController.Type.Staff;
+        ai.abilitySpeed = new AnimationCurve(new Keyframe(0f, 2f, 0.004f, 0.004f), new Keyframe(500f, 4f, 0.004f, 0.004f));
+        Object.DestroyImmediate(ai.fxPivot);
+        ai.fxPivot = Host.NewPrefab("FXPivot");
+        AddTo(ai.fxPivot, typeof(FXPivot));
+        AddTo(prefab, typeof(Navigate));
+        ((AI_staff)AddTo(prefab, typeof(AI_staff))).staffRef = staffRef;
+        foreach (var type in new[] { role, typeof(AI_StaffRoom), typeof(AI_Workshop), typeof(Look) }) AddTo(prefab, type);
+        // What a staff member works at or with (its room, counter, couch, guest) is found at run time.
+        foreach (var c in prefab.GetComponents<MonoBehaviour>())
+            foreach (var f in c.GetType().GetFields().Where(f => f.FieldType.Assembly == typeof(Global).Assembly && typeof(Component).IsAssignableFrom(f.FieldType)))
+                if (f.GetValue(c) is Component held && held && held.gameObject != prefab)
+                {
+                    Object.DestroyImmediate(held.gameObject);
+                    f.SetValue(c, null);
+                }
+        if (role == typeof(AI_maiden))
+        {
+            var dropDish = new AnimationClip { name = "DropDish" };
+            dropDish.AddEvent(new AnimationEvent { functionName = "OnDropDish", time = 0.4f });
+            prefab.GetComponent<Animator>().AddClip("DropDish", dropDish);
+        }
+        return prefab;
+    }
+
+    static Sprite[] JobIcons() => Enumerable.Range(0, 3).Select(i => Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero)).ToArray();
+
+    static AnimationCurve WageCurve() => new AnimationCurve(new Keyframe(0f, 50f, 0.5f, 0.5f), new Keyframe(500f, 300f, 0.5f, 0.5f));
 
     static CanvasGroup Hidden(CanvasGroup cg)
     {
@@ -569,6 +691,21 @@ public class LevelScene : GameScene
 
     // The eight save slots of a prompt's inspector array, each an empty save as Unity deserialises it.
     public static SaveData[] EmptySlots() => Enumerable.Range(0, 8).Select(_ => new SaveData()).ToArray();
+
+    // The mouse over a point of the world, as the main camera shows it.
+    public static void Point(Vector3 world)
+    {
+        Input.mousePosition = Camera.main.WorldToScreenPoint(world);
+        GameScene.Frames(2);
+    }
+
+    public static void ClickMouse(int button)
+    {
+        Input.SetMouseButton(button, true);
+        GameScene.Frames(1);
+        Input.SetMouseButton(button, false);
+        GameScene.Frames(1);
+    }
 
     public T FindIn<T>() where T : Component => roots.Select(r => r.GetComponentInChildren<T>(true)).First(c => c != null);
 

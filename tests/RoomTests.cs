@@ -171,7 +171,7 @@ public class RoomTests
 
     // The player builds a room from its zone button over grid panels (1, 1) to (3, 3), the door on the wall left of
     // (1, 2) and its furniture from (2, 2) on, then confirms it.
-    static Room BuildRoom(LevelScene scene, int zone)
+    internal static Room BuildRoom(LevelScene scene, int zone)
     {
         var room = StartRoom(scene, zone);
         var free = room.roomGrid.Where(g => !g.doored).OrderBy(g => g == scene.grid[2, 2] ? 0 : 1).GetEnumerator();

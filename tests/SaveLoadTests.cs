@@ -11,6 +11,8 @@ using Xunit;
 
 public class SaveLoadTests
 {
+    const int GuestRoom = 0, Bench = 3;
+
     static LevelScene Open()
     {
         var scene = new LevelScene();
@@ -183,7 +185,11 @@ public class SaveLoadTests
     [Fact]
     public void ALoadedSlotRestoresTheLevelAsItWasSaved()
     {
-        using var scene = Open();
+        using var scene = new LevelScene();
+        (scene.level.levelStartingGold, scene.level.levelStartingReputation, scene.level.availableZones[GuestRoom]) = (5000, 100, true);
+        scene.Start();
+        RoomTests.BuildRoom(scene, GuestRoom);
+        ItemTests.PlaceItem(Bench, scene.grid[5, 1]);
         Assert.True(Host.RunUntil(() => Global.mailController.mailList.Count > 0, 11f));
         Global.mailController.AddMail(new Mail { type = Mail.Type.RewardScam, fromString = "Guild", titleString = "A reward", mainString = "Claim it.", yesString = "Claim", noString = "Ignore", scam = 2 });
         Global.money.gold = 4321;
@@ -195,9 +201,16 @@ public class SaveLoadTests
         Global.policy.thisMonth.range = 30;
         (Global.policy.liquorFee, Global.policy.remainingLoan, Global.policy.maidenTolerance, Global.aiQueue.waitForBar) = (17, 2500, 0.3f, false);
 
-        // What the save holds and the loaded level must show again; rooms, items and staff join this list.
+        // What the save holds and the loaded level must show again; staff join this list.
         var restored = new Func<object>[]
         {
+            () => string.Join("|", Global.zone.roomRoot.Cast<Transform>().Select(t => t.GetComponent<Room>()).Select(r => (r.type,
+                string.Join(",", r.roomGrid.Where(g => g.roomed && g.room == r).Select(g => g.name).OrderBy(n => n)), r.roomGrid.Count(g => g.furnitured),
+                r.roomFurniture.Count, r.door.transform.position, r.roomDoorGrid.name, Global.deskDirector.roombox.Contains(r.roomBox),
+                r.roomFurniture.Count(f => Global.deskDirector.gr_Bed.Contains(f.GetComponent<RoomInt>()))))),
+            () => string.Join("|", GameObject.FindGameObjectsWithTag("Item").Select(o => o.GetComponent<Item>()).Select(i => (i.itemRef, i.transform.position,
+                string.Join(",", GameObject.FindObjectsOfType<GridPanel>().Where(g => g.itemed && g.itemsRelated.Contains(i)).Select(g => g.name)),
+                Global.deskDirector.io_bench.Contains(i) && Global.deskDirector.io_benchObj.Contains(i)))),
             () => Global.money.gold, () => Global.tavern.reputation, () => (Global.date.month, Global.date.year), () => Global.tavern.tavernShowName,
             () => string.Join("|", Global.mailController.mailList.Select(m => (m.type, m.fromString, m.titleString, m.mainString, m.yesString, m.noString, m.scam))),
             () => (Global.research.meadQuality, Global.research.redPotion, Global.research.bluePotion, string.Join(",", Global.research.recipes.Select(r => r.level))),

@@ -165,6 +165,7 @@ public class ProspectiveStaff : MonoBehaviour {
         for (int i = 0; i < ran; i++) {
             int rand = Random.Range(0, _pro.Length);
             if (!_staffList.Contains(_pro[rand])) {
+                System.Array.Clear(_pro[rand].perks, 0, _pro[rand].perks.Length);
 
                 if (_staffList == Global.staffPanel.bartender || _staffList == Global.staffPanel.handyman) {
                     _pro[rand].AssignAvatarMale();

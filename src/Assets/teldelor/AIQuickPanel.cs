@@ -430,7 +430,7 @@ public class AIQuickPanel : MonoBehaviour
         AI_staff ais = currentStaff.GetComponent<AI_staff>();
         if (ais.trainForPerk)
         {
-            ais.remainingTime = 0;
+            ais.trainingRemaining = 0;
             ais.trainForPerk = false;
             AI_StaffRoom aisr = ais.GetComponent<AI_StaffRoom>();
             if (aisr.currentTrainingInteractable != null)

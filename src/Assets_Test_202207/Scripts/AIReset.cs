@@ -233,9 +233,11 @@ public class AIReset : MonoBehaviour
 		component2.aInfo = ai.aInfo;
 		component2.aPotential = ai.aPotential;
 		component2.aWage = ai.aWage;
+		component2.happiness = ai.happiness;
+		component2.tiredness = ai.tiredness;
 		for (int i = 0; i < ai.history.Count; i++)
 		{
-			component2.AddHistory(ai.history[i]);
+			component2.history.Add(ai.history[i]);
 		}
 		AI_staff component3 = gameObject.GetComponent<AI_staff>();
 		TransferStaffData(component3, component, component2, ai);
@@ -315,6 +317,7 @@ public class AIReset : MonoBehaviour
 		s.p_info = ais.p_info;
 		s.requestedForRaise = ais.requestedForRaise;
 		s.receivedRaise = ais.receivedRaise;
+		s.raiseAmount = ais.raiseAmount;
 		if (ais.requestedForRaise && ais.myMail != null)
 		{
 			s.myMail = ais.myMail;

@@ -26,7 +26,7 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        Keyframe[] m_Keys = new Keyframe[0];
+        [SerializeField] Keyframe[] m_Keys = new Keyframe[0];
 
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }

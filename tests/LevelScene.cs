@@ -317,6 +317,9 @@ public class LevelScene : GameScene
         // The Apex game world: its status consumer hands each unit's arrival to its Navigate.
         var gameWorld = Add<UnityEngine.Grid>("GameWorld");
         AddTo<StatusConsumer>(gameWorld);
+        // Its path grid over the tavern's floor and the lot beside it, where walkers find the nearest walkable point.
+        var pathGrid = AddTo<Apex.WorldGeometry.GridComponent>(gameWorld);
+        (pathGrid.sizeX, pathGrid.sizeZ, pathGrid.originOffset) = (16, 16, new Vector3(7f, 0f, 7f));
         // The staff: one prefab per job (maiden, bartender, handyman, receptionist) in AI_staff.staffRef order, dropped on the
         // staff drop plane; the policy's tiredness tolerances and the manager list showing every job.
         var staff = FindIn<Staff>();
@@ -336,6 +339,8 @@ public class LevelScene : GameScene
         staff.staffDropPlane.AddComponent<BoxCollider>().size = new Vector3(200f, 0.01f, 200f);
         staff.dropLayer = 1 << StaffDropLayer;
         (policy.maidenTolerance, policy.bartenderTolerance, policy.handymanTolerance, policy.receptionistTolerance) = (50f, 50f, 50f, 50f);
+        // A rest's mood by the policy's tolerance: resting early cheers staff up, working them to exhaustion sours them.
+        staff.toleranceBaseCurve = new AnimationCurve(new Keyframe(0f, 20f, -0.4f, -0.4f), new Keyframe(100f, -20f, -0.4f, -0.4f));
         var staffManager = panel.panels[3].GetComponent<StaffManager>();
         staffManager.show = new[] { true, true, true, true };
         // The manager list: one separator per job over the staff bars, and the staff bar prefab with its three job buttons and its perk icons.
@@ -359,6 +364,8 @@ public class LevelScene : GameScene
         aiQuick.disableIcons = aiQuick.jobBtnsIcons.Select(icon => Child<Image>(icon, "Disabled").gameObject).ToArray();
         aiQuick.perkIcons = Enumerable.Range(0, 6).Select(i => Child<Image>(aiQuick.staffPanelCG, "PerkIcon" + i).gameObject).ToArray();
         aiQuick.perkTips = aiQuick.perkIcons.Select(icon => AddTo<Tip>(icon.transform)).ToArray();
+        // The training list: one perk bar per perk the staff member may still learn, behind its curtain.
+        aiQuick.perkBars = Enumerable.Range(0, 12).Select(i => Child<PerkTrainBar>(aiQuick.perkBarCurtain, "PerkTrainBar" + i)).ToArray();
         // The staff history's lines, by History.refNum.
         FindIn<AI>().aiResponseData.generalStaffResponse.AddRange(Enumerable.Range(0, 10).Select(i => new Response { showDate = true, lineText = "Staff event " + i + ": {0}" }));
         // The expressions over heads (sleep, heal, drunk, angry, music, vomit, research, fight, confused), each a particle prefab.
@@ -372,6 +379,9 @@ public class LevelScene : GameScene
         AddTo(bubble.quitBoxObj, typeof(QuitBox));
         bubble.expressions = Enum.GetNames(typeof(Bubble.ExpType)).Select(n => Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero)).ToArray();
         FindIn<AvatarBox>().isRoot = true;
+        // The buff icons, one per buff the game starts by index.
+        var buffController = FindIn<BuffController>();
+        buffController.buffs = Enumerable.Range(0, 12).Select(i => Child<Buff>(buffController, "Buff" + i)).ToArray();
         // The annual report: two animated panels behind a curtain, each with its button on.
         var report = FindIn<MidGameReport>();
         report.firstPanel.gameObject.AddComponent<RectTransform>();
@@ -474,6 +484,12 @@ public class LevelScene : GameScene
             config.furniture = zones[i].furniture.Select(FurniturePrefab).ToArray();
             config.canBuildMultiple = config.furniture.Select(f => true).ToArray();
         }
+        // The workshop's research oven and barrel, with their working sound.
+        foreach (var research in zone.zoneConfigs.SelectMany(z => z.GetComponent<ZoneConfig>().furniture).Where(f => f.CompareTag("ResearchOven") || f.CompareTag("ResearchBarrel")))
+        {
+            AddTo(research, research.CompareTag("ResearchOven") ? typeof(ResearchOven) : typeof(ResearchBarrel));
+            research.GetComponent<RoomInt>().sounds = new[] { AudioClip.Create(research.tag, 22050, 1, 44100, false) };
+        }
         // The loader's room builder shares the zone's roots, drag box and roombox prefab; its configs go by room type.
         var loadZone = loader.GetComponent<LoadZone>();
         (loadZone.roomRoot, loadZone.internRoomRoot, loadZone.boxRoot, loadZone.cubeGridSelector, loadZone.roomBoxObj, loadZone.gridLayer) =
@@ -512,6 +528,16 @@ public class LevelScene : GameScene
         furniture.layer = 1 << 13;
         furniture.dLayer = 1 << GridLayer;
         prefab.GetComponent<RoomInt>().speaker = prefab.GetComponent<AudioSource>();
+        // Where its user enters, sits and stands.
+        var roomInt = prefab.GetComponent<RoomInt>();
+        (roomInt.entryPoint, roomInt.sitPoint, roomInt.standPoint) = (PrefabChild(prefab, "entryPoint").transform, PrefabChild(prefab, "sitPoint").transform, PrefabChild(prefab, "standPoint").transform);
+        // The shop counter: its swing door, the way behind it (exitPoint, back out by obj) and where its guest stands.
+        if (tag == "ShopCounter")
+        {
+            var counter = prefab.AddComponent<ShopCounter>();
+            (counter.anim, counter.guestPoint) = (PrefabChild(prefab, "door").AddComponent<Animator>(), PrefabChild(prefab, "guestPoint").transform);
+            (roomInt.exitPoint, roomInt.obj) = (PrefabChild(prefab, "exitPoint").transform, PrefabChild(prefab, "obj").transform);
+        }
         return prefab;
     }
 
@@ -615,6 +641,8 @@ public class LevelScene : GameScene
         if (itemKinds[kind] != null) AddTo(prefab, itemKinds[kind]);
         if (item.canBreak) AddTo(prefab, typeof(RepairController));
         if (kind == 1) item.multi = new[] { "seat0", "seat1" }.Select(n => PrefabChild(prefab, n).AddComponent<ItemProxy>()).ToArray();
+        // A table's two sides, each with its diner and plate.
+        if (kind == 0) (prefab.GetComponent<Table>().posted, prefab.GetComponent<Table>().plate) = (new AIController[2], new FoodPlate[2]);
         foreach (var seat in item.multi) (seat.root, seat.entryPoint) = (item, PrefabChild(seat.gameObject, "entryPoint").transform);
         if (kind != 7) return;
         var pot = prefab.GetComponent<PotPlant>();
@@ -643,6 +671,8 @@ public class LevelScene : GameScene
         AddTo(prefab, typeof(Navigate));
         ((AI_staff)AddTo(prefab, typeof(AI_staff))).staffRef = staffRef;
         foreach (var type in new[] { role, typeof(AI_StaffRoom), typeof(AI_Workshop), typeof(Look) }) AddTo(prefab, type);
+        // Research speed by ability.
+        prefab.GetComponent<AI_Workshop>().rAbility = new AnimationCurve(new Keyframe(0f, 10f, 0.02f, 0.02f), new Keyframe(500f, 20f, 0.02f, 0.02f));
         // What a staff member works at or with (its room, counter, couch, guest) is found at run time.
         foreach (var c in prefab.GetComponents<MonoBehaviour>())
             foreach (var f in c.GetType().GetFields().Where(f => f.FieldType.Assembly == typeof(Global).Assembly && typeof(Component).IsAssignableFrom(f.FieldType)))

@@ -187,7 +187,12 @@ public class SaveLoadTests
     {
         using var scene = new LevelScene();
         (scene.level.levelStartingGold, scene.level.levelStartingReputation, scene.level.availableZones[GuestRoom]) = (5000, 100, true);
+        scene.level.maidenRarityMin = scene.level.bartenderRarityMin = scene.level.handymanRarityMin = scene.level.clerkRarityMin = 3;
+        scene.level.maidenRarityMax = scene.level.bartenderRarityMax = scene.level.handymanRarityMax = scene.level.clerkRarityMax = 5;
+        scene.level.availablePerks.Add(new LevelPerks { perk = 0, FreshHireProb = 100f });
         scene.Start();
+        var hired = StaffTests.HireAndPlace(1);
+        (hired.happiness, hired.tiredness, hired.GetComponent<AI_staff>().exp) = (70f, 25f, 40f);
         RoomTests.BuildRoom(scene, GuestRoom);
         ItemTests.PlaceItem(Bench, scene.grid[5, 1]);
         Assert.True(Host.RunUntil(() => Global.mailController.mailList.Count > 0, 11f));
@@ -216,6 +221,9 @@ public class SaveLoadTests
             () => (Global.research.meadQuality, Global.research.redPotion, Global.research.bluePotion, string.Join(",", Global.research.recipes.Select(r => r.level))),
             () => string.Join("|", Global.policy.fr.Append(Global.policy.thisMonth).Select(r => (r.drink, r.range, r.moneyStarted, r.moneyEnded))),
             () => (Global.policy.liquorFee, Global.policy.remainingLoan, Global.policy.maidenTolerance, Global.aiQueue.waitForBar),
+            () => string.Join("|", Global.staff.staffList.Select(a => (a.tag, a.GetComponent<AI_staff>().staffRef, a.aName, a.aWage, a.aAbility, a.aPotential,
+                a.GetComponent<AI_staff>().level, a.GetComponent<AI_staff>().exp, a.happiness, a.tiredness,
+                string.Join(",", a.GetComponent<AI_staff>().perks.Select(p => p ? 1 : 0)), a.history.Count))),
         };
         var saved = restored.Select(p => p()).ToArray();
         Global.saveLoadManager.SaveGame("Keep", 3);
@@ -232,6 +240,11 @@ public class SaveLoadTests
         Assert.True(Host.RunUntil(() => Global.tavern != tavern && Global.tavern && Global.tavern.gameStarted, 40f));
         Assert.Equal("Stage_1", SceneManager.GetActiveScene().name);
         Assert.Equal(saved, restored.Select(p => p()).ToArray());
+        Global.panel.ShowPanel(3);
+        GameScene.Frames(4);
+        Global.staffManager.sb[0].TransitionToQuick();
+        Host.Run(1f);
+        Assert.Equal(hired.aName, Global.aiQuickPanel.staffName.text);
         Assert.Empty(Host.errors);
     }
 

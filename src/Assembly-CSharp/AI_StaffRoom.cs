@@ -104,7 +104,7 @@ public class AI_StaffRoom : MonoBehaviour
 				history.refNum = 8;
 			}
 			ai.AddHistory(history);
-			ai.AddHappiness(Global.staff.toleranceBaseCurve.Evaluate(num));
+			ai.AddHappiness(num);
 			yield return new WaitForSeconds(1f);
 			ai.aState = "Resting at a couch.";
 			float time = Time.timeSinceLevelLoad;

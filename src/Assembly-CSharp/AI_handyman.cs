@@ -37,10 +37,11 @@ public class AI_handyman : MonoBehaviour {
 			Global.repair.AddRepairJob (currentRepairTarget);
 		}
 		if (currentTargetDirt != null) {
-			Global.dirt.AddDirtPriority (currentTargetDirt.gameObject);
+			currentTargetDirt.ReturnToDirtList ();
 		}
 		if (currentTargetPot != null) {
-			Global.deskDirector.AddItem (currentTargetPot.GetComponent<Item> ());
+			currentTargetPot.posted = null;
+			Global.objectNavigation.potPlantQueue.Add (currentTargetPot);
 		}
 
 		// staffroom && training room

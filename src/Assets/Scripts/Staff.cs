@@ -69,6 +69,7 @@ public class Staff : MonoBehaviour {
 			for(int d=0;d<32;d++) {
 				ais.perks[d]=sd.perks[d];
 			}
+			aic.SetSpeedBasedOnPerk();
 
 			ais.trainForPerk=sd.trainForPerk;
 			ais.perkToTrain=sd.perkToTrain;

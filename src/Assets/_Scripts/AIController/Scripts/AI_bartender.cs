@@ -96,7 +96,7 @@ public class AI_bartender : MonoBehaviour
 
         if(GetComponent<AI_Workshop>().currentInteractable != null)
         {
-            GetComponent<AI_Workshop>().currentInteractable.GetComponent<TaskScript>().PerformAllActions();
+            GetComponent<AI_Workshop>().currentInteractable.GetComponent<ResearchBarrel>().StopBarrel();
             Global.deskDirector.AddFurnitureRoomInt(GetComponent<AI_Workshop>().currentInteractable);
         }
     }

@@ -143,7 +143,6 @@ public class LevelScene : GameScene
         localGuest.GetComponent<Animator>().AddClip("PickUpMug", pickUpMug);
         guests.localGuestMat = new[] { new Material((Shader)null) { name = "LocalGuest" } };
         level.probLocalGuest = 100;
-        level.attLocalGuests = new bool[10];
         // The end scroll: it flies from its entry point to before the camera and opens on its yes and no buttons.
         var endLevel = loader.GetComponent<EndLevel>();
         endLevel.scrollObj.SetParent(endLevel.root.transform, false);

@@ -537,7 +537,7 @@ public class Guest : MonoBehaviour
         if (temp3.wantsBuy)
         {
             float wantToShoplRNG = UnityEngine.Random.Range(0f, 100);
-            if (wantToShoplRNG > Global.currentLevel.spaProbability)
+            if (wantToShoplRNG > Global.currentLevel.shopProbability)
             {
                 temp3.wantsBuy = false;
             }
@@ -1050,7 +1050,7 @@ public class Guest : MonoBehaviour
         if (tempAIController.wantsBuy)
         {
             float wantToShoplRNG = UnityEngine.Random.Range(0f, 100);
-            if (wantToShoplRNG > Global.currentLevel.spaProbability)
+            if (wantToShoplRNG > Global.currentLevel.shopProbability)
             {
                 tempAIController.wantsBuy = false;
             }
@@ -1206,7 +1206,7 @@ public class Guest : MonoBehaviour
         if (tempAIController.wantsBuy)
         {
             float wantToShoplRNG = UnityEngine.Random.Range(0f, 100);
-            if (wantToShoplRNG > Global.currentLevel.spaProbability)
+            if (wantToShoplRNG > Global.currentLevel.shopProbability)
             {
                 tempAIController.wantsBuy = false;
             }

@@ -174,14 +174,14 @@ public class Level : MonoBehaviour
 	public int[] recipeProb = new int[8];
 
 	[Header("Coming Attractions")]
-	public bool[] attLocalGuests = new bool[9];
-	public bool[] attWizards = new bool[9];
-	public bool[] attKnights = new bool[9];
-	public bool[] attBarbarians = new bool[9];
-	public bool[] attBards = new bool[9];
-	public bool[] attMages = new bool[9];
-	public bool[] attRogues = new bool[9];
-	public bool[] attJester = new bool[9];
+	public bool[] attLocalGuests = new bool[10];
+	public bool[] attWizards = new bool[10];
+	public bool[] attKnights = new bool[10];
+	public bool[] attBarbarians = new bool[10];
+	public bool[] attBards = new bool[10];
+	public bool[] attMages = new bool[10];
+	public bool[] attRogues = new bool[10];
+	public bool[] attJester = new bool[10];
 	public Baggage bagLocalGuest = new Baggage();
 	public Baggage bagWizard = new Baggage();
 	public Baggage bagMage = new Baggage();

@@ -12,12 +12,7 @@ public class GuestTests
         scene.level.attLocalGuests[6] = scene.level.attLocalGuests[9] = true;
         scene.level.spaProbability = 0f;
         scene.Start();
-        var signboard = scene.level.signBoards[0].GetComponent<Signboard>();
-        Assert.True(Host.RunUntil(() => signboard.signBoardDetector.activeSelf, 5f));
-        Input.mousePosition = Camera.main.WorldToScreenPoint(signboard.signBoardDetector.transform.position);
-        Input.SetMouseButton(0, true);
-        Assert.True(Host.RunUntil(() => Global.tavern.isOpen, 10f));
-        Input.SetMouseButton(0, false);
+        TavernRoundTests.HoldSignboardUntilOpen(scene);
         GameScene.Frames(2);
 
         var guest = Global.guest.guestList.Single();

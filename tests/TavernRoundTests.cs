@@ -7,19 +7,25 @@ using Xunit;
 
 public class TavernRoundTests
 {
+    // The player holds the mouse on the signboard until the countdown runs out and the tavern opens.
+    internal static Signboard HoldSignboardUntilOpen(LevelScene scene)
+    {
+        var signboard = scene.level.signBoards[0].GetComponent<Signboard>();
+        Assert.True(Host.RunUntil(() => signboard.signBoardDetector.activeSelf, 5f));
+        Input.mousePosition = Camera.main.WorldToScreenPoint(signboard.signBoardDetector.transform.position);
+        Input.SetMouseButton(0, true);
+        Assert.True(Host.RunUntil(() => Global.tavern.isOpen, 10f));
+        Input.SetMouseButton(0, false);
+        return signboard;
+    }
+
     [Fact]
     public void HoldingTheSignboardSpeedsUpTheCountdownAndTheTavernOpensWithFireworks()
     {
         using var scene = new LevelScene();
         scene.level.levelStartingReputation = 100;
         scene.Start();
-        var signboard = scene.level.signBoards[0].GetComponent<Signboard>();
-        Assert.True(Host.RunUntil(() => signboard.signBoardDetector.activeSelf, 5f));
-
-        Input.mousePosition = Camera.main.WorldToScreenPoint(signboard.signBoardDetector.transform.position);
-        Input.SetMouseButton(0, true);
-        Assert.True(Host.RunUntil(() => Global.tavern.isOpen, 10f));
-        Input.SetMouseButton(0, false);
+        var signboard = HoldSignboardUntilOpen(scene);
 
         Assert.True(scene.level.mainGates[0].GetComponent<Animator>().GetBool("Open"));
         Assert.Same(signboard.openMat, signboard.child.sharedMaterial);

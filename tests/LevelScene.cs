@@ -128,19 +128,11 @@ public class LevelScene : GameScene
             (main.playOnAwake, main.loop) = (false, false);
         }
         fireworks.launchSound = AudioClip.Create("FireworkLaunch", 22050, 1, 44100, false);
-        // The guests the stage sends (local guests, with one look and no wants yet), and the group reservations beside them.
+        // The guests the stage sends, a prefab a class in the order of the level's probabilities, and the group reservations beside them.
         var guests = FindIn<Guest>();
         AddTo<EmergencyControl>(guests);
-        var localGuest = Host.NewPrefab("LocalGuest", typeof(Animator), typeof(Apex.Units.UnitComponent), typeof(Apex.Steering.SteerableUnitComponent),
-            typeof(Apex.Steering.Components.HumanoidSpeedComponent), typeof(Apex.Steering.Components.SteerForPathComponent));
-        AddTo(localGuest, typeof(AIController));
-        AddTo(localGuest, typeof(Navigate));
-        AddTo(localGuest, typeof(TirednessController));
-        ((AI_guest)AddTo(localGuest, typeof(AI_guest))).aiClass = AI_guest.AIClass.localGuest;
-        guests.guestObj = new[] { localGuest };
-        var pickUpMug = new AnimationClip { name = "PickUpMug" };
-        pickUpMug.AddEvent(new AnimationEvent { functionName = "GrabMug", time = 0.3f });
-        localGuest.GetComponent<Animator>().AddClip("PickUpMug", pickUpMug);
+        guests.guestObj = new[] { AI_guest.AIClass.localGuest, AI_guest.AIClass.wizard, AI_guest.AIClass.warrior, AI_guest.AIClass.barbarian,
+            AI_guest.AIClass.bard, AI_guest.AIClass.mage, AI_guest.AIClass.rogue, AI_guest.AIClass.jester }.Select(GuestPrefab).ToArray();
         guests.localGuestMat = new[] { new Material((Shader)null) { name = "LocalGuest" } };
         level.probLocalGuest = 100;
         // The end scroll: it flies from its entry point to before the camera and opens on its yes and no buttons.
@@ -381,6 +373,31 @@ public class LevelScene : GameScene
         // The buff icons, one per buff the game starts by index.
         var buffController = FindIn<BuffController>();
         buffController.buffs = Enumerable.Range(0, 12).Select(i => Child<Buff>(buffController, "Buff" + i)).ToArray();
+        // The out-of-money buff (6) runs its own script: a cycle's reputation loss while gold stays below zero.
+        (buffController.buffs[6].customBuff, buffController.buffs[6].cycleTime) = (true, 20f);
+        AddTo<BuffOutOfMoney>(buffController.buffs[6]);
+        // The admin office: its groups of bars (the coupons, the bard and jester discounts, the protection scroll), each bar with its name,
+        // cost and duration, open from the first stage; the office's buffs (9 to 11) carry the bar's name as their tip and end their group.
+        var office = FindIn<OfficeController>();
+        var officeBars = new[] { new[] { "Drink", "Gym", "ArcaneStudy", "Archery", "Spa" }, new[] { "Bard", "Jester" }, new[] { "Protection" } };
+        office.groups = officeBars.Select((names, g) => new OfficeController.Group
+        {
+            description = ((OfficeController.GroupType)g).ToString(),
+            unlockStage = new int[names.Length],
+            groupBars = names.Select((n, i) =>
+            {
+                var bar = AddTo<AdminBar>(Child<RectTransform>(office.builtPanel, n + "Bar"));
+                (bar.group, bar.refNum, bar.buffName, bar.goldCost, bar.duration) = ((OfficeController.GroupType)g, i, n + (g == 2 ? " Scroll" : g == 1 ? " Discount" : " Coupon"), 300, 60f);
+                bar.tickObj = new[] { "Tick", "Cross" }.Select(t => Child<Image>(bar, t).gameObject).ToArray();
+                if (g < 2) bar.couponType = (AdminBar.CouponType)Enum.Parse(typeof(AdminBar.CouponType), n);
+                return bar;
+            }).ToArray()
+        }).ToArray();
+        for (int i = 9; i < 12; i++)
+        {
+            AddTo<Tip>(buffController.buffs[i]);
+            (buffController.buffs[i].isAdminBuff, buffController.buffs[i].groupType) = (true, (OfficeController.GroupType)(i - 9));
+        }
         // The annual report: two animated panels behind a curtain, each with its button on.
         var report = FindIn<MidGameReport>();
         report.firstPanel.gameObject.AddComponent<RectTransform>();
@@ -647,6 +664,27 @@ public class LevelScene : GameScene
         var pot = prefab.GetComponent<PotPlant>();
         pot.plant = PrefabChild(prefab, "plant").transform;
         pot.levelMat = Enumerable.Range(0, 4).Select(i => new Material((Shader)null) { name = "Leaf" + i }).ToArray();
+    }
+
+    // A guest prefab: its class with the guest scripts, a visit script for each want, the navigation and Apex unit components,
+    // the "D" child that music and hearths detect it by, and its Animator's clips with their events.
+    GameObject GuestPrefab(AI_guest.AIClass aiClass)
+    {
+        var prefab = Host.NewPrefab(aiClass.ToString(), typeof(Animator), typeof(Apex.Units.UnitComponent), typeof(Apex.Steering.SteerableUnitComponent),
+            typeof(Apex.Steering.Components.HumanoidSpeedComponent), typeof(Apex.Steering.Components.SteerForPathComponent), typeof(CapsuleCollider), typeof(AudioSource));
+        var ai = (AIController)AddTo(prefab, typeof(AIController));
+        ai.type = AIController.Type.Guest;
+        foreach (var type in new[] { typeof(Navigate), typeof(TirednessController), typeof(Look), typeof(AI_Sound), typeof(AI_Maestro), typeof(AI_Fight),
+            typeof(AI_Bar), typeof(AI_Dine), typeof(AI_RestRoom), typeof(AI_Spa), typeof(AI_Gym), typeof(AI_Study), typeof(AI_Range), typeof(AI_Buy),
+            typeof(AI_Gamble), typeof(AI_Activity), typeof(AI_Music), typeof(AI_ReceptionDesk), typeof(AI_GuestRoom) }) AddTo(prefab, type);
+        ((AI_guest)AddTo(prefab, typeof(AI_guest))).aiClass = aiClass;
+        var detect = PrefabChild(prefab, "D");
+        detect.AddComponent<SphereCollider>().isTrigger = true;
+        detect.AddComponent<AIDetect>().aic = ai;
+        var pickUpMug = new AnimationClip { name = "PickUpMug" };
+        pickUpMug.AddEvent(new AnimationEvent { functionName = "GrabMug", time = 0.3f });
+        prefab.GetComponent<Animator>().AddClip("PickUpMug", pickUpMug);
+        return prefab;
     }
 
     // The staff drop plane's layer.

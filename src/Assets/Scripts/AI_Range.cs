@@ -15,6 +15,12 @@ public class AI_Range : MonoBehaviour
 
     public Transform leftHand;
 
+    private void Awake()
+    {
+        ai = GetComponent<AIController>();
+        nav = GetComponent<Navigate>();
+    }
+
     public IEnumerator VisitRange()
     {
         yield return null;

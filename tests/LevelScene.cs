@@ -47,6 +47,8 @@ public class LevelScene : GameScene
         level.spawnPoints.Add(Child<Transform>(points, "SpawnPoint"));
         level.gatePoints.Add(Child<Transform>(points, "GatePoint"));
         level.exitPoints.Add(Child<Transform>(points, "ExitPoint"));
+        // Guests come from the road before the main gate, pass its gate point and go back to the road.
+        (level.spawnPoints[0].position, level.gatePoints[0].position, level.exitPoints[0].position) = (new Vector3(3f, 0f, -5f), new Vector3(3f, 0f, -1.5f), new Vector3(3f, 0f, -5f));
 
         var gridRoot = Add<Transform>("GridRoot");
         gridRoot.tag = "GridRoot";
@@ -134,6 +136,15 @@ public class LevelScene : GameScene
         guests.guestObj = new[] { AI_guest.AIClass.localGuest, AI_guest.AIClass.wizard, AI_guest.AIClass.warrior, AI_guest.AIClass.barbarian,
             AI_guest.AIClass.bard, AI_guest.AIClass.mage, AI_guest.AIClass.rogue, AI_guest.AIClass.jester }.Select(GuestPrefab).ToArray();
         guests.localGuestMat = new[] { new Material((Shader)null) { name = "LocalGuest" } };
+        Material[] Skin(string name) => new[] { new Material((Shader)null) { name = name } };
+        (guests.wizardMat, guests.warriorMat, guests.barbarianMat, guests.bardMat) = (Skin("Wizard"), Skin("Warrior"), Skin("Barbarian"), Skin("Bard"));
+        (guests.mageMat, guests.rogueMat, guests.jesterMat) = (Skin("Mage"), Skin("Rogue"), Skin("Jester"));
+        // The coupon and the discount note a guest holds in its right hand, and the rig two fighters take their places at, facing each other.
+        (guests.couponObj, guests.discountObj) = (Host.NewPrefab("Coupon", typeof(MeshRenderer)), Host.NewPrefab("Discount", typeof(MeshRenderer)));
+        guests.fightRigObj = Host.NewPrefab("FightRig");
+        var fightRig = (FightRig)AddTo(guests.fightRigObj, typeof(FightRig));
+        (fightRig.fightPosOne.localPosition, fightRig.fightPosOne.localRotation) = (new Vector3(-0.8f, 0f, 0f), Quaternion.Euler(0f, 90f, 0f));
+        (fightRig.fightPosTwo.localPosition, fightRig.fightPosTwo.localRotation) = (new Vector3(0.8f, 0f, 0f), Quaternion.Euler(0f, -90f, 0f));
         level.probLocalGuest = 100;
         // The end scroll: it flies from its entry point to before the camera and opens on its yes and no buttons.
         var endLevel = loader.GetComponent<EndLevel>();
@@ -187,6 +198,36 @@ public class LevelScene : GameScene
         foreach (var slider in new[] { policy.maidenSlider, policy.bartenderSlider, policy.handymanSlider, policy.receptionistSlider }) AddTo<SliderPolicy>(slider);
         // Each fee and wage has its own click box.
         foreach (var field in typeof(Policy).GetFields().Where(f => f.FieldType == typeof(ClickBox))) field.SetValue(policy, Child<ClickBox>(policy, field.Name));
+        foreach (var box in policy.GetComponentsInChildren<ClickBox>(true)) box.maxVal = 1000;
+        // The wait-or-leave toggles, one per WaitLeaveController.WaitType, each a button that flips its queue's policy.
+        policy.wl = ((WaitLeaveController.WaitType[])Enum.GetValues(typeof(WaitLeaveController.WaitType))).Select(t =>
+        {
+            var toggle = Child<WaitLeaveController>(policy, "Wait_" + t);
+            toggle.type = t;
+            AddTo<Button>(toggle).onClick.AddListener(toggle.Toggle);
+            return toggle;
+        }).ToArray();
+        // The tolerance sliders run 0 to 20 (five percent a step); moving one sets its job's tolerance and its label.
+        var toleranceSliders = new[] { policy.maidenSlider, policy.bartenderSlider, policy.handymanSlider, policy.receptionistSlider };
+        for (int i = 0; i < toleranceSliders.Length; i++)
+        {
+            var (slider, job) = (toleranceSliders[i], i);
+            (slider.maxValue, slider.wholeNumbers) = (20f, true);
+            slider.onValueChanged.AddListener(_ => { policy.SetSliderChange(job); slider.GetComponent<SliderPolicy>().SetSlider(slider); });
+        }
+        // The magazines: each with its editor, its volumes' pages and covers and its reply to unsubscribing; the stage starts each at its
+        // first volume, and the policy shows a subscription toggle for each.
+        var magazines = loader.GetComponent<MagazineController>();
+        magazines.m.mags.AddRange(new[] { "The Innkeeper's Digest", "Coin and Crown" }.Select(title => new Magazine
+        {
+            magTitle = title, magAddVol = " Vol. {0}", magEditor = title + " Editor", unsubscribeText = "Sorry to see you go.",
+            magContent = Enumerable.Range(0, 4).Select(v => title + ", volume " + v + ".").ToList(),
+            magImg = Enumerable.Range(0, 4).Select(v => Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero)).ToList()
+        }));
+        (magazines.subscribed, magazines.lastVol) = (new bool[2], new int[2]);
+        FindIn<LevelMagazine>().startingMag = new[] { 1, 1 };
+        policy.sub = Enumerable.Range(0, 2).Select(i => Child<Subscription>(policy, "Subscription" + i)).ToArray();
+        for (int i = 0; i < policy.sub.Length; i++) policy.sub[i].refNum = i;
 
         var controller = loader.GetComponent<Controller>();
         controller.managerScrollRect = Child<RectTransform>(Child<RectTransform>(controller, "ManagerView"), "Content");
@@ -273,8 +314,21 @@ public class LevelScene : GameScene
             AddTo<Tip>(research.recipes[i]);
             research.recipes[i].gameObject.AddComponent<RectTransform>();
         }
+        // The research team's letters, a large icon per recipe, and the proportion slider between new and improved recipes.
+        (research.nextMenuTitle, research.nextMenuContent) = (new[] { "A new menu" }, new[] { "We have developed {0}." });
+        (research.improveMenuTitle, research.improveMenuContent) = (new[] { "A better menu" }, new[] { "We have improved {0}." });
+        research.foodHD = research.recipes.Select(r => Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero)).ToArray();
+        // The dishes the kitchen sends out, one a recipe: a plate with the food on it, which goes as it is eaten.
+        research.recipeObj = research.recipes.Select(r => AddTo(Host.NewPrefab(r.name + "Dish", typeof(MeshRenderer)), typeof(FoodPlate)).gameObject).ToArray();
+        research.recipeSlider.maxValue = 100f;
+        research.recipeSlider.onValueChanged.AddListener(_ => research.SetProportion(research.recipeSlider));
+        // The quick message bars, idle until a message comes.
+        var quickMsg = FindIn<QuickMsgController>();
+        quickMsg.mbDisabled.AddRange(Enumerable.Range(0, 6).Select(i => AddTo<QuickMsgBar>(Child<RectTransform>(quickMsg, "QuickMsgBar" + i))));
         // The dust that gathers on the floor over time: a decal the cleaners find by its grid panel.
         loader.GetComponent<Dirt>().dirtObj = new[] { Host.NewPrefab("Dust", typeof(DirtController), typeof(ThreeEyedGames.Decal)) };
+        // What a drunk guest throws up, a decal the cleaners find as they find dust.
+        loader.GetComponent<Dirt>().vomitObj = new[] { Host.NewPrefab("Vomit", typeof(DirtController), typeof(ThreeEyedGames.Decal)) };
         // The rats that come with it, running between two points of the level's rat-point group.
         var ratObj = loader.GetComponent<Dirt>().ratObj = Host.NewPrefab("Rat", typeof(Rat), typeof(Animator), typeof(SkinnedMeshRenderer), typeof(BoxCollider), typeof(NavMeshAgent), typeof(AudioSource));
         var rat = ratObj.GetComponent<Rat>();
@@ -284,6 +338,33 @@ public class LevelScene : GameScene
         ratPoints.transform.SetParent(level.transform, false);
         foreach (var x in new[] { 0f, 2f * size }) PrefabChild(ratPoints.gameObject, "RatPoint").transform.localPosition = new Vector3(x, 0f, -2f);
         level.ratPoints.Add(ratPoints.transform);
+        // The rat's corpse: its body thrown by the blow, the blood burst, and the pool of blood it leaves for the cleaners.
+        var corpse = rat.corpseObj = Host.NewPrefab("RatCorpse", typeof(RatCorpse), typeof(ParticleSystem));
+        var ratCorpse = corpse.GetComponent<RatCorpse>();
+        (ratCorpse.fx, ratCorpse.curve) = (corpse.GetComponent<ParticleSystem>(), new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f)));
+        ratCorpse.bodies = new[] { PrefabChild(corpse, "body").AddComponent<Rigidbody>() };
+        ratCorpse.bodies[0].gameObject.AddComponent<MeshCollider>();
+        ratCorpse.bloodTransform = PrefabChild(corpse, "blood").transform;
+        ratCorpse.bloodTransform.gameObject.AddComponent<DirtController>().type = DirtController.Type.RatBlood;
+        ratCorpse.bloodTransform.gameObject.AddComponent<ThreeEyedGames.Decal>();
+        // The decal a worn item shows from 40% of its wear down.
+        FindIn<Repair>().damageFXObj = Host.NewPrefab("DamageDecal", typeof(ThreeEyedGames.Decal));
+        // The two kids posing as one guest and the guard on duty who drop in now and then, and what is left when the player throws them out.
+        var wasabi = loader.GetComponent<Wasabi>();
+        var kids = (wasabi.kidObj = WalkerPrefab("Kids", typeof(AI_KidFused))).GetComponent<AI_KidFused>();
+        kids.kidState = new[] { "Looking around" };
+        (kids.kidOne, kids.kidTwo, kids.kidCloth) = (WalkerPrefab("KidOne", typeof(AI_Kid)), WalkerPrefab("KidTwo", typeof(AI_Kid)), PartsPrefab("KidCloth", 1, true));
+        foreach (var kid in new[] { kids.kidOne, kids.kidTwo }.Select(k => k.GetComponent<AI_Kid>()))
+            (kid.anim, kid.isKidOne, kid.kidOnePos, kid.kidTwoPos) = (kid.GetComponent<Animator>(), kid.name == "KidOne", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)), new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, -1f)));
+        var guard = (wasabi.guardObj = WalkerPrefab("Guard", typeof(AI_Guard))).GetComponent<AI_Guard>();
+        guard.guardState = new[] { "On duty" };
+        var kicked = (guard.kickedGuard = WalkerPrefab("KickedGuard", typeof(AI_GuardKicked))).GetComponent<AI_GuardKicked>();
+        (kicked.anim, kicked.speaker, kicked.part) = (kicked.GetComponent<Animator>(), kicked.GetComponent<AudioSource>(), PartsPrefab("SpearAndShield", 2, false));
+        // The jackpot's coin spit and overlay stay hidden until a slot machine pays out; the win-odds box tells the den when it changes.
+        var gambling = FindIn<GamblingController>();
+        gambling.coinRoot.gameObject.SetActive(false);
+        gambling.jackPotUIOverlay.SetActive(false);
+        policy._gamblingDenWin.isGamblingWinProb = true;
         // The staff draft's candidate profiles: four on each job's root.
         var draft = FindIn<ProspectiveStaff>();
         foreach (var (root, job) in new[] { (draft.maidenRoot, "Maiden"), (draft.bartenderRoot, "Bartender"), (draft.handymanRoot, "Handyman"), (draft.receptionistRoot, "Receptionist") })
@@ -346,6 +427,21 @@ public class LevelScene : GameScene
         staffBar.perkIcons = Enumerable.Range(0, 6).Select(i => Child<Image>(staffBar, "PerkIcon" + i).gameObject).ToArray();
         staffBar.perkTips = staffBar.perkIcons.Select(icon => AddTo<Tip>(icon.transform)).ToArray();
         staffBar.emoticon.baseSprite = Enumerable.Range(0, 10).Select(i => Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero)).ToArray();
+        // The maestro list: the contracted and available separators over the maestro bars, the maestro bar prefab with its hire and
+        // release buttons and its icon a maestro type, and the bards' names.
+        AddTo<VerticalLayoutGroup>(staffManager.rootMaestro);
+        foreach (var (separator, text) in new[] { (staffManager.contractedSB, "Contracted"), (staffManager.availableSB, "Available") })
+        {
+            separator.transform.SetParent(staffManager.rootMaestro, false);
+            separator.baseText = text;
+        }
+        staffManager.maestroBarObj = Host.NewPrefab("MaestroBar", typeof(RectTransform));
+        var maestroBar = (MaestroBar)AddTo(staffManager.maestroBarObj, typeof(MaestroBar));
+        maestroBar.maestroIcon = Enum.GetNames(typeof(AI_Maestro.Type)).Select(n => Child<Image>(maestroBar, n + "Icon")).ToArray();
+        maestroBar.emoticon.baseSprite = staffBar.emoticon.baseSprite;
+        foreach (var (on, action) in new[] { (maestroBar.hireBtn, "HireMaestro"), (maestroBar.fireBtn, "FireMaestro") })
+            Child<Button>(on.transform, action).onClick.AddPersistentListener(maestroBar, action);
+        FindIn<MaestroList>().bardNames.AddRange(new[] { "A.Fairweather", "B.Lutewright", "C.Songsby", "D.Harper" });
         var aiQuick = FindIn<AIQuickPanel>();
         (aiQuick.maidenJobsSprite, aiQuick.bartenderJobsSprite, aiQuick.handymanJobsSprite, aiQuick.clerkJobsSprite) = (JobIcons(), JobIcons(), JobIcons(), JobIcons());
         // The staff quick panel: its area toggle, three job buttons and perk icons, as on the staff bar.
@@ -359,12 +455,40 @@ public class LevelScene : GameScene
         aiQuick.perkBars = Enumerable.Range(0, 12).Select(i => Child<PerkTrainBar>(aiQuick.perkBarCurtain, "PerkTrainBar" + i)).ToArray();
         // The staff history's lines, by History.refNum.
         FindIn<AI>().aiResponseData.generalStaffResponse.AddRange(Enumerable.Range(0, 10).Select(i => new Response { showDate = true, lineText = "Staff event " + i + ": {0}" }));
+        // The guest history's lines (arrival, leaving, the reputation left, the unnamed tavern's note) and the misc lines (fights ...), by History.refNum.
+        FindIn<AI>().aiResponseData.generalGuestResponse.AddRange(Enumerable.Range(0, 10).Select(i => new Response { type = Response.Type.Neutral, showDate = true, lineText = "Guest event " + i + ": {0}" }));
+        FindIn<AI>().aiResponseData.miscResponse.AddRange(Enumerable.Range(0, 10).Select(i => new Response { type = Response.Type.Neutral, lineText = "Misc event " + i }));
+        // A leaving guest's reputation by its happiness: -5 at 0, +15 at 100.
+        happinessData.finalReputationCurve = new AnimationCurve(new Keyframe(0f, -5f, 0.2f, 0.2f), new Keyframe(100f, 15f, 0.2f, 0.2f));
+        // A visit's mood: the mead quality guests expect (5 at the start, rising over the years) and a point of mood a point of quality off it,
+        // food by its recipe's level, a restroom, a spa, the gym's bench, mat and dummy, the study's desk and stage, the range by the target's
+        // distance, and what a price too high takes away.
+        (happinessData.meadCurve, happinessData.meadPositiveMultiplier, happinessData.meadNegativeMultiplier) = (new AnimationCurve(new Keyframe(0f, 5f, 5f, 5f), new Keyframe(10f, 55f, 5f, 5f)), 1f, 1f);
+        (happinessData.tableEatHappinessMultiplier, happinessData.tableEatPatience, happinessData.foodNotAvailable) = (5f, 10f, 5f);
+        (happinessData.restroomHappiness, happinessData.restroomPatience, happinessData.spaHappiness, happinessData.spaWaitedHappiness) = (3f, 10f, 12f, 6f);
+        (happinessData.gymBenchHappiness, happinessData.gymMatHappiness, happinessData.gymDummyHappiness) = (8f, 6f, 7f);
+        (happinessData.studyDeskHappiness, happinessData.studyStageHappiness, happinessData.tooExpensiveLoss) = (6f, 9f, 5f);
+        happinessData.rangeDistanceHappinessCurve = new AnimationCurve(new Keyframe(0f, 2f, 1f, 1f), new Keyframe(10f, 12f, 1f, 1f));
+        happinessData.rangeDistanceHappiness = new[] { 2f, 4f, 6f };
+        // The visits' history lines, by History.refNum (the food's by recipe level, the range's by distance).
+        var responses = FindIn<AI>().aiResponseData;
+        foreach (var (lines, visit) in new[] { (responses.meadResponse, "Mead"), (responses.foodResponse, "Food"), (responses.gymResponse, "Gym"), (responses.studyResponse, "Study"),
+            (responses.rangeResponse, "Range"), (responses.spaResponse, "Spa"), (responses.expensiveResponse, "Too expensive") })
+            lines.AddRange(Enumerable.Range(0, 4).Select(i => new Response { type = Response.Type.Neutral, lineText = visit + " " + i + ": {0}" }));
+        // What guests pay without a thought (tas) and what none pays (tad), for each visit and each room furniture's use, and the odds of refusing between.
+        var pricing = FindIn<PricingChart>();
+        pricing.data.prices.AddRange(((WaitLeaveController.WaitType[])Enum.GetValues(typeof(WaitLeaveController.WaitType))).Select(t => new Pricing { type = t, tas = 200, tad = 400 }));
+        pricing.data.roomIntPrices.AddRange(((PricingChart.RIType[])Enum.GetValues(typeof(PricingChart.RIType))).Select(t => new RoomIntPricing { type = t, tas = 100, tad = 200 }));
+        pricing.probCurve = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
         // The expressions over heads (sleep, heal, drunk, angry, music, vomit, research, fight, confused), each a particle prefab.
         FindIn<FXPivotController>().particleFX.AddRange(((FXPivot.Particle[])Enum.GetValues(typeof(FXPivot.Particle))).Select(p => new Pivot { particleType = p, obj = Host.NewPrefab(p + "FX", typeof(ParticleSystem)) }));
         // The thought bubbles over heads: the bubble prefab and one expression per bubble type.
         var bubble = FindIn<Bubble>();
         bubble.thoughtBubbleObj = Host.NewPrefab("ThoughtBubble", typeof(RectTransform));
         AddTo(bubble.thoughtBubbleObj, typeof(ThoughtBubble));
+        // The box over a diner's head showing the dish it orders.
+        bubble.bubbleBoxObj = Host.NewPrefab("BubbleBox", typeof(RectTransform));
+        AddTo(bubble.bubbleBoxObj, typeof(BubbleBox));
         // The box over whoever leaves the tavern.
         bubble.quitBoxObj = Host.NewPrefab("QuitBox", typeof(RectTransform));
         AddTo(bubble.quitBoxObj, typeof(QuitBox));
@@ -372,10 +496,12 @@ public class LevelScene : GameScene
         FindIn<AvatarBox>().isRoot = true;
         // The buff icons, one per buff the game starts by index.
         var buffController = FindIn<BuffController>();
-        buffController.buffs = Enumerable.Range(0, 12).Select(i => Child<Buff>(buffController, "Buff" + i)).ToArray();
+        buffController.buffs = Enumerable.Range(0, 12).Select(i => AddTo<Buff>(Child<RectTransform>(buffController, "Buff" + i))).ToArray();
         // The out-of-money buff (6) runs its own script: a cycle's reputation loss while gold stays below zero.
-        (buffController.buffs[6].customBuff, buffController.buffs[6].cycleTime) = (true, 20f);
+        (buffController.buffs[6].customBuff, buffController.buffs[6].cycleTime) = (true, 10f);
         AddTo<BuffOutOfMoney>(buffController.buffs[6]);
+        // The jackpot buff (7): for its minute, losing at the slot machines costs guests no happiness.
+        buffController.buffs[7].cycleTime = 60f;
         // The admin office: its groups of bars (the coupons, the bard and jester discounts, the protection scroll), each bar with its name,
         // cost and duration, open from the first stage; the office's buffs (9 to 11) carry the bar's name as their tip and end their group.
         var office = FindIn<OfficeController>();
@@ -415,9 +541,30 @@ public class LevelScene : GameScene
         AddTo<MailBar>(mailbox.mailbarObj.transform);
         var jobOffer = mailbox.cgType[(int)Mail.Type.EndOfRound - 1].GetComponent<Mail_EndOfRound>();
         Child<Button>(jobOffer, "NextStage").onClick.AddListener(jobOffer.BtnEndRound);
+        // The lord's inspector: the agent the VIP visit sends (Level.inspector picks it), the visit letter, and the results' comments and
+        // reputation (-1 to 1) by the average point (1 to 5).
+        var thirdParty = FindIn<ThirdParty>();
+        var agent = Host.NewPrefab("Agent", typeof(Animator), typeof(Apex.Units.UnitComponent), typeof(Apex.Steering.SteerableUnitComponent),
+            typeof(Apex.Steering.Components.HumanoidSpeedComponent), typeof(Apex.Steering.Components.SteerForPathComponent));
+        ((AIController)AddTo(agent, typeof(AIController))).type = AIController.Type.Agent;
+        AddTo(agent, typeof(Navigate));
+        ((AI_agent)AddTo(agent, typeof(AI_agent))).waitTime = 2f;
+        thirdParty.agentObj = new[] { agent };
+        (thirdParty.titleStrings, thirdParty.mainStrings) = (new[] { "A visit from the lord" }, new[] { "I wish to inspect your tavern this month." });
+        thirdParty.addCommentString = thirdParty.earlyString = new[] { "Dreadful.", "Poor.", "Fair.", "Good.", "Splendid." };
+        thirdParty.earlyDescString = "A young tavern is judged gently.";
+        thirdParty.addCommentCurve = thirdParty.earlyCurve = new AnimationCurve(new Keyframe(1f, 0f, 1f, 1f), new Keyframe(5f, 4f, 1f, 1f));
+        thirdParty.repCurve = thirdParty.earlyRepCurve = new AnimationCurve(new Keyframe(1f, -1f, 0.5f, 0.5f), new Keyframe(5f, 1f, 0.5f, 0.5f));
+        // What the inspector measures against: dust, mead, recipe levels, pots, benches, activities and staff couches a staff member;
+        // and the potion chances by the average point.
+        var details = FindIn<ThirdPartyDetails>();
+        (details.minDirtCurve, details.rangeDirtCurve, details.rangeMeadCurve, details.rangeFoodCurve) = (new AnimationCurve(new Keyframe(0f, 0f)), new AnimationCurve(new Keyframe(0f, 10f)), new AnimationCurve(new Keyframe(0f, 100f)), new AnimationCurve(new Keyframe(0f, 1f)));
+        (details.rangePotCurve, details.rangeBenchCurve, details.rangeObjCurve, details.rangeWECurve) = (new AnimationCurve(new Keyframe(0f, 4f)), new AnimationCurve(new Keyframe(0f, 4f)), new AnimationCurve(new Keyframe(0f, 4f)), new AnimationCurve(new Keyframe(0f, 0.25f)));
+        details.sixMonthBlueCurve = details.sixMonthRedCurve = details.blueCurve = details.redCurve = new AnimationCurve(new Keyframe(1f, 0f, 0.25f, 0.25f), new Keyframe(5f, 1f, 0.25f, 0.25f));
         loader.GetComponent<LoadAnimator>().tipTexts.Add("Keep the guests happy.");
         AddBuilding(panel);
         AddItems(panel);
+        AddInvasion(panel);
         // The tutorial points at the panels the player opens.
         var tutorial = FindIn<TutorialController>();
         tutorial.furniturePanel = panel.panels[1];
@@ -433,8 +580,8 @@ public class LevelScene : GameScene
         ("Kitchen", Room.RoomType.Kitchen, new[] { "PrepTable" }), ("Staff Room", Room.RoomType.StaffRoom, new[] { "StaffCouch" }),
         ("Arcane Study", Room.RoomType.Study, new[] { "StudyDesk", "RuneStage" }), ("Gymnasium", Room.RoomType.Gymnasium, new[] { "BenchPress", "TrainingDummy", "ExerciseMat" }),
         ("Workshop", Room.RoomType.Workshop, new[] { "ResearchOven", "ResearchBarrel" }), ("Spa", Room.RoomType.Spa, new[] { "SpaBath", "ChangeBooth" }),
-        ("Item Shop", Room.RoomType.ItemShop, new[] { "ShopCounter", "ShopTable" }), ("Gambling Den", Room.RoomType.GamblingDen, new[] { "GamblingTable", "GamblingServe", "GamblingBox" }),
-        ("Archery Range", Room.RoomType.ArcheryRange, new[] { "RangePad", "RangeTarget" }), ("Shared Room", Room.RoomType.SharedGuestRoom, new[] { "BunkBed" }),
+        ("Item Shop", Room.RoomType.ItemShop, new[] { "ShopCounter", "ShopTable" }), ("Gambling Den", Room.RoomType.GamblingDen, new[] { "GamblingTable", "GamblingBox" }),
+        ("Archery Range", Room.RoomType.ArcheryRange, new[] { "RangePad", "RangeTarget" }), ("Shared Room", Room.RoomType.SharedGuestRoom, new[] { "BunkBed", "KeyHolder" }),
     };
     // Room building: the zone buttons and the prefabs they hold (walls, column, door, floor, furniture), the room and
     // roombox prefabs, the drag box over the grid, the blueprint's furniture bars and the room quick panel.
@@ -506,12 +653,63 @@ public class LevelScene : GameScene
             AddTo(research, research.CompareTag("ResearchOven") ? typeof(ResearchOven) : typeof(ResearchBarrel));
             research.GetComponent<RoomInt>().sounds = new[] { AudioClip.Create(research.tag, 22050, 1, 44100, false) };
         }
+        // The guests' room furniture: the toilet's door, flush and seat, the spa bath's way out and the changing booth's curtain, the bench
+        // press's weight, the study desk's book, the range pad's bow and arrows and its target, the kitchen's fire, each with its sounds.
+        foreach (var f in zone.zoneConfigs.SelectMany(z => z.GetComponent<ZoneConfig>().furniture))
+        {
+            var ri = f.GetComponent<RoomInt>();
+            if (f.CompareTag("ChangeBooth") || f.CompareTag("RangePad") || f.CompareTag("RangeTarget")) ri.sounds = Enumerable.Range(0, 3).Select(i => AudioClip.Create(f.tag + i, 22050, 1, 44100, false)).ToArray();
+            if (f.CompareTag("Toilet") || f.CompareTag("SpaBath")) ri.exitPoint = PrefabChild(f, "exitPoint").transform;
+            if (f.CompareTag("Toilet") || f.CompareTag("PrepTable")) ri.fx = PrefabChild(f, "fx").AddComponent<ParticleSystem>();
+            if (f.CompareTag("Toilet")) (ri.doorAnim, ri.recoveryAdd) = (PrefabChild(f, "door").AddComponent<Animator>(), 20f);
+            if (f.CompareTag("Toilet") || f.CompareTag("ChangeBooth")) ri.obj = PrefabChild(f, "obj").transform;
+            if (f.CompareTag("StudyDesk")) ri.obj = PrefabChild(PrefabChild(f, "book").AddComponent<Animator>().gameObject, "glow").transform;
+            if (f.CompareTag("BenchPress")) (ri.obj, ri.objDefault) = (PrefabChild(f, "weight").transform, PrefabChild(f, "weightDefault").transform);
+            if (f.CompareTag("BenchPress")) AddTo(f, typeof(BenchPress));
+            if (f.CompareTag("TrainingDummy")) AddTo(f, typeof(TrainingDummy));
+            if (f.CompareTag("RangeTarget")) AddTo(f, typeof(RangeTarget));
+            if (f.CompareTag("RangePad")) ((RangePad)AddTo(f, typeof(RangePad))).arrowSpeed = 20f;
+            if (ri.obj) ri.obj.gameObject.SetActive(!f.CompareTag("Toilet") && !f.CompareTag("StudyDesk"));
+        }
+        // Furniture of several places: the gambling table's three guests' seats (each with its cards, dealt from the fourth) round the
+        // dealer's place, where the table's five cards lie; the bunk bed's lower and upper bed (up its ladder by obj).
+        foreach (var f in zone.zoneConfigs.SelectMany(z => z.GetComponent<ZoneConfig>().furniture).Where(f => f.CompareTag("GamblingTable") || f.CompareTag("BunkBed")))
+        {
+            Object.DestroyImmediate(f.GetComponent<RoomInt>());
+            var places = f.AddComponent<RoomIntMulti>();
+            places.roomInts = f.CompareTag("BunkBed") ? new[] { Place(f, f.tag, "bed_0"), Place(f, f.tag, "bed_1") }
+                : new[] { Place(f, f.tag, "seat0"), Place(f, f.tag, "seat1"), Place(f, f.tag, "seat2"), Place(f, "GamblingServe", "dealer") };
+            if (!f.CompareTag("GamblingTable")) continue;
+            var table = places.roomInts[3].gameObject.AddComponent<GamblingTable>();
+            (table.rim, table.cardMat) = (places, new[] { new Material((Shader)null) { name = "Card" } });
+            table.cards = Enumerable.Range(0, 5).Select(i => PrefabChild(table.gameObject, "card" + i).AddComponent<ThreeEyedGames.Decal>()).ToArray();
+            foreach (var seat in places.roomInts.Take(3)) seat.rootRoomInt = places.roomInts[3];
+        }
         // The loader's room builder shares the zone's roots, drag box and roombox prefab; its configs go by room type.
         var loadZone = loader.GetComponent<LoadZone>();
         (loadZone.roomRoot, loadZone.internRoomRoot, loadZone.boxRoot, loadZone.cubeGridSelector, loadZone.roomBoxObj, loadZone.gridLayer) =
             (zone.roomRoot, zone.internRoomRoot, zone.boxRoot, zone.cubeGridSelector, zone.roomBoxObj, gridMask);
         loadZone.zcArr = new ZoneConfig[Enum.GetValues(typeof(Room.RoomType)).Length];
         foreach (var config in zone.zoneConfigs.Select(z => z.GetComponent<ZoneConfig>())) loadZone.zcArr[(int)config.type] = config;
+        // The portal and storage rooms are not on the build panel: a stage's prebuilt rooms of these kinds are built from their configs (the
+        // guest room's walls and door). The portal has the point guests step out at, its ring and sparks, and the holder its arrival runs on;
+        // the storage shelf shows a stored bag (obj).
+        var guestRoomZone = loadZone.zcArr[(int)Room.RoomType.GuestRoom];
+        foreach (var (type, furnitureTag) in new[] { (Room.RoomType.Portal, "Portal"), (Room.RoomType.Storage, "StorageShelf") })
+        {
+            var prebuiltZone = Host.NewPrefab(type + "Zone", typeof(ZoneConfig)).GetComponent<ZoneConfig>();
+            (prebuiltZone.roomName, prebuiltZone.type, prebuiltZone.perBlockPrice, prebuiltZone.roomUnitValue, prebuiltZone.minRoomSize) = (type.ToString(), type, 50, 100, new Vector2(2f, 2f));
+            (prebuiltZone.wall, prebuiltZone.column, prebuiltZone.door, prebuiltZone.zoneFloor, prebuiltZone.floorDecal) = (guestRoomZone.wall, guestRoomZone.column, guestRoomZone.door, guestRoomZone.zoneFloor, guestRoomZone.floorDecal);
+            (prebuiltZone.furniture, prebuiltZone.canBuildMultiple) = (new[] { FurniturePrefab(furnitureTag) }, new[] { true });
+            loadZone.zcArr[(int)type] = prebuiltZone;
+        }
+        var portal = (Portal)AddTo(loadZone.zcArr[(int)Room.RoomType.Portal].furniture[0], typeof(Portal));
+        (portal.ri, portal.spawnPoint.localPosition) = (portal.GetComponent<RoomInt>(), new Vector3(0f, 0f, 0.5f));
+        var shelf = loadZone.zcArr[(int)Room.RoomType.Storage].furniture[0].GetComponent<RoomInt>();
+        shelf.obj = PrefabChild(shelf.gameObject, "storedBag").transform;
+        shelf.obj.gameObject.SetActive(false);
+        // The bags guests carry, by BaggageController.bType.
+        FindIn<BaggageController>().baggageObj = Enum.GetNames(typeof(BaggageController.bType)).Select(n => Host.NewPrefab(n + "Bag", typeof(MeshRenderer))).ToArray();
 
         // The blueprint's furniture list: one bar per furniture, holding its name, price and add button; its pop-ups start hidden.
         foreach (var popup in new[] { blueprint.furniturePanel, blueprint.editPanel, blueprint.pathCheckFailMsg, blueprint.waitingForVacancyPanel }) popup.SetActive(false);
@@ -554,7 +752,38 @@ public class LevelScene : GameScene
             (counter.anim, counter.guestPoint) = (PrefabChild(prefab, "door").AddComponent<Animator>(), PrefabChild(prefab, "guestPoint").transform);
             (roomInt.exitPoint, roomInt.obj) = (PrefabChild(prefab, "exitPoint").transform, PrefabChild(prefab, "obj").transform);
         }
+        // The shop table: its display piece and the product box a shopper carries, showing one of the four goods.
+        if (tag == "ShopTable")
+        {
+            var table = prefab.AddComponent<ShopTable>();
+            (table.displayObj, table.displayTrans, table.pBoxObj) = (new[] { Host.NewPrefab("ShopDisplay") }, PrefabChild(prefab, "display").transform, Host.NewPrefab("ShopBox", typeof(ShopBox)));
+            table.pBoxObj.GetComponent<ShopBox>().mr = Enumerable.Range(0, 4).Select(i => PrefabChild(table.pBoxObj, "good" + i).AddComponent<MeshRenderer>()).ToArray();
+        }
+        // The slot machine: its three reels and its handle.
+        if (tag == "GamblingBox")
+        {
+            var slot = prefab.AddComponent<gdBox>();
+            (slot.roll, slot.handle, slot.spinSpeed) = (Enumerable.Range(0, 3).Select(i => PrefabChild(prefab, "roll" + i).transform).ToArray(), PrefabChild(prefab, "handle").AddComponent<Animator>(), 360f);
+        }
+        // The shared room's key board: where its guests stand to hang and take their keys, and its five keys.
+        if (tag == "KeyHolder")
+        {
+            var keys = prefab.AddComponent<KeyHolder>();
+            (keys.speaker, keys.hangKeySound, keys.pickupKeySound) = (prefab.GetComponent<AudioSource>(), AudioClip.Create("HangKey", 22050, 1, 44100, false), AudioClip.Create("PickUpKey", 22050, 1, 44100, false));
+            keys.keyHolderStandPosition = new[] { PrefabChild(prefab, "standLeft").transform, PrefabChild(prefab, "standRight").transform };
+            keys.keys = Enumerable.Range(0, 5).Select(i => PrefabChild(prefab, "key" + i)).ToArray();
+        }
         return prefab;
+    }
+
+    // One place of a furniture of several: its tag for DeskDirector, where its user enters, sits and stands, and its obj.
+    static RoomInt Place(GameObject furniture, string tag, string name)
+    {
+        var place = PrefabChild(furniture, name);
+        place.tag = tag;
+        var roomInt = place.AddComponent<RoomInt>();
+        (roomInt.entryPoint, roomInt.sitPoint, roomInt.standPoint, roomInt.obj) = (PrefabChild(place, "entryPoint").transform, PrefabChild(place, "sitPoint").transform, PrefabChild(place, "standPoint").transform, PrefabChild(place, "obj").transform);
+        return roomInt;
     }
 
     static GameObject PrefabChild(GameObject parent, string name)
@@ -585,7 +814,8 @@ public class LevelScene : GameScene
         placer.itemCount = placer.itemBar.Select(b => Child<Text>(b.transform, "count")).ToArray();
         placer.itemRef = new int[itemKinds.Length];
         var goldbar = Host.NewPrefab("Goldbar", typeof(RectTransform));
-        AddTo(goldbar, typeof(Goldbar));
+        // The popup's coin for gold paid and for a tip.
+        ((Goldbar)AddTo(goldbar, typeof(Goldbar))).goldImg = Enumerable.Range(0, 2).Select(i => Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero)).ToArray();
         loader.GetComponent<Money>().goldbarPrefab = goldbar;
         var statusBox = Host.NewPrefab("ItemStatusBox", typeof(RectTransform));
         AddTo(statusBox, typeof(ItemStatusBox));
@@ -655,11 +885,25 @@ public class LevelScene : GameScene
         var box = prefab.AddComponent<BoxCollider>();
         (box.isTrigger, box.size, box.center) = (true, new Vector3(2f * tiles - 0.4f, 1f, 1.6f), new Vector3(tiles - 1f, 0.5f, 0f));
         if (itemKinds[kind] != null) AddTo(prefab, itemKinds[kind]);
-        if (item.canBreak) AddTo(prefab, typeof(RepairController));
+        // Whatever can break has a place for an attacker at each of its attack points.
+        if (item.canBreak) { var rc = (RepairController)AddTo(prefab, typeof(RepairController)); rc.attackPointsTaken = new AI_Enemy[rc.attackPoints.Length]; }
         if (kind == 1) item.multi = new[] { "seat0", "seat1" }.Select(n => PrefabChild(prefab, n).AddComponent<ItemProxy>()).ToArray();
         // A table's two sides, each with its diner and plate.
         if (kind == 0) (prefab.GetComponent<Table>().posted, prefab.GetComponent<Table>().plate) = (new AIController[2], new FoodPlate[2]);
-        foreach (var seat in item.multi) (seat.root, seat.entryPoint) = (item, PrefabChild(seat.gameObject, "entryPoint").transform);
+        // Each bar seat: where its guest comes to sit, and where the bartender serves it from behind the bar.
+        foreach (var seat in item.multi) (seat.root, seat.entryPoint, seat.secondaryPoint) = (item, PrefabChild(seat.gameObject, "entryPoint").transform, PrefabChild(seat.gameObject, "secondaryPoint").transform);
+        // The chess table's two players.
+        if (kind == 13) prefab.GetComponent<ChessTable>().posted = new AIController[2];
+        // The piano's music: the sphere about it that blesses the guests whose "D" it takes in while someone plays.
+        if (kind == 8)
+        {
+            var piano = prefab.GetComponent<Piano>();
+            foreach (var made in new Component[] { piano.rm.item, piano.rm.detectionSphere }) Object.DestroyImmediate(made.gameObject);
+            (piano.rm.item, piano.rm.piano, piano.rm.rType, piano.rm.effectiveDist) = (item, piano, RangedMusic.RootType.Piano, 20f);
+            piano.rm.detectionSphere = piano.rm.gameObject.AddComponent<SphereCollider>();
+            (piano.rm.detectionSphere.isTrigger, piano.rm.detectionSphere.radius) = (true, 20f);
+            piano.rm.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+        }
         if (kind != 7) return;
         var pot = prefab.GetComponent<PotPlant>();
         pot.plant = PrefabChild(prefab, "plant").transform;
@@ -674,6 +918,10 @@ public class LevelScene : GameScene
             typeof(Apex.Steering.Components.HumanoidSpeedComponent), typeof(Apex.Steering.Components.SteerForPathComponent), typeof(CapsuleCollider), typeof(AudioSource));
         var ai = (AIController)AddTo(prefab, typeof(AIController));
         ai.type = AIController.Type.Guest;
+        // The pivot over its head that holds its expressions (drunk, vomit, angry ...).
+        Object.DestroyImmediate(ai.fxPivot);
+        ai.fxPivot = Host.NewPrefab("GuestFXPivot");
+        AddTo(ai.fxPivot, typeof(FXPivot));
         foreach (var type in new[] { typeof(Navigate), typeof(TirednessController), typeof(Look), typeof(AI_Sound), typeof(AI_Maestro), typeof(AI_Fight),
             typeof(AI_Bar), typeof(AI_Dine), typeof(AI_RestRoom), typeof(AI_Spa), typeof(AI_Gym), typeof(AI_Study), typeof(AI_Range), typeof(AI_Buy),
             typeof(AI_Gamble), typeof(AI_Activity), typeof(AI_Music), typeof(AI_ReceptionDesk), typeof(AI_GuestRoom) }) AddTo(prefab, type);
@@ -681,9 +929,46 @@ public class LevelScene : GameScene
         var detect = PrefabChild(prefab, "D");
         detect.AddComponent<SphereCollider>().isTrigger = true;
         detect.AddComponent<AIDetect>().aic = ai;
+        // Guests sit on benches while they wait or roam.
+        prefab.GetComponent<Navigate>().canSitAtBench = true;
+        // Its body's mesh (the archer's bow goes in and out of it) and the magic its hands cast on the study's rune stage.
+        ai.mesh.AddComponent<SkinnedMeshRenderer>();
+        AddTo(prefab, typeof(Action_Magic));
         var pickUpMug = new AnimationClip { name = "PickUpMug" };
         pickUpMug.AddEvent(new AnimationEvent { functionName = "GrabMug", time = 0.3f });
         prefab.GetComponent<Animator>().AddClip("PickUpMug", pickUpMug);
+        // A fighter's blow lands mid-way through each attack.
+        foreach (var attack in new[] { "AttackOne", "AttackTwo", "AttackThree", "AttackFour" })
+        {
+            var clip = new AnimationClip { name = attack };
+            clip.AddEvent(new AnimationEvent { functionName = "OnHitSound", time = 0.3f });
+            prefab.GetComponent<Animator>().AddClip(attack, clip);
+        }
+        return prefab;
+    }
+
+    // A walker who is no guest: the navigation and Apex unit components, its body and its role.
+    GameObject WalkerPrefab(string name, Type role)
+    {
+        var prefab = Host.NewPrefab(name, typeof(Animator), typeof(Apex.Units.UnitComponent), typeof(Apex.Steering.SteerableUnitComponent),
+            typeof(Apex.Steering.Components.HumanoidSpeedComponent), typeof(Apex.Steering.Components.SteerForPathComponent), typeof(CapsuleCollider), typeof(AudioSource));
+        prefab.GetComponent<CapsuleCollider>().center = new Vector3(0f, 1f, 0f);
+        foreach (var type in new[] { typeof(AIController), typeof(Navigate), role }) AddTo(prefab, type);
+        return prefab;
+    }
+
+    // The pieces that fly off a thrown-out walker; the kids' clothes hold their own sound.
+    static GameObject PartsPrefab(string name, int count, bool withSound)
+    {
+        var prefab = Host.NewPrefab(name, typeof(KidClothParts));
+        var parts = prefab.GetComponent<KidClothParts>();
+        parts.parts = Enumerable.Range(0, count).Select(i => PrefabChild(prefab, "part" + i)).ToArray();
+        foreach (var part in parts.parts)
+        {
+            part.AddComponent<Rigidbody>();
+            part.AddComponent<MeshCollider>();
+        }
+        if (withSound) (parts.speaker, parts.sounds) = (prefab.AddComponent<AudioSource>(), new[] { AudioClip.Create(name, 22050, 1, 44100, false) });
         return prefab;
     }
 
@@ -718,12 +1003,90 @@ public class LevelScene : GameScene
                     Object.DestroyImmediate(held.gameObject);
                     f.SetValue(c, null);
                 }
+        // The bartender pours into a mug of the bar's: its body and the mead in it.
+        if (role == typeof(AI_bartender))
+        {
+            var bartender = prefab.GetComponent<AI_bartender>();
+            Object.DestroyImmediate(bartender.mugObj);
+            var mug = (Mug)AddTo(Host.NewPrefab("Mug", typeof(MeshRenderer)), typeof(Mug));
+            (mug.r, bartender.mugObj) = (mug.GetComponent<MeshRenderer>(), mug.gameObject);
+        }
         if (role == typeof(AI_maiden))
         {
             var dropDish = new AnimationClip { name = "DropDish" };
             dropDish.AddEvent(new AnimationEvent { functionName = "OnDropDish", time = 0.4f });
             prefab.GetComponent<Animator>().AddClip("DropDish", dropDish);
         }
+        return prefab;
+    }
+
+    // Invasions and champions: the goblin's drop (a chute whose clip, the enemy manager's goblinAC, lets the goblin off), the goblin
+    // with its sight for champions and its escape, the invasion mail's four choices, the health and combat bars, the champions by
+    // ChampionController.ChampType, and the manager list's champion bar with its hire, release, quest and call-back buttons.
+    void AddInvasion(Panel panel)
+    {
+        var goblin = FighterPrefab("Goblin", AIController.Type.Enemy, typeof(AI_Enemy));
+        var enemy = goblin.GetComponent<AI_Enemy>();
+        (enemy.hp, enemy.hpMax, enemy.ap, enemy.delayTime) = (100, 100, 10, new[] { 0.3f, 0.2f, 0.3f });
+        var sight = PrefabChild(goblin, "ChampionDetect");
+        var sightRange = sight.AddComponent<SphereCollider>();
+        (sightRange.isTrigger, sightRange.radius) = (true, 20f);
+        sight.AddComponent<Rigidbody>().isKinematic = true;
+        var detect = sight.AddComponent<EnemyChampionDetect>();
+        (detect.root, detect.rootEnemy) = (goblin.GetComponent<AIController>(), enemy);
+        enemy.escapeObj = Host.NewPrefab("GoblinEscape");
+        var escape = (GoblinEscape)AddTo(enemy.escapeObj, typeof(GoblinEscape));
+        escape.lid.gameObject.AddComponent<BoxCollider>();
+        escape.liftCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 20f));
+        var enemyManager = loader.GetComponent<EnemyManager>();
+        var drop = Host.NewPrefab("GoblinDrop", typeof(EnemySpawnSequencer), typeof(AudioSource));
+        var sequencer = drop.GetComponent<EnemySpawnSequencer>();
+        var chute = PrefabChild(drop, "Chute");
+        chute.SetActive(false);
+        (sequencer.controller, sequencer.anim, sequencer.jumpFX, sequencer.enemyObj, sequencer.speaker, sequencer.sounds) = (chute.AddComponent<Animator>(),
+            PrefabChild(chute, "Goblin").AddComponent<Animator>(), PrefabChild(drop, "JumpFX"), goblin, drop.GetComponent<AudioSource>(), new[] { AudioClip.Create("Chute", 22050, 1, 44100, false) });
+        chute.AddComponent<AnimationEventListener>().ess = sequencer;
+        sequencer.controller.AddClip("", enemyManager.goblinAC);
+        enemyManager.enemyObj = new[] { null, drop };
+
+        var invader = FindIn<MailController>().cgType[(int)Mail.Type.Invasion - 1].GetComponent<Mail_Invader>();
+        foreach (var (choice, action) in new (string, UnityEngine.Events.UnityAction)[] { ("Provoke", invader.Provoke), ("Reject", invader.Reject), ("Stall", invader.Stall), ("Accept", invader.Accept) })
+            Child<Button>(invader, choice).onClick.AddListener(action);
+        var invasionUI = FindIn<InvasionUIManager>();
+        invasionUI.barObj = Host.NewPrefab("InvasionBar", typeof(RectTransform));
+        AddTo(invasionUI.barObj, typeof(InvasionBar));
+        invasionUI.combatUIBarObj = Host.NewPrefab("CombatUIBar", typeof(RectTransform));
+        AddTo(invasionUI.combatUIBarObj, typeof(CombatUIBar));
+
+        var champions = FindIn<ChampionManager>();
+        champions.championObj = Enum.GetNames(typeof(ChampionController.ChampType)).Select(n => n == "None" ? null : FighterPrefab(n, AIController.Type.Champion, typeof(AI_Champion), typeof(Look))).ToArray();
+        foreach (var champion in champions.championObj.Skip(1).Select(c => c.GetComponent<AI_Champion>()))
+        {
+            champion.dCollider.gameObject.name = "D";
+            champion.dCollider.gameObject.AddComponent<AIDetect>().aic = champion.GetComponent<AIController>();
+            champion.weapon = new[] { "Sheathed", "Drawn" }.Select(n => PrefabChild(champion.gameObject, n)).ToArray();
+            champion.hitSound = AudioClip.Create("Hit", 22050, 1, 44100, false);
+        }
+        champions.skillTitle = Enum.GetNames(typeof(ChampionProfile.Skill));
+        champions.skillDesc = champions.skillTitle.Select(n => n + ".").ToArray();
+        (champions.questDifficultyText, champions.questDuration) = (new[] { "Old Mill", "Goblin Caves", "Dragon Peak" }, new[] { 30f, 60f, 90f });
+        var staffManager = panel.panels[3].GetComponent<StaffManager>();
+        AddTo<VerticalLayoutGroup>(staffManager.rootChampion);
+        staffManager.championBarObj = Host.NewPrefab("ChampionBar", typeof(RectTransform));
+        var bar = (ChampionBar)AddTo(staffManager.championBarObj, typeof(ChampionBar));
+        (bar.slider.maxValue, bar.slider.wholeNumbers) = (2f, true);
+        bar.slider.onValueChanged.AddPersistentListener(bar, "UpdateSlider", bar.slider);
+        foreach (var (on, action) in new[] { (bar.hireBtn, "Hire"), (bar.fireBtn, "Release"), (bar.availQuestObj, "SendOnQuest"), (bar.midQuestObj, "CallBackFromQuest") })
+            Child<Button>(on.transform, action).onClick.AddPersistentListener(bar, action);
+    }
+
+    // A fighter prefab: its kind of AIController, its scripts, and the navigation and Apex unit components.
+    GameObject FighterPrefab(string name, AIController.Type type, params Type[] scripts)
+    {
+        var prefab = Host.NewPrefab(name, typeof(Animator), typeof(Apex.Units.UnitComponent), typeof(Apex.Steering.SteerableUnitComponent),
+            typeof(Apex.Steering.Components.HumanoidSpeedComponent), typeof(Apex.Steering.Components.SteerForPathComponent));
+        ((AIController)AddTo(prefab, typeof(AIController))).type = type;
+        foreach (var script in scripts.Prepend(typeof(Navigate))) AddTo(prefab, script);
         return prefab;
     }
 

@@ -434,7 +434,7 @@ public class Policy : MonoBehaviour
             remainingLoan -= monthlyRepayment;
             remainingLoan = Mathf.Clamp(remainingLoan, 0, 500000);
             Global.money.AddGold(-monthlyRepayment);
-            Global.policy.thisMonth.loanInterest += -monthlyRepayment;
+            Global.policy.thisMonth.loanInterest += monthlyRepayment;
         }
         else if (remainingLoan <= monthlyRepayment)
         {
@@ -444,8 +444,8 @@ public class Policy : MonoBehaviour
             remainingLoan = Mathf.Clamp(remainingLoan, 0, 500000);
             totalLoan = 0;
 
-            Global.money.AddGold(-monthlyRepayment);
-            Global.policy.thisMonth.loanInterest += -monthlyRepayment;
+            Global.money.AddGold(-checkMoney);
+            Global.policy.thisMonth.loanInterest += checkMoney;
         }
         
         UpdatePanelOne();

@@ -410,7 +410,7 @@ public class AI_Champion : MonoBehaviour {
 											hitCount = 2;
 										}
 											
-										if (skills[0] && targetEnemy.hp> hp)
+										if (skills[1] && targetEnemy.hp> hp)
 										{
 											hitCount = 2;
 										}

@@ -47,7 +47,7 @@ public class ChampionBar : MonoBehaviour
             pointFill[0].fillAmount = (1f * _cp.ap.hp) / (1f * _cp.ap.hpMax);
             pointText[0].text = "HP: " + _cp.ap.hp + "/" + _cp.ap.hpMax;
 
-            pointFill[1].fillAmount = (_cp.ap.mp / _cp.ap.mpMax) * 1f;
+            pointFill[1].fillAmount = (1f * _cp.ap.mp) / (1f * _cp.ap.mpMax);
             pointText[1].text = "MP: " + _cp.ap.mp + "/" + _cp.ap.mpMax;
 
             pointFill[2].fillAmount = (_cp.ap.ap / 100f);

@@ -281,7 +281,7 @@ public class AI_Gym : MonoBehaviour
 						if (actionToken && currentInteractable.CompareTag("TrainingDummy"))
 						{
 							actionToken = false;
-							bool stayAtInt = ai.EvaluateRoomIntPrice(WaitLeaveController.WaitType.gym, Global.policy.gymFee, PricingChart.RIType.gym_exerciseMat, Global.policy.gymExerciseMat);
+							bool stayAtInt = ai.EvaluateRoomIntPrice(WaitLeaveController.WaitType.gym, Global.policy.gymFee, PricingChart.RIType.gym_trainingDummy, Global.policy.gymTrainingDummy);
 							if (ai.cad.freeGym)
 							{
 								stayAtInt = true;

@@ -607,6 +607,10 @@ public class Guest : MonoBehaviour
         {
             temp2.EnterTavern(Global.currentLevel.gatePoints[gateIndex]);
         }
+        else
+        {
+            temp2.WalkThrough();
+        }
         guestList.Add(temp.GetComponent<AIController>());
     }
 

@@ -509,6 +509,7 @@ public class MailController : MonoBehaviour
 				ss.fromText.text = currentSelectedMail.fromString;
 				ss.contentText.text = currentSelectedMail.mainString;
 				ss.buttonText.text = currentSelectedMail.secondaryString;
+				ss.scamRef = currentSelectedMail.scam;
 
 				break;
 

@@ -26,7 +26,7 @@ public class GamblingController : MonoBehaviour {
 
 		if (!winNumGenerated) {
 			winNumGenerated = true;
-			winNum = UnityEngine.Random.Range(30,70);
+			winNum = UnityEngine.Random.Range(probMax * 3 / 10, probMax * 7 / 10);
 		}
 
 		if (currentNum == winNum) {

@@ -33,7 +33,9 @@ namespace UnityEngine
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
+        // The controller's clips by state or parameter: an asset, shared by the Animator's clones.
+        sealed class Controller { internal readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>(); }
+        Controller controller = new Controller();
         AnimationClip playing;
         float clipTime;
 
@@ -71,11 +73,11 @@ namespace UnityEngine
 
         // For the host: the clip played by a state or a trigger or bool, as the controller holds it;
         // "" is the entry state, played when the Animator is enabled.
-        public void AddClip(string stateOrParameter, AnimationClip clip) => clips[stateOrParameter] = clip;
+        public void AddClip(string stateOrParameter, AnimationClip clip) => controller.clips[stateOrParameter] = clip;
 
         void PlayClip(string name)
         {
-            if (!clips.TryGetValue(name, out var clip)) return;
+            if (!controller.clips.TryGetValue(name, out var clip)) return;
             playing = clip;
             clipTime = 0f;
         }

@@ -349,6 +349,7 @@ public class AI_agent : MonoBehaviour
         {
             repAdd = Global.thirdParty.repCurve.Evaluate(averagePoint) * 50f;
         }
+        Global.tavern.AddRep(repAdd);
         
         QuickMsg quickMsg = new QuickMsg();
         quickMsg.colorRef = 1;

@@ -288,9 +288,9 @@ public class EarthQuake : MonoBehaviour
         else if (protectionScrollActive==false)
         {
             string _tavernName = "You";
-            if (!string.IsNullOrEmpty(Global.currentLevel.tavernFullName))
+            if (!string.IsNullOrEmpty(Global.tavern.tavernName))
             {
-                _tavernName = Global.currentLevel.tavernFullName;
+                _tavernName = Global.tavern.tavernName;
             }
             q.textContent = _tavernName+ " suffered " + totalDamage.ToString("F0") + " earthquake damage.";
         }

@@ -3,6 +3,8 @@ using Xunit;
 
 public class CameraTests
 {
+    const int StandingClock = 15;
+
     [Fact]
     public void TheCameraPansWithinTheLevelRotatesZoomsAndCentres()
     {
@@ -65,17 +67,12 @@ public class CameraTests
         using var scene = new LevelScene();
         scene.level.levelStartingReputation = 100;
         scene.Start();
-        var clock = new GameObject("Standing Clock");
-        clock.AddComponent<BoxCollider>();
-        var item = clock.AddComponent<Item>();
-        item.itemRef = 15;
-        item.paid = true;
-        clock.AddComponent<StandingClock>();
-
         ClickAt(1820f, 60f);
         Assert.Equal(1f, Time.timeScale);
 
-        clock.SendMessage("ItemPlaced");
+        int gold = Global.money.gold;
+        var clock = ItemTests.PlaceItem(StandingClock, scene.grid[2, 2]);
+        Assert.Equal(gold - 1600, Global.money.gold);
         ClickAt(1820f, 60f);
         Assert.Equal(4f, Time.timeScale);
         ClickAt(1700f, 60f);
@@ -86,8 +83,11 @@ public class CameraTests
         Assert.Equal(gameTime, Time.time);
         Assert.True(Time.frameCount >= frames + 300);
 
-        item.Trash();
-        GameScene.Frames(1);
+        ItemTests.ClickItem(clock);
+        Global.quickPanelController.DemolishItem();
+        GameScene.Frames(2);
+        Assert.True(clock == null);
+        Assert.Equal(gold - 1600 + 1120, Global.money.gold);
         Assert.Equal(1f, Time.timeScale);
         ClickAt(1700f, 60f);
         Assert.Equal(1f, Time.timeScale);

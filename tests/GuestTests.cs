@@ -182,6 +182,28 @@ public class GuestTests
         Assert.Empty(Host.errors);
     }
 
+    // The gym coupon brings knights and barbarians who want a workout; the gym and its bench press are on the house, however dear.
+    [Fact]
+    public void AGymCouponGuestWorksOutOnTheBenchPressForFree()
+    {
+        using var scene = OpenTavern(s => (s.level.availableZones[5], s.level.attKnights[5], s.level.attBarbarians[5]) = (true, true, true));
+        (Global.policy.gymFee, Global.policy.gymBenchPress) = (450, 18);
+        RoomTests.BuildRoom(scene, 5);
+        // The dummy and the mat are in use.
+        Global.deskDirector.wg_Gear.RemoveAll(g => !g.CompareTag("BenchPress"));
+        Global.officeController.groups[0].groupBars[1].Clicked();
+        Assert.True(Host.RunUntil(() => Global.guest.guestList.Any(g => g.cad.freeGym), 5f));
+        var guest = Global.guest.guestList.Single(g => g.cad.freeGym);
+        Assert.True(guest.wantsWorkout);
+
+        Assert.True(Host.RunUntil(() => guest.history.Any(h => h.type == History.Type.GymResponse), 300f));
+        Assert.Equal((0, 0f), (guest.totalGoldSpent, Global.policy.thisMonth.gym));
+        Assert.True(Host.RunUntil(() => !guest.cad.freeGym, 60f));
+        Assert.True(guest.couponInHand == null);
+        Assert.Equal((0, 0f), (guest.totalGoldSpent, Global.policy.thisMonth.gym));
+        Assert.Empty(Host.errors);
+    }
+
     // The jester discount brings jesters who pay half for their meal.
     [Fact]
     public void AJesterWithTheDiscountPaysHalfForItsMeal()

@@ -66,6 +66,8 @@ public class InvasionTests
         var choices = new[] { "Provoke", "Reject", "Stall", "Accept" };
         var names = new[] { "Grak", "Snik", "Bolg", "Muk" };
         using var scene = Stage(names.Select(Band).ToArray());
+        // Months long enough that no threat is ignored before the player gets to it.
+        Global.date.monthDuration = 60f;
         for (int i = 0; i < 4; i++)
         {
             GameScene.Click(OpenThreat(names[i]).GetComponentsInChildren<Button>().Single(b => b.name == choices[i]));

@@ -237,7 +237,7 @@ public class ItemTests
         LevelScene.ClickMouse(0);
     }
 
-    static void ClickItem(Item item)
+    internal static void ClickItem(Item item)
     {
         LevelScene.Point(item.transform.position + new Vector3(0f, 0.5f, 0f));
         LevelScene.ClickMouse(0);

@@ -100,6 +100,8 @@ public class LevelScene : GameScene
         foreach (var cg in panel.panels) cg.alpha = 0f;
         var itemPanel = AddTo<ItemPanel>(panel.panels[1]);
         AddTo<CanvasGroup>(itemPanel.itemPreviewImage);
+        // The item panel: a bar for each item kind the stage may offer.
+        level.availableItems = new bool[itemKinds.Length];
         for (int i = 0; i < level.availableItems.Length; i++)
         {
             var barObject = new GameObject("ItemBar" + i);
@@ -139,6 +141,8 @@ public class LevelScene : GameScene
         Material[] Skin(string name) => new[] { new Material((Shader)null) { name = name } };
         (guests.wizardMat, guests.warriorMat, guests.barbarianMat, guests.bardMat) = (Skin("Wizard"), Skin("Warrior"), Skin("Barbarian"), Skin("Bard"));
         (guests.mageMat, guests.rogueMat, guests.jesterMat) = (Skin("Mage"), Skin("Rogue"), Skin("Jester"));
+        // The guests' two yawns, one of which a guest gives as it goes to bed.
+        guests.guestSounds = Enumerable.Range(0, 2).Select(i => AudioClip.Create("Yawn" + i, 22050, 1, 44100, false)).ToArray();
         // The coupon and the discount note a guest holds in its right hand, and the rig two fighters take their places at, facing each other.
         (guests.couponObj, guests.discountObj) = (Host.NewPrefab("Coupon", typeof(MeshRenderer)), Host.NewPrefab("Discount", typeof(MeshRenderer)));
         guests.fightRigObj = Host.NewPrefab("FightRig");
@@ -302,6 +306,21 @@ public class LevelScene : GameScene
         AnimationCurve[] Rising() => Enumerable.Range(0, 4).Select(i => new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f))).ToArray();
         (tavern.valCurve, tavern.repCurve, tavern.guestCurve, tavern.finCurve, tavern.salaryCurve) = (Rising(), Rising(), Rising(), Rising(), Rising());
         loader.GetComponent<MessageCenter>().competitionInTheArea = "{0} has opened nearby.";
+        // The helper's lines for its checks (staff, items, rooms, queues, gold, reputation, the name, the clock) and for a quake,
+        // shown longer the longer they are.
+        var center = loader.GetComponent<MessageCenter>();
+        (center.bartender, center.moreBartender, center.lessBartender) = ("Hire a bartender.", "More bartenders would help.", "There are more bartenders than needed.");
+        (center.receptionist, center.moreReceptionist, center.lessReceptionist) = ("Hire a receptionist.", "More receptionists would help.", "There are more receptionists than needed.");
+        (center.handyman, center.moreHandyman, center.lessHandyman, center.receptionDesk) = ("Hire a handyman.", "More handymen would help.", "There are more handymen than needed.", "Place a reception desk.");
+        (center.guestRoom, center.restRoom, center.staffRoom, center.study, center.gym) = ("Build a guest room.", "Build a restroom.", "Build a staff room.", "Build an arcane study.", "Build a gymnasium.");
+        (center.tableQ, center.barQ, center.restroomQ, center.studyQ) = ("The table queue is long.", "The bar queue is long.", "The restroom queue is long.", "The study queue is long.");
+        (center.gymQ, center.spaQ, center.guestroomQ, center.receptionQ) = ("The gym queue is long.", "The spa queue is long.", "The guest room queue is long.", "The reception queue is long.");
+        (center.tavernOpen, center.lowMoney, center.criticalMoney) = ("The tavern is open!", "Gold is low.", "Gold is running out.");
+        (center.lowReputation, center.remindReputation, center.halfwayReputation, center.maxReputation) = ("Reputation is low.", "Mind the reputation.", "Halfway to the reputation goal.", "The reputation goal is reached.");
+        (center.warningNoTavernNameFirst, center.warningNoTavernName, center.askTavernName, center.adviseTavernName) = ("Name the tavern first.", "The tavern has no name.", "Click the long signboard to name the tavern.", "A named tavern gains reputation.");
+        (center.noClockInfo, center.clockPurchased) = ("A standing clock unlocks the game speed.", "The game speed is unlocked.");
+        (center.earthQuakeBefore, center.earthQuakeAfter) = (new[] { "The ground is shaking!" }, new[] { "The quake is over. Check the items." });
+        FindIn<Helper>().helperDuration = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(90f, 4f));
         // The research panel's trade bars with their buy buttons, and its recipe boxes in TradeOffer.TradeRecipe order.
         var research = loader.GetComponent<Research>();
         research.tradeBars = Enumerable.Range(0, 3).Select(i => Child<TradeBarController>(panel.panels[6], "TradeBar" + i)).ToArray();
@@ -329,6 +348,9 @@ public class LevelScene : GameScene
         loader.GetComponent<Dirt>().dirtObj = new[] { Host.NewPrefab("Dust", typeof(DirtController), typeof(ThreeEyedGames.Decal)) };
         // What a drunk guest throws up, a decal the cleaners find as they find dust.
         loader.GetComponent<Dirt>().vomitObj = new[] { Host.NewPrefab("Vomit", typeof(DirtController), typeof(ThreeEyedGames.Decal)) };
+        // What a guest refused the restroom leaves behind, a decal the cleaners find as they find dust.
+        var mess = loader.GetComponent<Dirt>().messObj = Host.NewPrefab("Mess", typeof(DirtController), typeof(ThreeEyedGames.Decal));
+        mess.GetComponent<DirtController>().type = DirtController.Type.Mess;
         // The rats that come with it, running between two points of the level's rat-point group.
         var ratObj = loader.GetComponent<Dirt>().ratObj = Host.NewPrefab("Rat", typeof(Rat), typeof(Animator), typeof(SkinnedMeshRenderer), typeof(BoxCollider), typeof(NavMeshAgent), typeof(AudioSource));
         var rat = ratObj.GetComponent<Rat>();
@@ -347,6 +369,13 @@ public class LevelScene : GameScene
         ratCorpse.bloodTransform = PrefabChild(corpse, "blood").transform;
         ratCorpse.bloodTransform.gameObject.AddComponent<DirtController>().type = DirtController.Type.RatBlood;
         ratCorpse.bloodTransform.gameObject.AddComponent<ThreeEyedGames.Decal>();
+        // A quake shakes the main camera; a protection scroll raises a sphere over each item that can break, flat until it grows.
+        var quake = loader.GetComponent<EarthQuake>();
+        quake.camTrans = cam.transform;
+        quake.protectionSphereObj = Host.NewPrefab("ProtectionSphere");
+        var sphere = (Scroll_ProtectionSphere)AddTo(quake.protectionSphereObj, typeof(Scroll_ProtectionSphere));
+        (sphere.showCurve, sphere.flatScale) = (new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f)), new Vector3(1f, 0.05f, 1f));
+        sphere.sphere.gameObject.SetActive(false);
         // The decal a worn item shows from 40% of its wear down.
         FindIn<Repair>().damageFXObj = Host.NewPrefab("DamageDecal", typeof(ThreeEyedGames.Decal));
         // The two kids posing as one guest and the guard on duty who drop in now and then, and what is left when the player throws them out.
@@ -365,6 +394,8 @@ public class LevelScene : GameScene
         gambling.coinRoot.gameObject.SetActive(false);
         gambling.jackPotUIOverlay.SetActive(false);
         policy._gamblingDenWin.isGamblingWinProb = true;
+        // The odds run from 1 to 7 (the best), as the den reads them.
+        (policy._gamblingDenWin.minVal, policy._gamblingDenWin.maxVal) = (1, 7);
         // The staff draft's candidate profiles: four on each job's root.
         var draft = FindIn<ProspectiveStaff>();
         foreach (var (root, job) in new[] { (draft.maidenRoot, "Maiden"), (draft.bartenderRoot, "Bartender"), (draft.handymanRoot, "Handyman"), (draft.receptionistRoot, "Receptionist") })
@@ -379,6 +410,11 @@ public class LevelScene : GameScene
         var happinessData = FindIn<LevelHappiness>().data;
         (happinessData.maidenCurve, happinessData.bartenderCurve, happinessData.handymanCurve, happinessData.receptionistCurve) =
             (WageCurve(), WageCurve(), WageCurve(), WageCurve());
+        // A drafted wage spreads up to 25 either side of the wage curve; at month end the gap to the curve sways the mood up to 10
+        // either way, and an unhappy staff member underpaid asks 25 and a rolled share of the gap.
+        draft.wageDistribution = new AnimationCurve(new Keyframe(-50f, -25f, 0.5f, 0.5f), new Keyframe(50f, 25f, 0.5f, 0.5f));
+        happinessData.wageDiffHappiness = new AnimationCurve(new Keyframe(-50f, -10f, 0.2f, 0.2f), new Keyframe(50f, 10f, 0.2f, 0.2f));
+        happinessData.wageRaiseCurve = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
         var perkData = ScriptableObject.CreateInstance<StaffPerkData>();
         for (int i = 0; i < 32; i++)
         {
@@ -412,6 +448,8 @@ public class LevelScene : GameScene
         staff.dropLayer = 1 << StaffDropLayer;
         (policy.maidenTolerance, policy.bartenderTolerance, policy.handymanTolerance, policy.receptionistTolerance) = (50f, 50f, 50f, 50f);
         // A rest's mood by the policy's tolerance: resting early cheers staff up, working them to exhaustion sours them.
+        // A receptionist's check-in takes 2 s, down to 1 s at the highest ability.
+        staff.clerkWaitTime = new AnimationCurve(new Keyframe(0f, 2f, -0.002f, -0.002f), new Keyframe(500f, 1f, -0.002f, -0.002f));
         staff.toleranceBaseCurve = new AnimationCurve(new Keyframe(0f, 20f, -0.4f, -0.4f), new Keyframe(100f, -20f, -0.4f, -0.4f));
         var staffManager = panel.panels[3].GetComponent<StaffManager>();
         staffManager.show = new[] { true, true, true, true };
@@ -470,11 +508,14 @@ public class LevelScene : GameScene
         (happinessData.studyDeskHappiness, happinessData.studyStageHappiness, happinessData.tooExpensiveLoss) = (6f, 9f, 5f);
         happinessData.rangeDistanceHappinessCurve = new AnimationCurve(new Keyframe(0f, 2f, 1f, 1f), new Keyframe(10f, 12f, 1f, 1f));
         happinessData.rangeDistanceHappiness = new[] { 2f, 4f, 6f };
-        // The visits' history lines, by History.refNum (the food's by recipe level, the range's by distance).
+        // The visits' history lines, by History.refNum (the food's by recipe level, the range's by distance); the guest's quick panel shows
+        // them as they are, with the mood after them, and fills in only the dish and the price.
         var responses = FindIn<AI>().aiResponseData;
         foreach (var (lines, visit) in new[] { (responses.meadResponse, "Mead"), (responses.foodResponse, "Food"), (responses.gymResponse, "Gym"), (responses.studyResponse, "Study"),
             (responses.rangeResponse, "Range"), (responses.spaResponse, "Spa"), (responses.expensiveResponse, "Too expensive") })
-            lines.AddRange(Enumerable.Range(0, 4).Select(i => new Response { type = Response.Type.Neutral, lineText = visit + " " + i + ": {0}" }));
+            lines.AddRange(Enumerable.Range(0, 4).Select(i => new Response { type = Response.Type.Neutral, lineText = visit + " " + i + (visit == "Food" || visit == "Too expensive" ? ": {0}" : "") }));
+        // The range's line when no target stood to shoot at.
+        responses.badRangeResponse = new Response { type = Response.Type.Negative, lineText = "No target to shoot at" };
         // What guests pay without a thought (tas) and what none pays (tad), for each visit and each room furniture's use, and the odds of refusing between.
         var pricing = FindIn<PricingChart>();
         pricing.data.prices.AddRange(((WaitLeaveController.WaitType[])Enum.GetValues(typeof(WaitLeaveController.WaitType))).Select(t => new Pricing { type = t, tas = 200, tad = 400 }));
@@ -497,11 +538,15 @@ public class LevelScene : GameScene
         // The buff icons, one per buff the game starts by index.
         var buffController = FindIn<BuffController>();
         buffController.buffs = Enumerable.Range(0, 12).Select(i => AddTo<Buff>(Child<RectTransform>(buffController, "Buff" + i))).ToArray();
+        // The blue and red potions' buffs (0, 1): each potion speeds the research for its cycle.
+        (buffController.buffs[0].cycleTime, buffController.buffs[1].cycleTime) = (20f, 20f);
         // The out-of-money buff (6) runs its own script: a cycle's reputation loss while gold stays below zero.
         (buffController.buffs[6].customBuff, buffController.buffs[6].cycleTime) = (true, 10f);
         AddTo<BuffOutOfMoney>(buffController.buffs[6]);
         // The jackpot buff (7): for its minute, losing at the slot machines costs guests no happiness.
         buffController.buffs[7].cycleTime = 60f;
+        // The first six months' buff (5) lasts six months of 110 s; the lost-and-found buff (8), a guest's lost bag, a minute.
+        (buffController.buffs[5].cycleTime, buffController.buffs[8].cycleTime) = (660f, 60f);
         // The admin office: its groups of bars (the coupons, the bard and jester discounts, the protection scroll), each bar with its name,
         // cost and duration, open from the first stage; the office's buffs (9 to 11) carry the bar's name as their tip and end their group.
         var office = FindIn<OfficeController>();
@@ -538,6 +583,8 @@ public class LevelScene : GameScene
             typeof(Mail_Magazine), typeof(Mail_StraightScam), typeof(Mail_ProbabilityScam), typeof(Mail_Invader), typeof(Mail_RewardScam), typeof(Mail_InspectionResult), typeof(Mail_Recipe) }
             .Select(view => { var cg = AddTo<CanvasGroup>(Child<RectTransform>(mailbox, view.Name)); AddTo(cg.gameObject, view); return cg; }).ToArray();
         mailbox.mailbarObj = Host.NewPrefab("MailBar", typeof(RectTransform));
+        // A mail's view slides in from the left and grows to its full size.
+        mailbox.slideCurve = mailbox.horizontalPressCurve = new AnimationCurve(new Keyframe(0f, 0f, 2f, 2f), new Keyframe(0.5f, 1f, 0f, 0f));
         AddTo<MailBar>(mailbox.mailbarObj.transform);
         var jobOffer = mailbox.cgType[(int)Mail.Type.EndOfRound - 1].GetComponent<Mail_EndOfRound>();
         Child<Button>(jobOffer, "NextStage").onClick.AddListener(jobOffer.BtnEndRound);
@@ -582,6 +629,7 @@ public class LevelScene : GameScene
         ("Workshop", Room.RoomType.Workshop, new[] { "ResearchOven", "ResearchBarrel" }), ("Spa", Room.RoomType.Spa, new[] { "SpaBath", "ChangeBooth" }),
         ("Item Shop", Room.RoomType.ItemShop, new[] { "ShopCounter", "ShopTable" }), ("Gambling Den", Room.RoomType.GamblingDen, new[] { "GamblingTable", "GamblingBox" }),
         ("Archery Range", Room.RoomType.ArcheryRange, new[] { "RangePad", "RangeTarget" }), ("Shared Room", Room.RoomType.SharedGuestRoom, new[] { "BunkBed", "KeyHolder" }),
+        ("Admin Office", Room.RoomType.Office, new[] { "OfficeDesk" }), ("Staff Training Room", Room.RoomType.StaffTrainingRoom, new[] { "StaffCubicle" }),
     };
     // Room building: the zone buttons and the prefabs they hold (walls, column, door, floor, furniture), the room and
     // roombox prefabs, the drag box over the grid, the blueprint's furniture bars and the room quick panel.
@@ -604,6 +652,12 @@ public class LevelScene : GameScene
         zone.cubeGridSelector.position = Global.defaultVector;
         zone.cubeGridSelector.gameObject.AddComponent<BoxCollider>().isTrigger = true;
         zone.cubeGridSelector.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+        // The ground under the lot, its top at height 0 on a layer of its own: the point under the mouse where a carried
+        // staff member goes, where a zone dragged past the grid's edge ends, and where the cursor light shines.
+        var ground = Add<BoxCollider>("Ground");
+        ground.gameObject.layer = GroundLayer;
+        (ground.transform.position, ground.size) = (new Vector3(0f, -0.05f, 0f), new Vector3(200f, 0.1f, 200f));
+        zone.zeroHeightLayer = 1 << GroundLayer;
 
         // A wall module: its first child is the nav obstacle the door takes over.
         var wall = Host.NewPrefab("Wall", typeof(MeshRenderer), typeof(BoxCollider), typeof(NavMeshObstacle), typeof(WallOwner), typeof(DetectionCube));
@@ -634,6 +688,7 @@ public class LevelScene : GameScene
         var floorDecal = Host.NewPrefab("FloorDecal", typeof(ThreeEyedGames.Decal));
 
         var blueprint = FindIn<Blueprint>();
+        level.availableZones = new bool[zones.Length];
         zone.zoneConfigs = new GameObject[zones.Length];
         for (int i = 0; i < zones.Length; i++)
         {
@@ -661,7 +716,7 @@ public class LevelScene : GameScene
             if (f.CompareTag("ChangeBooth") || f.CompareTag("RangePad") || f.CompareTag("RangeTarget")) ri.sounds = Enumerable.Range(0, 3).Select(i => AudioClip.Create(f.tag + i, 22050, 1, 44100, false)).ToArray();
             if (f.CompareTag("Toilet") || f.CompareTag("SpaBath")) ri.exitPoint = PrefabChild(f, "exitPoint").transform;
             if (f.CompareTag("Toilet") || f.CompareTag("PrepTable")) ri.fx = PrefabChild(f, "fx").AddComponent<ParticleSystem>();
-            if (f.CompareTag("Toilet")) (ri.doorAnim, ri.recoveryAdd) = (PrefabChild(f, "door").AddComponent<Animator>(), 20f);
+            if (f.CompareTag("Toilet")) (ri.doorAnim, ri.recoveryAdd, ri.sound) = (PrefabChild(f, "door").AddComponent<Animator>(), 20f, AudioClip.Create("Flush", 22050, 1, 44100, false));
             if (f.CompareTag("Toilet") || f.CompareTag("ChangeBooth")) ri.obj = PrefabChild(f, "obj").transform;
             if (f.CompareTag("StudyDesk")) ri.obj = PrefabChild(PrefabChild(f, "book").AddComponent<Animator>().gameObject, "glow").transform;
             if (f.CompareTag("BenchPress")) (ri.obj, ri.objDefault) = (PrefabChild(f, "weight").transform, PrefabChild(f, "weightDefault").transform);
@@ -669,8 +724,14 @@ public class LevelScene : GameScene
             if (f.CompareTag("TrainingDummy")) AddTo(f, typeof(TrainingDummy));
             if (f.CompareTag("RangeTarget")) AddTo(f, typeof(RangeTarget));
             if (f.CompareTag("RangePad")) ((RangePad)AddTo(f, typeof(RangePad))).arrowSpeed = 20f;
+            // The training cubicle's board shows the perk in training (hidden until then), its sparkle runs meanwhile.
+            if (f.CompareTag("StaffCubicle")) ((TrainingCubicle)AddTo(f, typeof(TrainingCubicle))).boardDecal.gameObject.SetActive(false);
             if (ri.obj) ri.obj.gameObject.SetActive(!f.CompareTag("Toilet") && !f.CompareTag("StudyDesk"));
         }
+        // Each perk's icon and the board its cubicle shows while it is trained.
+        foreach (var perk in FindIn<Staff>().staffPerkData.perks) (perk.icon, perk.cubicleDecal) = (Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero), new Material((Shader)null) { name = perk.perkName });
+        // The rune stage's effects, one of each FXInterface.FxType: the sword dropping from the sky, the guest morphed, the summoned dragon.
+        FindIn<Humour>().fxObjs = ((FXInterface.FxType[])Enum.GetValues(typeof(FXInterface.FxType))).Select(StudyFX).ToArray();
         // Furniture of several places: the gambling table's three guests' seats (each with its cards, dealt from the fourth) round the
         // dealer's place, where the table's five cards lie; the bunk bed's lower and upper bed (up its ladder by obj).
         foreach (var f in zone.zoneConfigs.SelectMany(z => z.GetComponent<ZoneConfig>().furniture).Where(f => f.CompareTag("GamblingTable") || f.CompareTag("BunkBed")))
@@ -776,6 +837,25 @@ public class LevelScene : GameScene
         return prefab;
     }
 
+    // A rune-stage effect prefab: its kind, its parts (hidden until the effect shows them; the sword's light holds a Light), its sounds on
+    // its own speaker, and the sword light's curves.
+    static GameObject StudyFX(FXInterface.FxType type)
+    {
+        var prefab = Host.NewPrefab(type + "FX", typeof(FXInterface), typeof(AudioSource), new[] { typeof(SwordDropFX), typeof(MorphFX), typeof(SummonFX) }[(int)type]);
+        prefab.GetComponent<FXInterface>().type = type;
+        var fx = prefab.GetComponents<MonoBehaviour>().Last();
+        foreach (var f in fx.GetType().GetFields())
+        {
+            if (f.FieldType == typeof(GameObject)) f.SetValue(fx, PrefabChild(prefab, f.Name));
+            if (f.FieldType == typeof(AudioClip)) f.SetValue(fx, AudioClip.Create(f.Name, 22050, 1, 44100, false));
+            if (f.FieldType == typeof(AudioSource)) f.SetValue(fx, prefab.GetComponent<AudioSource>());
+            if (f.FieldType == typeof(AnimationCurve)) f.SetValue(fx, new AnimationCurve(new Keyframe(0f, 0f, 2f, 2f), new Keyframe(1f, 2f, 2f, 2f)));
+        }
+        foreach (Transform part in prefab.transform) part.gameObject.SetActive(false);
+        if (fx is SwordDropFX sword) sword.lightObj.AddComponent<Light>();
+        return prefab;
+    }
+
     // One place of a furniture of several: its tag for DeskDirector, where its user enters, sits and stands, and its obj.
     static RoomInt Place(GameObject furniture, string tag, string name)
     {
@@ -793,11 +873,12 @@ public class LevelScene : GameScene
         return go;
     }
 
-    // The item kinds in the item panel's order (Item.itemRef), each with the component its prefab holds (none known for 4 to 6).
+    // The item kinds in the item panel's order (Item.itemRef), each with the component its prefab holds (none known for 4 to 6);
+    // the standing clock (15) unlocks the game speed.
     static readonly Type[] itemKinds =
     {
         typeof(Table), typeof(Bar), typeof(ReceptionDesk), typeof(Bench), null, null, null, typeof(PotPlant), typeof(Piano),
-        typeof(PerformStage), typeof(Shelf), typeof(SwordStone), typeof(Adboard), typeof(ChessTable), typeof(InfoDesk)
+        typeof(PerformStage), typeof(Shelf), typeof(SwordStone), typeof(Adboard), typeof(ChessTable), typeof(InfoDesk), typeof(StandingClock)
     };
     // Items: the item bars' prefabs, the item placer's panel and kind bars, the gold popup, the repair bubble, a property lot left of the
     // grid, and the heat-pipe tool with its pipe pieces.
@@ -817,8 +898,12 @@ public class LevelScene : GameScene
         // The popup's coin for gold paid and for a tip.
         ((Goldbar)AddTo(goldbar, typeof(Goldbar))).goldImg = Enumerable.Range(0, 2).Select(i => Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero)).ToArray();
         loader.GetComponent<Money>().goldbarPrefab = goldbar;
+        // The popup pops up to its full size.
+        loader.GetComponent<Money>().goldBarCurve = new AnimationCurve(new Keyframe(0f, 0f, 5f, 5f), new Keyframe(0.2f, 1f, 0f, 0f));
         var statusBox = Host.NewPrefab("ItemStatusBox", typeof(RectTransform));
-        AddTo(statusBox, typeof(ItemStatusBox));
+        var status = (ItemStatusBox)AddTo(statusBox, typeof(ItemStatusBox));
+        // Its icons: the warning of a worn item and the repair call of a broken one.
+        (status.warningT, status.repairT) = (Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero), Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero));
         FindIn<Bubble>().itemStatusObj = statusBox;
 
         // The lot: 2 x 2 tiles, inactive until bought, its collider over them, its floors and its gate.
@@ -931,8 +1016,16 @@ public class LevelScene : GameScene
         detect.AddComponent<AIDetect>().aic = ai;
         // Guests sit on benches while they wait or roam.
         prefab.GetComponent<Navigate>().canSitAtBench = true;
-        // Its body's mesh (the archer's bow goes in and out of it) and the magic its hands cast on the study's rune stage.
-        ai.mesh.AddComponent<SkinnedMeshRenderer>();
+        // Its body's mesh (the archer's bow goes in and out of it), the skinned renderer its class's skin goes on with its body and the
+        // body a workout pumps up, and the magic its hands cast on the study's rune stage.
+        var guest = prefab.GetComponent<AI_guest>();
+        Object.DestroyImmediate(guest.r.gameObject);
+        guest.r = ai.mesh.AddComponent<SkinnedMeshRenderer>();
+        (guest.originalMesh, guest.pumpedMesh) = (new Mesh { name = aiClass + "Body" }, new Mesh { name = aiClass + "Pumped" });
+        ((SkinnedMeshRenderer)guest.r).sharedMesh = guest.originalMesh;
+        // The sounds of its drinking and eating, and the archer's body with the bow on its back and in its hand.
+        (prefab.GetComponent<AI_Bar>().drinkingSound, prefab.GetComponent<AI_Dine>().eatingSound) = (AudioClip.Create("Drinking", 22050, 1, 44100, false), AudioClip.Create("Eating", 22050, 1, 44100, false));
+        (prefab.GetComponent<AI_Range>().bowBackMesh, prefab.GetComponent<AI_Range>().bowInHandMesh) = (new Mesh { name = aiClass + "BowBack" }, new Mesh { name = aiClass + "BowInHand" });
         AddTo(prefab, typeof(Action_Magic));
         var pickUpMug = new AnimationClip { name = "PickUpMug" };
         pickUpMug.AddEvent(new AnimationEvent { functionName = "GrabMug", time = 0.3f });
@@ -974,6 +1067,8 @@ public class LevelScene : GameScene
 
     // The staff drop plane's layer.
     public const int StaffDropLayer = 9;
+    // The ground's layer.
+    public const int GroundLayer = 30;
 
     // A staff prefab: its job's tag and role script with the staff scripts, the navigation and Apex unit components, and its
     // Animator's clips with their events (the maiden puts the dish down mid-way through DropDish).
@@ -1011,6 +1106,16 @@ public class LevelScene : GameScene
             var mug = (Mug)AddTo(Host.NewPrefab("Mug", typeof(MeshRenderer)), typeof(Mug));
             (mug.r, bartender.mugObj) = (mug.GetComponent<MeshRenderer>(), mug.gameObject);
         }
+        // A fired handyman throws his broom: the thrown broom's body, and its handle's and head's colliders, off once it lies still.
+        if (role == typeof(AI_handyman))
+        {
+            var handyman = prefab.GetComponent<AI_handyman>();
+            Object.DestroyImmediate(handyman.throwBroomObj);
+            var broom = handyman.throwBroomObj = Host.NewPrefab("ThrownBroom", typeof(Rigidbody), typeof(ThrownMops));
+            var mops = broom.GetComponent<ThrownMops>();
+            (mops.boxC1, mops.boxC2) = (PrefabChild(broom, "Handle").AddComponent<BoxCollider>(), PrefabChild(broom, "Head").AddComponent<BoxCollider>());
+            (mops.boxC1.size, mops.boxC2.size) = (new Vector3(0.05f, 1.4f, 0.05f), new Vector3(0.4f, 0.2f, 0.1f));
+        }
         if (role == typeof(AI_maiden))
         {
             var dropDish = new AnimationClip { name = "DropDish" };
@@ -1028,6 +1133,9 @@ public class LevelScene : GameScene
         var goblin = FighterPrefab("Goblin", AIController.Type.Enemy, typeof(AI_Enemy));
         var enemy = goblin.GetComponent<AI_Enemy>();
         (enemy.hp, enemy.hpMax, enemy.ap, enemy.delayTime) = (100, 100, 10, new[] { 0.3f, 0.2f, 0.3f });
+        // Its body, which flashes the hit material when struck and then shows its own again.
+        enemy.rendererToChange.sharedMaterials = enemy.originalMat = new[] { new Material((Shader)null) { name = "Goblin" } };
+        enemy.hitMat = new[] { new Material((Shader)null) { name = "GoblinHit" } };
         var sight = PrefabChild(goblin, "ChampionDetect");
         var sightRange = sight.AddComponent<SphereCollider>();
         (sightRange.isTrigger, sightRange.radius) = (true, 20f);

@@ -38,8 +38,8 @@ public class MailTests
     public void AStaffRaiseMailGivesTheRaiseOrFiresWhoAskedForIt()
     {
         using var scene = StaffTests.OpenStage(20f);
-        var asking = new[] { StaffTests.HireAndPlace(0), StaffTests.HireAndPlace(0) };
-        foreach (var ai in asking) ai.ais.forceAskForRaise = true;
+        var asking = new[] { StaffTests.HireAndPlace(0), StaffTests.HireAndPlace(2) };
+        foreach (var ai in asking) ai.happiness = 10f;
         var mails = Global.mailController;
         Assert.True(Host.RunUntil(() => mails.mailList.Count(m => m.type == Mail.Type.StaffRaise) == 2, 25f));
         var mail = mails.mailList.First(m => m.type == Mail.Type.StaffRaise);
@@ -128,7 +128,6 @@ public class MailTests
         Global.currentDifficulty = 4;
         (scene.level.levelStartingGold, scene.level.levelStartingReputation, scene.level.winReputation) = (1000, 90, 500);
         var center = scene.loader.GetComponent<MessageCenter>();
-        (center.handyman, center.receptionist, center.criticalMoney, center.lowReputation) = ("Hire a handyman.", "Hire a receptionist.", "Gold is running out.", "Reputation is low.");
         scene.Start();
         ItemTests.PlaceItem(2, scene.grid[4, 4]);
         var seen = new HashSet<string>();
@@ -140,15 +139,13 @@ public class MailTests
     [Fact]
     public void TheHelperWarnsOfALongBarQueue()
     {
-        const string barQ = "The bar queue is long.";
         using var scene = GuestTests.OpenTavern(s =>
         {
             s.level.attLocalGuests[1] = true;
             (s.level.minSpawn, s.level.maxSpawn, s.level.guestCritical) = (2f, 2f, 10);
-            s.loader.GetComponent<MessageCenter>().barQ = barQ;
         });
         ItemTests.PlaceItem(1, scene.grid[4, 4]);
-        Assert.True(Host.RunUntil(() => Global.helper.boxText.text == barQ, 200f, 0.1f));
+        Assert.True(Host.RunUntil(() => Global.helper.boxText.text == Global.messageCenter.barQ, 200f, 0.1f));
         Assert.True(Global.aiQueue.barQueue.Count > 5);
         Assert.Empty(Host.errors);
     }

@@ -5,12 +5,20 @@ using Xunit;
 
 public class OfficeTests
 {
+    internal const int Office = 12;
+
     [Fact]
     public void AnOfficeBarPaysItsCostAndRunsItsBuffUntilItEnds()
     {
         using var scene = MailTests.Open(300f);
+        (scene.level.levelStartingGold, scene.level.availableZones[Office]) = (5000, true);
         scene.Start();
-        var coupons = Global.officeController.groups[0];
+        RoomTests.BuildRoom(scene, Office);
+        Global.panel.ShowPanel(8);
+        Assert.True(Host.RunUntil(() => Global.panel.panels[8].interactable, 2f));
+        var office = Global.officeController;
+        Assert.Equal((1f, 0f), (office.builtPanel.alpha, office.notBuiltPanel.alpha));
+        var coupons = office.groups[0];
         var drink = coupons.groupBars[0];
         int gold = Global.money.gold;
         drink.Clicked();
@@ -24,7 +32,8 @@ public class OfficeTests
         Assert.True(drink.tickObj[0].activeSelf);
         Assert.All(coupons.groupBars.Skip(1), bar => Assert.Equal((true, 0.4f), (bar.tickObj[1].activeSelf, bar.baseBar.alpha)));
 
-        Host.Run(60f);
+        Global.panel.HideAllPanels();
+        Host.Run(61f);
         Assert.False(coupons.isActive);
         Assert.Equal(0f, buff.cg.alpha);
         Assert.All(coupons.groupBars, bar => Assert.Equal((false, 1f), (bar.tickObj[0].activeSelf, bar.baseBar.alpha)));

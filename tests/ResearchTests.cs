@@ -47,7 +47,6 @@ public class ResearchTests
         using var scene = OpenWorkshop(1);
         var research = Global.research;
         var buffs = Global.buffController.buffs;
-        (buffs[0].cycleTime, buffs[1].cycleTime) = (20f, 20f);
         RoomTests.BuildRoom(scene, Workshop);
         var maiden = StaffTests.HireAndPlace(0);
         Assert.True(Host.RunUntil(() => maiden.aState == "Researching recipes.", 30f));

@@ -31,11 +31,10 @@ public class RivalTests
         scene.level.levelStartingReputation = 100;
         scene.level.levelStartingGold = 2000;
         scene.loader.GetComponent<Date>().monthDuration = 20f;
+        scene.level.availableZones[OfficeTests.Office] = true;
         scene.Start();
         // An admin office stands in the tavern, so rivals' offers reach it.
-        var office = new GameObject("Admin Office").AddComponent<Room>();
-        office.type = Room.RoomType.Office;
-        office.transform.SetParent(Global.zone.roomRoot);
+        RoomTests.BuildRoom(scene, OfficeTests.Office);
         Assert.True(Host.RunUntil(() => Global.competition.currentTradeOffers.Count > 0, 90f, 0.1f));
         Global.panel.ShowPanel(6);
         Host.Run(1f);

@@ -4,22 +4,15 @@ using Xunit;
 
 public class StaffCareTests
 {
-    const int Restroom = 1, StaffRoom = 3, Handyman = 2;
+    const int StaffRoom = 3, TrainingRoom = 13, Handyman = 2;
 
     [Fact]
     public void AStaffMemberLevelsUpAt100ExpAndTrainsOnlyAPerkTheLevelAllows()
     {
         using var scene = new LevelScene();
-        // This stage's second zone button builds the training room, with its cubicle.
-        var config = scene.FindIn<Zone>().zoneConfigs[Restroom].GetComponent<ZoneConfig>();
-        (config.roomName, config.type, config.furniture[0].tag) = ("Training Room", Room.RoomType.StaffTrainingRoom, "StaffCubicle");
-        var cubicle = config.furniture[0].AddComponent<TrainingCubicle>();
-        (cubicle.boardDecal, cubicle.trainFX) = (new GameObject("board").AddComponent<ThreeEyedGames.Decal>(), new GameObject("fx").AddComponent<ParticleSystem>());
-        cubicle.boardDecal.transform.SetParent(cubicle.transform, false);
-        cubicle.trainFX.transform.SetParent(cubicle.transform, false);
         scene.level.trainablePerks[2] = true;
-        Open(scene, Restroom);
-        RoomTests.BuildRoom(scene, Restroom);
+        Open(scene, TrainingRoom);
+        var cubicle = RoomTests.BuildRoom(scene, TrainingRoom).roomFurniture[0].GetComponent<TrainingCubicle>();
         var handyman = StaffTests.HireAndPlace(Handyman);
         var ais = handyman.ais;
         ais.exp = 99.9f;
@@ -37,6 +30,8 @@ public class StaffCareTests
         Assert.Equal(2, bar.perkRef);
         bar.ClickTrain();
         Assert.True(ais.trainForPerk);
+        Assert.True(Host.RunUntil(() => cubicle.boardDecal.gameObject.activeSelf, 30f));
+        Assert.Same(Global.staff.staffPerkData.perks[2].cubicleDecal, cubicle.boardDecal.Material);
         Assert.True(Host.RunUntil(() => ais.perks[2], 60f));
         Assert.False(ais.trainForPerk);
         Assert.Empty(Host.errors);

@@ -48,8 +48,9 @@ public class StaffRoleTests
     {
         using var scene = StaffTests.OpenStage();
         var pot = ItemTests.PlaceItem(7, scene.grid[3, 3]).GetComponent<PotPlant>();
-        Global.currentLevel.drySpeed = 10f;
-        Assert.True(Host.RunUntil(() => pot.state == PotPlant.PlantState.Dry, 30f));
+        // Dries in steps too small to pass over Dry.
+        Global.currentLevel.drySpeed = 3f;
+        Assert.True(Host.RunUntil(() => pot.state == PotPlant.PlantState.Dry, 60f));
         Global.currentLevel.drySpeed = 0f;
         var handyman = StaffTests.HireAndPlace(2);
         Assert.True(Host.RunUntil(() => handyman.aState == "Watering plant", 30f));

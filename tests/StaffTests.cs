@@ -34,8 +34,11 @@ public class StaffTests
         Assert.Equal(price, Global.policy.thisMonth.staffBonus);
         Assert.True(maiden.pickedUp);
         Host.Run(1f);
+        var spot = new Vector3(6f, 0f, 6f);
+        LevelScene.Point(spot);
         LevelScene.ClickMouse(0);
         Assert.Null(Global.staff.currentAI);
+        Assert.True(Vector3.Distance(spot, maiden.transform.position) < 0.01f);
         Assert.Equal("Picked up.", maiden.aState);
         Host.Run(1.5f);
         Assert.Equal("Just walking around", maiden.aState);
@@ -63,11 +66,11 @@ public class StaffTests
         using var scene = OpenStage(20f);
         var maiden = HireAndPlace(0);
         var ais = maiden.GetComponent<AI_staff>();
-        ais.forceAskForRaise = true;
+        maiden.happiness = 10f;
         Assert.True(Host.RunUntil(() => ais.requestedForRaise, 25f));
+        PointAt(maiden);
         maiden.tiredness = 30f;
         var (happiness, raise, history) = (maiden.happiness, ais.raiseAmount, maiden.history.ToArray());
-        LevelScene.Point(maiden.transform.position + new Vector3(0f, 0.9f, 0f));
         LevelScene.ClickMouse(1);
         var moved = Global.staff.currentAI;
         Assert.NotSame(maiden, moved);
@@ -108,27 +111,27 @@ public class StaffTests
     public void TheQuickPanelGivesABonusARaiseTogglesAJobAndFiresTheStaffMember()
     {
         using var scene = OpenStage();
-        var maiden = HireAndPlace(0);
-        var ais = maiden.GetComponent<AI_staff>();
-        LevelScene.Point(maiden.transform.position + new Vector3(0f, 0.9f, 0f));
+        var handyman = HireAndPlace(2);
+        var ais = handyman.GetComponent<AI_staff>();
+        LevelScene.Point(handyman.transform.position + new Vector3(0f, 0.9f, 0f));
         LevelScene.ClickMouse(0);
         Host.Run(1f);
         var quick = Global.aiQuickPanel;
-        Assert.Same(maiden, quick.currentStaff);
-        var (gold, happiness, wage, booked) = (Global.money.gold, maiden.happiness, maiden.aWage, Global.policy.thisMonth.staffBonus);
+        Assert.Same(handyman, quick.currentStaff);
+        var (gold, happiness, wage, booked) = (Global.money.gold, handyman.happiness, handyman.aWage, Global.policy.thisMonth.staffBonus);
         quick.GiveBonusToStaff();
         Assert.Equal(gold - 10, Global.money.gold);
-        Assert.True(maiden.happiness > happiness);
+        Assert.True(handyman.happiness > happiness);
         quick.RaiseStaffWage();
-        Assert.Equal(wage + 10, maiden.aWage);
+        Assert.Equal(wage + 10, handyman.aWage);
         Assert.Equal(gold - 20, Global.money.gold);
         Assert.Equal(booked + 20f, Global.policy.thisMonth.staffBonus);
         quick.ToggleJob(0);
-        Assert.False(ais.p_table);
+        Assert.False(ais.p_clean);
         Assert.True(quick.disableIcons[0].activeSelf);
         quick.FireStaff();
-        Assert.DoesNotContain(maiden, Global.staff.staffList);
-        Assert.True(Host.RunUntil(() => !maiden, 60f));
+        Assert.DoesNotContain(handyman, Global.staff.staffList);
+        Assert.True(Host.RunUntil(() => !handyman, 60f));
         Assert.Empty(Host.errors);
     }
 
@@ -138,7 +141,7 @@ public class StaffTests
         using var scene = OpenStage(20f);
         var maiden = HireAndPlace(0);
         var ais = maiden.GetComponent<AI_staff>();
-        ais.forceAskForRaise = true;
+        maiden.happiness = 10f;
         Assert.True(Host.RunUntil(() => Global.policy.fr.Count > 0, 25f));
         GameScene.Frames(5);
         Assert.Equal(maiden.aWage, Global.policy.thisMonth.staffWage);
@@ -146,7 +149,7 @@ public class StaffTests
         Assert.True(ais.requestedForRaise);
         Assert.Contains(Global.mailController.mailList, m => m.type == Mail.Type.StaffRaise);
 
-        LevelScene.Point(maiden.transform.position + new Vector3(0f, 0.9f, 0f));
+        PointAt(maiden);
         LevelScene.ClickMouse(0);
         Host.Run(1f);
         Global.aiQuickPanel.TrainPerk(2);
@@ -156,8 +159,16 @@ public class StaffTests
         Assert.Empty(Host.errors);
     }
 
+    // The player points at a staff member once it walks into view.
+    static void PointAt(AIController ai)
+    {
+        Vector3 body = new Vector3(0f, 0.9f, 0f);
+        Assert.True(Host.RunUntil(() => Camera.main.WorldToScreenPoint(ai.transform.position + body) is var p && p.x > 100f && p.y > 100f && p.x < Camera.main.pixelWidth - 100f && p.y < Camera.main.pixelHeight - 100f, 30f));
+        LevelScene.Point(ai.transform.position + body);
+    }
+
     // The player hires the first candidate of a job (0 maiden, 1 bartender, 2 handyman, 3 receptionist) in the staff panel
-    // and drops the new staff member on the floor.
+    // and drops the new staff member on the lot's corner tile, off the lot for sale beside it.
     internal static AIController HireAndPlace(int job)
     {
         Assert.True(Host.RunUntil(() => Global.staffPanel.receptionist.Count > 0, 3f));
@@ -165,6 +176,7 @@ public class StaffTests
         Global.staffPanel.HireCurrent();
         var hired = Global.staff.currentAI;
         Host.Run(1f);
+        LevelScene.Point(new Vector3(0.8f, 0f, -0.8f));
         LevelScene.ClickMouse(0);
         Assert.True(Host.RunUntil(() => hired.justDropped && !hired.pickedUp, 2f));
         Host.Run(1.5f);

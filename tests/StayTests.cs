@@ -49,14 +49,14 @@ public class StayTests
         Assert.Empty(Host.errors);
     }
 
-    // A room dearer than a bunk: the guest books the shared room, hangs its key, sleeps in a bunk and pays the bunk's fee as it takes its key.
+    // A room far dearer than a bunk: the guest books the shared room, hangs its key, sleeps in a bunk and pays the bunk's fee as it takes its key.
     [Fact]
     public void AGuestBookedIntoTheSharedRoomSleepsInABunkAndPays()
     {
         using var scene = Open(SharedRoom);
         scene.level.attLocalGuests[0] = true;
         Global.levelHappiness.data.sharedGuestRoomHappiness = 8f;
-        (Global.policy.guestRoomFee, Global.policy.sharedRoomFee) = (1000, 40);
+        (Global.policy.guestRoomFee, Global.policy.sharedRoomFee) = (100000, 40);
         var room = RoomTests.BuildRoom(scene, SharedRoom);
         var keys = room.roomFurniture.Single(f => f.CompareTag("KeyHolder")).GetComponent<KeyHolder>();
         ItemTests.PlaceItem(2, scene.grid[5, 1]);

@@ -47,6 +47,7 @@ public class UpkeepTests
         using var scene = NamedStage(l => l.quakes.Add(new Quake { type = Quake.Type.Once, time = 30f, damageAmount = 0.3f, camPower = 0.2f, duration = 2f, fullBreak = 2 }));
         var items = new[] { ItemTests.PlaceItem(3, scene.grid[3, 3]), ItemTests.PlaceItem(0, scene.grid[5, 1]) };
         Assert.True(Host.RunUntil(() => Told(" earthquake damage."), 60f));
+        Assert.True(Host.RunUntil(() => Global.helper.boxText.text == Global.messageCenter.earthQuakeAfter[0], 60f));
         Assert.Matches(@"^Joe suffered \d+ earthquake damage\.$", Messages().Single(m => m.EndsWith(" earthquake damage.")));
         Assert.All(items, i => Assert.True(i.hp < i.hpMax));
         Assert.Contains(items, i => i.itemState == Item.State.Broken && Global.repair.repairList.Contains(i.GetComponent<RepairController>()));
@@ -74,12 +75,15 @@ public class UpkeepTests
         using var scene = NamedStage(l => (l.levelStartingGold, l.availableZones[9], l.attLocalGuests[8], l.minSpawn, l.maxSpawn) = (5000, true, true, 10000f, 10000f), s =>
         {
             var policy = s.FindIn<Policy>();
-            (policy.gamblingDenFee, policy.gamblingDenJackPot, policy.gamblingDenWinProbability) = (10, 5, 7);
+            (policy.gamblingDenFee, policy.gamblingDenJackPot, policy.gamblingDenWinProbability) = (10, 5, 6);
             s.FindIn<Date>().monthDuration = 2000f;
         });
         RoomTests.BuildRoom(scene, 9);
-        // The player opens the policy panel, which shows the den's prices and its odds, the best (7).
+        // The player opens the policy panel, which shows the den's prices and its odds, and clicks the odds up past the best (7).
         Global.policy.SelectPanel(0);
+        Global.policy._gamblingDenWin.Inc();
+        Global.policy._gamblingDenWin.Inc();
+        Assert.Equal((7, 40), (Global.policy.gamblingDenWinProbability, Global.gamblingController.probMax));
         TavernRoundTests.HoldSignboardUntilOpen(scene);
         int gold = Global.money.gold;
         Assert.True(Host.RunUntil(() => Global.buffController.buffs[7].midThread, 400f, 0.1f));

@@ -49,19 +49,31 @@ public class VisitTests
         Assert.Empty(Host.errors);
     }
 
+    // A guest with a full bladder uses the restroom and pays; refused it at a fee no guest pays, it leaves its mess on the floor.
     [Fact]
-    public void AGuestWithAFullBladderUsesTheRestroomAndPays()
+    public void AGuestWithAFullBladderUsesTheRestroomAndPaysOrLeavesItsMess()
     {
-        using var scene = Open(Restroom);
-        Global.policy.restRoomFee = 5;
-        RoomTests.BuildRoom(scene, Restroom);
-        var (guest, gold, happiness) = Arrive(scene);
-        guest.bladder = 80f;
-        Assert.True(Host.RunUntil(() => Global.policy.thisMonth.restRoom > 0, 100f));
-        Paid(guest, gold, 5, Global.policy.thisMonth.restRoom);
-        Assert.Equal(happiness + 3f, guest.happiness, 3);
-        Assert.Equal(0f, guest.bladder);
-        Assert.Empty(Host.errors);
+        foreach (int fee in new[] { 5, 1000 })
+        {
+            using var scene = Open(Restroom);
+            Global.policy.restRoomFee = fee;
+            RoomTests.BuildRoom(scene, Restroom);
+            var (guest, gold, happiness) = Arrive(scene);
+            guest.bladder = 80f;
+            if (fee == 1000)
+            {
+                Assert.True(Host.RunUntil(() => Global.dirt.dirts.Any(d => d.GetComponent<DirtController>().type == DirtController.Type.Mess), 100f));
+                Paid(guest, gold, 0, Global.policy.thisMonth.restRoom);
+                Assert.Equal((History.Type.TooExpensive, happiness - 5f), (guest.history.Last().type, guest.happiness));
+                Assert.Empty(Host.errors);
+                continue;
+            }
+            Assert.True(Host.RunUntil(() => Global.policy.thisMonth.restRoom > 0, 100f));
+            Paid(guest, gold, 5, Global.policy.thisMonth.restRoom);
+            Assert.Equal(happiness + 3f, guest.happiness, 3);
+            Assert.Equal(0f, guest.bladder);
+            Assert.Empty(Host.errors);
+        }
     }
 
     [Fact]
@@ -77,23 +89,28 @@ public class VisitTests
         Assert.Empty(Host.errors);
     }
 
-    // The dummy is priced by its own fee: the exercise mat's, far too high here, does not turn the barbarian away.
+    // The dummy is priced by its own fee: the exercise mat's, far too high here, does not turn the barbarian away. The workout pumps
+    // its body up, and it leaves the gym.
     [Fact]
     public void ABarbarianTrainsAtTheDummyForTheDummysPrice()
     {
         using var scene = Open(Gym);
         (scene.level.probLocalGuest, scene.level.probBarbarian, scene.level.attBarbarians[5]) = (0, 100, true);
         (Global.policy.gymFee, Global.policy.gymTrainingDummy, Global.policy.gymExerciseMat) = (10, 20, 300);
-        RoomTests.BuildRoom(scene, Gym);
+        var room = RoomTests.BuildRoom(scene, Gym);
         // The bench press and the mat are in use.
         Global.deskDirector.wg_Gear.RemoveAll(g => !g.CompareTag("TrainingDummy"));
         var (guest, gold, happiness) = Visit(scene, History.Type.GymResponse);
         Paid(guest, gold, 10 + 20, Global.policy.thisMonth.gym);
         Assert.Equal(happiness + 7f, guest.happiness, 3);
         Assert.Equal("+7", guest.history.Last().info[0]);
+        Assert.True(Host.RunUntil(() => !room.relatedAIC.Contains(guest), 60f));
+        var body = guest.GetComponent<AI_guest>();
+        Assert.Same(body.pumpedMesh, ((SkinnedMeshRenderer)body.r).sharedMesh);
         Assert.Empty(Host.errors);
     }
 
+    // The guest studies at the desk and casts on the rune stage, where a cast calls up an effect.
     [Fact]
     public void AGuestStudiesAtTheDeskAndCastsOnTheRuneStage()
     {
@@ -101,10 +118,19 @@ public class VisitTests
         scene.level.attLocalGuests[3] = true;
         (Global.policy.studyFee, Global.policy.studyDesk, Global.policy.studyStage) = (10, 15, 20);
         RoomTests.BuildRoom(scene, Study);
-        var (guest, gold, happiness) = Visit(scene, History.Type.StudyResponse);
+        var (guest, gold, happiness) = Arrive(scene);
+        // The player opens the guest's quick panel as it comes in.
+        LevelScene.Point(guest.transform.position + new Vector3(0f, 0.9f, 0f));
+        LevelScene.ClickMouse(0);
+        Assert.True(Host.RunUntil(() => guest.history.Any(h => h.type == History.Type.StudyResponse), 300f));
         Paid(guest, gold, 10 + 15 + 20, Global.policy.thisMonth.study);
         Assert.Equal(happiness + 6f + 9f, guest.happiness, 3);
         Assert.Equal((1, "+15"), (guest.history.Last().refNum, guest.history.Last().info[0]));
+        // A cast called up one of the rune stage's effects, handed back once it had played.
+        Assert.Single(Global.humour.available);
+        // The quick panel shows the line and the mood it brought.
+        Host.Run(1f);
+        Assert.Contains("''Study 1'' <sprite=0>+15", Global.aiQuickPanel.guestHistory.text);
         Assert.Empty(Host.errors);
     }
 

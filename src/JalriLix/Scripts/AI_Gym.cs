@@ -92,9 +92,12 @@ public class AI_Gym : MonoBehaviour
                                     ai.AddHistory(h);
 
                                     ai.anim.SetBool("BenchPress", false);
+                                if (!ai.cad.freeGym)
+                                {
                                 Global.money.AddGold(Global.policy.gymBenchPress, transform.position);
                                     ai.totalGoldSpent += Global.policy.gymBenchPress;
                                     Global.policy.thisMonth.gym += Global.policy.gymBenchPress;
+                                }
                                     yield return new WaitForSeconds(0.2f);
                                 }
                                 drop = true;
@@ -177,9 +180,12 @@ public class AI_Gym : MonoBehaviour
 										i++;
 									}
 									ai.anim.SetBool("PushUp", false);
+									if (!ai.cad.freeGym)
+									{
 									Global.money.AddGold(Global.policy.gymExerciseMat, transform.position);
                                     ai.totalGoldSpent += Global.policy.gymExerciseMat;
                                     Global.policy.thisMonth.gym += Global.policy.gymExerciseMat;
+									}
                                     yield return new WaitForSeconds(4f);
 
 									ai.DisableRMotion();
@@ -203,9 +209,12 @@ public class AI_Gym : MonoBehaviour
 										i++;
 									}
 									ai.anim.SetBool("SitUp", false);
+									if (!ai.cad.freeGym)
+									{
 									Global.money.AddGold(Global.policy.gymExerciseMat, transform.position);
                                     ai.totalGoldSpent += Global.policy.gymExerciseMat;
                                     Global.policy.thisMonth.gym += Global.policy.gymExerciseMat;
+									}
                                     yield return new WaitForSeconds(4f);
 								}
 
@@ -225,9 +234,12 @@ public class AI_Gym : MonoBehaviour
 										i++;
 									}
 									ai.anim.SetBool("JumpingJack", false);
+									if (!ai.cad.freeGym)
+									{
 									Global.money.AddGold(Global.policy.gymExerciseMat, transform.position);
                                     ai.totalGoldSpent += Global.policy.gymExerciseMat;
                                     Global.policy.thisMonth.gym += Global.policy.gymExerciseMat;
+									}
                                     yield return new WaitForSeconds(4f);
 
 								}
@@ -308,9 +320,12 @@ public class AI_Gym : MonoBehaviour
 										i++;
 									}
 									ai.anim.SetBool("Sword", false);
+									if (!ai.cad.freeGym)
+									{
 									Global.money.AddGold(Global.policy.gymTrainingDummy, transform.position);
                                     ai.totalGoldSpent += Global.policy.gymTrainingDummy;
                                     Global.policy.thisMonth.gym += Global.policy.gymTrainingDummy;
+									}
                                     yield return new WaitForSeconds(4f);
 								}
 
@@ -338,9 +353,12 @@ public class AI_Gym : MonoBehaviour
 											h.info = new string[1];
 											h.info[0] = "+" + Global.levelHappiness.data.gymDummyHappiness.ToString("F0");
 											ai.AddHistory(h);
+										if (!ai.cad.freeGym)
+										{
 										Global.money.AddGold(Global.policy.gymTrainingDummy, transform.position);
                                         ai.totalGoldSpent += Global.policy.gymTrainingDummy;
                                         Global.policy.thisMonth.gym += Global.policy.gymTrainingDummy;
+										}
                                         yield return new WaitForSeconds(4f);
 									}
 								}

@@ -447,9 +447,9 @@ public class LevelScene : GameScene
         staff.staffDropPlane.AddComponent<BoxCollider>().size = new Vector3(200f, 0.01f, 200f);
         staff.dropLayer = 1 << StaffDropLayer;
         (policy.maidenTolerance, policy.bartenderTolerance, policy.handymanTolerance, policy.receptionistTolerance) = (50f, 50f, 50f, 50f);
-        // A rest's mood by the policy's tolerance: resting early cheers staff up, working them to exhaustion sours them.
         // A receptionist's check-in takes 2 s, down to 1 s at the highest ability.
         staff.clerkWaitTime = new AnimationCurve(new Keyframe(0f, 2f, -0.002f, -0.002f), new Keyframe(500f, 1f, -0.002f, -0.002f));
+        // A rest's mood by the policy's tolerance: resting early cheers staff up, working them to exhaustion sours them.
         staff.toleranceBaseCurve = new AnimationCurve(new Keyframe(0f, 20f, -0.4f, -0.4f), new Keyframe(100f, -20f, -0.4f, -0.4f));
         var staffManager = panel.panels[3].GetComponent<StaffManager>();
         staffManager.show = new[] { true, true, true, true };

@@ -113,7 +113,7 @@ public class StaffTests
         using var scene = OpenStage();
         var handyman = HireAndPlace(2);
         var ais = handyman.GetComponent<AI_staff>();
-        LevelScene.Point(handyman.transform.position + new Vector3(0f, 0.9f, 0f));
+        PointAt(handyman);
         LevelScene.ClickMouse(0);
         Host.Run(1f);
         var quick = Global.aiQuickPanel;

@@ -242,12 +242,13 @@ public class LevelScene : GameScene
         options.ppp = controller.ppp;
         controller.timeIcon = Enumerable.Range(0, 3).Select(i => Child<Image>(controller, "TimeIcon" + i)).ToArray();
 
-        // The camera rig: the main camera sits on one of three zoom pivots, looking down at the rig.
+        // The camera rig: the main camera sits on one of three zoom pivots, looking down at the rig from 52, 60 or 68 units,
+        // past the 40 units where the zone drag's ground line starts.
         controller.camRig = Add<Transform>("CamRig");
         controller.camRot = Child<Transform>(controller.camRig, "CamRot");
         controller.camCenter = Child<Transform>(controller.camRig, "CamCenter");
         controller.p_transform = Enumerable.Range(0, 3).Select(i => Child<Transform>(controller.camRot, "CamPivot" + i)).ToArray();
-        for (int i = 0; i < 3; i++) controller.p_transform[i].localPosition = new Vector3(-1f, 1.4142f, 1f) * (6f + 4f * i);
+        for (int i = 0; i < 3; i++) controller.p_transform[i].localPosition = new Vector3(-1f, 1.4142f, 1f) * (26f + 4f * i);
         foreach (var pivot in controller.p_transform) pivot.localRotation = Quaternion.Euler(45f, 135f, 0f);
         controller.camSize = new[] { 30f, 40f, 50f };
         controller.clipNear = new[] { 1f, 3f, 5f };
@@ -786,6 +787,8 @@ public class LevelScene : GameScene
         quick.roomPanels = new[] { "RoomInfo", "RoomWaiting" }.Select(n => Child<RectTransform>(quick.panels[1].transform, n).gameObject).ToArray();
         quick.clickBoxController = Enumerable.Range(0, 5).Select(i => Child<ClickBox>(quick.clickBoxRoot.transform, "ClickBox" + i)).ToArray();
         foreach (var box in quick.clickBoxController) box.isQuick = true;
+        // The third box holds the den's win odds when a gambling den is open.
+        quick.clickBoxController[2].isGamblingWinProb = true;
     }
 
     // A furniture prefab: its mesh, the one-tile spacer that finds its grid, and the RoomInt tagged for DeskDirector.
@@ -979,7 +982,8 @@ public class LevelScene : GameScene
         foreach (var seat in item.multi) (seat.root, seat.entryPoint, seat.secondaryPoint) = (item, PrefabChild(seat.gameObject, "entryPoint").transform, PrefabChild(seat.gameObject, "secondaryPoint").transform);
         // The chess table's two players.
         if (kind == 13) prefab.GetComponent<ChessTable>().posted = new AIController[2];
-        // The piano's music: the sphere about it that blesses the guests whose "D" it takes in while someone plays.
+        // The piano's music: the sphere about it that blesses the guests whose "D" it takes in while someone plays. It keeps
+        // its own layer when the item is placed, and lets the mouse through.
         if (kind == 8)
         {
             var piano = prefab.GetComponent<Piano>();
@@ -988,6 +992,7 @@ public class LevelScene : GameScene
             piano.rm.detectionSphere = piano.rm.gameObject.AddComponent<SphereCollider>();
             (piano.rm.detectionSphere.isTrigger, piano.rm.detectionSphere.radius) = (true, 20f);
             piano.rm.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+            (piano.rm.gameObject.layer, piano.rm.tag) = (2, "FreezeLayer");
         }
         if (kind != 7) return;
         var pot = prefab.GetComponent<PotPlant>();

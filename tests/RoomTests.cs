@@ -5,7 +5,7 @@ using Xunit;
 
 public class RoomTests
 {
-    const int GuestRoom = 0, ItemShop = 8;
+    const int GuestRoom = 0, Gym = 5, ItemShop = 8, GamblingDen = 9;
     const int WallPrice = 9 * 50, BedPrice = 100;
 
     [Fact]
@@ -139,6 +139,45 @@ public class RoomTests
         feeBox.Inc();
         Assert.Equal(fee + 5, Global.policy.itemShopFee);
         Assert.Equal((fee + 5) + "G", feeBox.showText.text);
+        Assert.Empty(Host.errors);
+    }
+
+    // The den's odds box on the policy panel and its twin on the den's room panel set the odds the den plays: 80, 90 or 70 numbers for odds of 3, 2 or 4.
+    [Fact]
+    public void TheOddsBoxesSetTheNumbersTheDenPlays()
+    {
+        using var scene = Open(GamblingDen);
+        var room = BuildRoom(scene, GamblingDen);
+        Global.policy.SelectPanel(0);
+        for (int i = 0; i < 3; i++) Global.policy._gamblingDenWin.Inc();
+        Assert.Equal((3, 80), (Global.policy.gamblingDenWinProbability, Global.gamblingController.probMax));
+        Global.policy._gamblingDenWin.Dec();
+        Assert.Equal((2, 90), (Global.policy.gamblingDenWinProbability, Global.gamblingController.probMax));
+        OpenRoomPanel(scene, room);
+        var odds = Global.quickPanelController.clickBoxController[2];
+        odds.Inc();
+        odds.Inc();
+        Assert.Equal((4, 70), (Global.policy.gamblingDenWinProbability, Global.gamblingController.probMax));
+        Assert.Empty(Host.errors);
+    }
+
+    // A zone dragged from (5, 2) to two tiles past the last column, level with row 4 (on its near half), stops at the lot's edge.
+    [Fact]
+    public void AZoneDraggedPastTheLotsEdgeStopsThere()
+    {
+        using var scene = Open(Gym);
+        StartZone(Gym);
+        var room = Global.zone.currentRoom.GetComponent<Room>();
+        Hover(scene, scene.grid[5, 2]);
+        Input.SetMouseButton(0, true);
+        GameScene.Frames(2);
+        Point(scene, new Vector3(18f, 0f, 7.5f));
+        Assert.Null(Global.grid.currentGrid);
+        Host.Run(0.5f);
+        Input.SetMouseButton(0, false);
+        GameScene.Frames(2);
+        var edge = from x in Enumerable.Range(5, 3) from z in Enumerable.Range(2, 3) select scene.grid[x, z];
+        Assert.True(edge.ToHashSet().SetEquals(room.roomGrid));
         Assert.Empty(Host.errors);
     }
 

@@ -73,8 +73,6 @@ public class ClickBox : MonoBehaviour
 
         currentValue = Mathf.Clamp(currentValue, minVal, maxVal);
 
-        UpdateNow();
-
         if (!isQuick)
         {
             Global.policy.SetClickboxChange();
@@ -83,6 +81,8 @@ public class ClickBox : MonoBehaviour
         {
             Global.quickPanelController.ClickBoxChanged();
         }
+
+        UpdateNow();
     }
     public void Dec()
     {
@@ -97,8 +97,6 @@ public class ClickBox : MonoBehaviour
 
         currentValue = Mathf.Clamp(currentValue, minVal, maxVal);
 
-        UpdateNow();
-
         if (!isQuick)
         {
             Global.policy.SetClickboxChange();
@@ -107,5 +105,7 @@ public class ClickBox : MonoBehaviour
         {
             Global.quickPanelController.ClickBoxChanged();
         }
+
+        UpdateNow();
     }
 }

@@ -42,7 +42,7 @@ public class UIAnimation : MonoBehaviour
         while (true)
         {
             const string cE = "</color>";
-            const string defStart = "<color=##FFFFFF>";
+            const string defStart = "<color=#FFFFFF>";
 
             string n = Global.tavern.tavernShowName;
 

@@ -67,7 +67,10 @@ public class AI_Bar : MonoBehaviour
                 bool didDrink = false;
                 while (ai.wantsDrink == true)
                 {
-                    StartCoroutine(look.LookAtTarget(bar.posted.headRef));
+                    if (bar.posted != null)
+                    {
+                        StartCoroutine(look.LookAtTarget(bar.posted.headRef));
+                    }
                     ai.anim.SetTrigger("StoolOrder");
 
                     ai.aState = "Waiting for the bartender to serve.";

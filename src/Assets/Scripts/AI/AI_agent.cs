@@ -159,7 +159,10 @@ public class AI_agent : MonoBehaviour
                 averageDiningLevel += Global.research.recipes[i].level;
             }
         }
-        averageDiningLevel /= (recipeCount * 3f);
+        if (recipeCount > 0)
+        {
+            averageDiningLevel /= (recipeCount * 3f);
+        }
 
         int totalUnlockable = 0;
         for (int i = 0; i < Global.currentLevel.recipes.Length; i+= 1)

@@ -311,6 +311,16 @@ public class AI_Champion : MonoBehaviour {
 	public IEnumerator DeathSequence()
 	{
 		cp.state = ChampionProfile.State.Dead;
+		if (roomBed != null)
+		{
+			Global.deskDirector.AddFurnitureRoomInt(roomBed, false);
+			roomBed = null;
+			champRoom = null;
+		}
+		if (Global.championManager.championList.Contains(this))
+		{
+			Global.championManager.championList.Remove(this);
+		}
 		ai.nav.SetUnitSpeed(0);
 		yield return new WaitForSeconds(.15f);
 		
@@ -568,7 +578,8 @@ public class AI_Champion : MonoBehaviour {
 
 						hp++;
 						hp = Mathf.Clamp(hp, 0, hpMax);
-						ai.ib.SetFill(hp, hpMax);
+						if (ai.ib != null)
+							ai.ib.SetFill(hp, hpMax);
 						yield return new WaitForSeconds(1);
 					}
 				}else{
@@ -597,7 +608,8 @@ public class AI_Champion : MonoBehaviour {
 
 						hp++;
 						hp = Mathf.Clamp(hp, 0, hpMax);
-						ai.ib.SetFill(hp, hpMax);
+						if (ai.ib != null)
+							ai.ib.SetFill(hp, hpMax);
 						yield return new WaitForSeconds(1);
 					}
 				}else{
@@ -649,7 +661,8 @@ public class AI_Champion : MonoBehaviour {
 
 						hp++;
 						hp = Mathf.Clamp(hp, 0, hpMax);
-						ai.ib.SetFill(hp, hpMax);
+						if (ai.ib != null)
+							ai.ib.SetFill(hp, hpMax);
 						yield return new WaitForSeconds(1);
 					}
 				}else{

@@ -30,6 +30,7 @@ public class Buff : MonoBehaviour
             else if (resetsIfStartedMidThread)
             {
                 ForceEndBuff();
+                amount = 1;
             }
 
             if (amount > 1)

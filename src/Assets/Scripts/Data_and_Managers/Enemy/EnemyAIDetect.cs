@@ -19,6 +19,7 @@ public class EnemyAIDetect : MonoBehaviour
         
         acceptTarget = false;
         attackList.Clear();
+        sc.enabled = true;
         
 
         for (float i = 0f; i < maxRadius; i += Time.deltaTime)

@@ -184,7 +184,7 @@ public class Blueprint : MonoBehaviour {
 				Destroy(spawnedForPlacement);
 			}
 
-			Room cr=Global.zone.currentRoom.GetComponent<Room>();
+			Room cr=Global.zone.currentRoom !=null ? Global.zone.currentRoom.GetComponent<Room>() : null;
 			if (Global.zone.currentRoom !=null) {
 				for (int i=0;i<cr.roomFurniture.Count;i++) {
 					if (cr.relocating) {
@@ -204,7 +204,7 @@ public class Blueprint : MonoBehaviour {
 			}
 
 			//refund room
-			if (Global.zone.currentRoom.childCount>0) {
+			if (Global.zone.currentRoom !=null && Global.zone.currentRoom.childCount>0) {
 				float _mult=1;
 				if (Global.zone.currentRoom.parent==Global.zone.roomRoot) {
 					_mult=Global.roomWallRefundAmount;
@@ -226,13 +226,15 @@ public class Blueprint : MonoBehaviour {
 			Global.zone.protectRoom=false;
 			Global.zone.cubeGridSelector.position=Global.defaultVector;
 			Global.zone.canvasTransform.position=Global.offScreenPos;
-			if (Global.controller.t==Controller.TimeScaleMode.Paused) {
+			if (cr !=null && Global.controller.t==Controller.TimeScaleMode.Paused) {
 				for (int i=0;i<cr.roomGrid.Count;i++) {
 					cr.roomGrid[i].previewFloor.SetActive(false);
 				}
 			}
 
-			cr.SetGridUnoccupied();
+			if (cr !=null) {
+				cr.SetGridUnoccupied();
+			}
 
 			//Clear current room
 			if (Global.zone.currentRoom !=null) {
@@ -302,7 +304,7 @@ public class Blueprint : MonoBehaviour {
 
 			Global.tavern.CalculateTavernValue();
 
-			if (Global.zone.currentRoom.GetComponent<Room>().floorDecal !=null) {
+			if (Global.zone.currentRoom !=null && Global.zone.currentRoom.GetComponent<Room>().floorDecal !=null) {
 				Destroy(Global.zone.currentRoom.GetComponent<Room>().floorDecal);
 			}
 

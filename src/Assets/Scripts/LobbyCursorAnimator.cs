@@ -34,6 +34,10 @@ public class LobbyCursorAnimator : MonoBehaviour
     public System.Collections.IEnumerator IdleCursorCo()
     {
         int i;
+        if (idle.Length == 0)
+        {
+            yield break;
+        }
         while (true)
         {
             i = 0;

@@ -25,6 +25,8 @@ public class MiniGame_1 : MonoBehaviour
 			yield return null;
 		}
 		this.curtain.alpha = 0f;
+		this.curtain.blocksRaycasts = false;
+		this.curtain.interactable = false;
 		yield return null;
 		base.StartCoroutine("IntroThread");
 		yield break;

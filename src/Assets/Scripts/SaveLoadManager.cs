@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 public class SaveLoadManager : MonoBehaviour
@@ -36,6 +37,7 @@ public class SaveLoadManager : MonoBehaviour
     {
         string path = Application.dataPath + "/../Saves/SaveFile_" + _ref.ToString () + ".sav";
         BinaryFormatter binaryFormatter = new BinaryFormatter();
+        binaryFormatter.Binder = new SaveDataBinder();
         FileStream fileStream = File.Open(path, FileMode.Open);
         sd = (SaveData)binaryFormatter.Deserialize(fileStream);
         fileStream.Close();
@@ -608,6 +610,26 @@ public class SaveLoadManager : MonoBehaviour
         };
 
         return f;
+    }
+
+    internal sealed class SaveDataBinder : SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type t = Type.GetType(typeName + ", " + assemblyName);
+            if (t == null || !IsAllowed(t))
+                throw new SerializationException("Unexpected type in save file: " + typeName);
+            return t;
+        }
+
+        static bool IsAllowed(Type t)
+        {
+            if (t.IsArray)
+                return IsAllowed(t.GetElementType());
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
+                return IsAllowed(t.GetGenericArguments()[0]);
+            return t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || t == typeof(DateTime) || t.Assembly == typeof(SaveData).Assembly;
+        }
     }
 }
 

@@ -60,6 +60,13 @@ public class AI_maiden : MonoBehaviour {
 
 			Global.foodOrderQueue.deliveryQueue.Add (currentFood);
 
+			if (currentFood.table != null) {
+
+				currentFood.table.GetComponent<Item> ().Remove (ai);
+
+			}
+			currentFood = null;
+
 		}
 
 		if (currentDish != null) {
@@ -102,6 +109,9 @@ public class AI_maiden : MonoBehaviour {
 
 			Global.deskDirector.AddFurnitureRoomInt (currentKitchen, false);
 
+			currentKitchen.furniture.root.RemoveAI (ai);
+			currentKitchen = null;
+
 		}
 
 		if (aiSR.currentInteractable != null) {
@@ -141,6 +151,7 @@ public class AI_maiden : MonoBehaviour {
 			Debug.Log ("Have kitchen spot not released back to director", gameObject);
 
 			Global.deskDirector.AddFurnitureRoomInt (currentKitchen, false);
+			currentKitchen = null;
 
 		}
 
@@ -647,6 +658,10 @@ public class AI_maiden : MonoBehaviour {
 					}
 
 					_food.table.servingMaiden = null;
+
+				} else {
+
+					Global.foodOrderQueue.deliveryQueue.Add (_food);
 
 				}
 

@@ -293,7 +293,7 @@ public class AI_Gamble : MonoBehaviour
 								// Add gold to the dealer
 								if (currentInteractable.rootRoomInt != null && currentInteractable.rootRoomInt.posted != null) { // Create gold 
 
-									float mult = 1.0f;
+									float mult = Global.policy.gamblingDenDealerShare;
 
 									AI_staff dAi = currentInteractable.rootRoomInt.posted.GetComponent<AI_staff> ();
 									if (dAi != null) {
@@ -354,6 +354,7 @@ public class AI_Gamble : MonoBehaviour
 						}
 
 					}
+				}
 
 					// Exit building
 					switch (Global.pathChecker.rem) {
@@ -369,7 +370,6 @@ public class AI_Gamble : MonoBehaviour
                     }
 					
 					cRoom.RemoveAI (ai);
-				}
 			} else if (!stay) {
 				ai.aState = "Gambling den is too expensive.";
 				ai.AddTooExpensiveHistory ("gambling den", Global.policy.gamblingDenFee);

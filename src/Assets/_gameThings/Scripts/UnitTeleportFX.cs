@@ -33,6 +33,7 @@ public class UnitTeleportFX : MonoBehaviour
     public bool hasDeparted;
     public float hasDepartedWait;
     public bool arrived;
+    private bool departureRunning;
 
     public void PlayDeparturePosition(Vector3 _pos)
     {
@@ -52,6 +53,7 @@ public class UnitTeleportFX : MonoBehaviour
 
     public IEnumerator DepartureThread()
     {
+        departureRunning = true;
         loopSpeaker.Play();
 
 
@@ -80,6 +82,7 @@ public class UnitTeleportFX : MonoBehaviour
                 beam.SetActive(false);
                 ring.Fade = 0;
                 loopSpeaker.Stop();
+                departureRunning = false;
                 if (!Global.fxPivotController.tFXList.Contains(this)) Global.fxPivotController.tFXList.Add(this);
                 yield break;
             }
@@ -124,7 +127,8 @@ public class UnitTeleportFX : MonoBehaviour
         yield return new WaitForSeconds(4f);
 
 
-        if (!arrived && !Global.fxPivotController.tFXList.Contains(this))
+        departureRunning = false;
+        if (!arrivalBeam.activeSelf && !Global.fxPivotController.tFXList.Contains(this))
             Global.fxPivotController.tFXList.Add(this);
 
     }
@@ -158,7 +162,7 @@ public class UnitTeleportFX : MonoBehaviour
                     yield return new WaitForSeconds(4f);
                     arrivalBeam.SetActive(false);
 
-                    if (!Global.fxPivotController.tFXList.Contains(this))
+                    if (!departureRunning && !Global.fxPivotController.tFXList.Contains(this))
                         Global.fxPivotController.tFXList.Add(this);
 
 

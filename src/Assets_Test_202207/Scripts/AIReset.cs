@@ -188,7 +188,7 @@ public class AIReset : MonoBehaviour
 				championObject.GetComponent<AIController>().aName = ai.aName;
 				newChampion.hp = oldChampion.hp;
 				newChampion.hpMax = oldChampion.hpMax;
-				newChampion.mp = oldChampion.mpMax;
+				newChampion.mp = oldChampion.mp;
 				newChampion.mpMax = oldChampion.mpMax;
 				newChampion.ap = oldChampion.ap;
 				newChampion.dp = oldChampion.dp;

@@ -119,7 +119,7 @@ public class AvatarBox : MonoBehaviour
 			yield return null;
 			browImg.sprite = Global.avatarBox.brow[_brow];
 			yield return null;
-			noseImg.sprite = Global.avatarBox.nose[_nose];
+			noseImg.sprite = Global.avatarBox.wNose[_nose];
 			yield return null;
 		}
 		yield return new WaitForSecondsRealtime(0.2f);

@@ -30,7 +30,7 @@ public class CalendarTests
         Assert.Contains("No changes to staff this month.", view.contentText.text);
         Assert.All(new[] { Global.staffPanel.maiden, Global.staffPanel.bartender, Global.staffPanel.handyman, Global.staffPanel.receptionist }, Assert.NotEmpty);
         Assert.Equal(2400, Assert.Single(Global.policy.fr).loan);
-        Assert.Equal(2400 - 110, Global.policy.remainingLoan);
+        Assert.Equal(2400 - 100, Global.policy.remainingLoan);
         Assert.Equal(Global.policy.thisMonth.moneyStarted - 110, Global.money.gold);
         Assert.True(date.rainFX.emission.enabled);
         Assert.Equal(50f, date.rainFX.emission.rateOverTimeMultiplier);

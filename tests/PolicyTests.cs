@@ -78,10 +78,10 @@ public class PolicyTests
         policy.PayBackLoan();
         Assert.Equal((gold - 2300, 400, "400 Gold"), (Global.money.gold, policy.remainingLoan, policy._remaining.text));
 
-        Assert.True(Host.RunUntil(() => Global.date.month == 3, 15f));
+        Assert.True(Host.RunUntil(() => Global.date.month == 4, 15f));
         GameScene.Frames(5);
-        Assert.Equal(new[] { 201f, 199f }, policy.fr.Skip(1).Select(r => r.loanInterest));
-        Assert.Equal((gold - 2700, 0, 0), (Global.money.gold, policy.remainingLoan, policy.totalLoan));
+        Assert.Equal(new[] { 201f, 201f, 34f }, policy.fr.Skip(1).Select(r => r.loanInterest));
+        Assert.Equal((gold - 2736, 0, 0), (Global.money.gold, policy.remainingLoan, policy.totalLoan));
         Assert.Equal(("0 Gold", "0 Gold"), (policy._remaining.text, policy._mr.text));
         Assert.Empty(Host.errors);
     }

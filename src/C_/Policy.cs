@@ -431,7 +431,7 @@ public class Policy : MonoBehaviour
     {
         if (remainingLoan > monthlyRepayment)
         {
-            remainingLoan -= monthlyRepayment;
+            remainingLoan -= totalLoan / 24;
             remainingLoan = Mathf.Clamp(remainingLoan, 0, 500000);
             Global.money.AddGold(-monthlyRepayment);
             Global.policy.thisMonth.loanInterest += monthlyRepayment;

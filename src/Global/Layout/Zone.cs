@@ -141,7 +141,7 @@ public class Zone : MonoBehaviour
 
     public void AcceptInternRooms()
     {
-        foreach (Transform room in internRoomRoot)
+        foreach (Transform room in internRoomRoot.Cast<Transform>().ToList())
         {
             Room checkRoom = room.GetComponent<Room>();
             if (checkRoom != null && checkRoom.placed)

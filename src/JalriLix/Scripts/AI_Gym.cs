@@ -320,6 +320,16 @@ public class AI_Gym : MonoBehaviour
 										i++;
 									}
 									ai.anim.SetBool("Sword", false);
+									//gain happiness
+									ai.AddHappiness(Global.levelHappiness.data.gymDummyHappiness);
+									{
+										History h = new History();
+										h.refNum = 0;
+										h.type = History.Type.GymResponse;
+										h.info = new string[1];
+										h.info[0] = "+" + Global.levelHappiness.data.gymDummyHappiness.ToString("F0");
+										ai.AddHistory(h);
+									}
 									if (!ai.cad.freeGym)
 									{
 									Global.money.AddGold(Global.policy.gymTrainingDummy, transform.position);

@@ -261,7 +261,7 @@ public class Navigate : MonoBehaviour
                         }
                         else if (!found)
                         {
-                            StartCoroutine(FreeRoam(_updateThought, _staffRoam, _returnToThread));
+                            yield return StartCoroutine(FreeRoam(_updateThought, _staffRoam, _returnToThread));
                         }
 
                         aig.tirednessController.StartTirednessLoss(Global.levelHappiness.data.movementPatienceLoss);

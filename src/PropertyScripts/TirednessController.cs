@@ -32,7 +32,7 @@ public class TirednessController : MonoBehaviour {
 	
 	public IEnumerator TirednessCo () {
 		yield return null;
-		if (aig != null) {
+		while (aig != null) {
 			ai.LoseGuestPatience(ratePerSecond);
 			yield return new WaitForSeconds(1f);
 			yield return null;

@@ -269,7 +269,7 @@ public class ItemPlacer : MonoBehaviour
     }
     public void StartPlacement()
     {
-        StartCoroutine(ItemPlacerCo());
+        StartCoroutine("ItemPlacerCo");
     }
     private void RefreshItemPanelFigure()
     {

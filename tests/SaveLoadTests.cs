@@ -217,7 +217,7 @@ public class SaveLoadTests
                 string.Join(",", GameObject.FindObjectsOfType<GridPanel>().Where(g => g.itemed && g.itemsRelated.Contains(i)).Select(g => g.name)),
                 Global.deskDirector.io_bench.Contains(i) && Global.deskDirector.io_benchObj.Contains(i)))),
             () => Global.money.gold, () => Global.tavern.reputation, () => (Global.date.month, Global.date.year), () => Global.tavern.tavernShowName,
-            () => string.Join("|", Global.mailController.mailList.Select(m => (m.type, m.fromString, m.titleString, m.mainString, m.yesString, m.noString, m.scam))),
+            () => string.Join("|", Global.mailController.mailList.Select(m => (m.type, m.fromString, m.titleString, m.dateString, m.mainString, m.yesString, m.noString, m.scam))),
             () => (Global.research.meadQuality, Global.research.redPotion, Global.research.bluePotion, string.Join(",", Global.research.recipes.Select(r => r.level))),
             () => string.Join("|", Global.policy.fr.Append(Global.policy.thisMonth).Select(r => (r.drink, r.range, r.moneyStarted, r.moneyEnded))),
             () => (Global.policy.liquorFee, Global.policy.remainingLoan, Global.policy.maidenTolerance, Global.aiQueue.waitForBar),

@@ -137,6 +137,7 @@ public class MailController : MonoBehaviour
 				newMail.rLevel = md.rLevel;
 				AddMail(newMail);
 			}
+			newMail.dateString = md.dateString;
 
 		}
 

@@ -106,14 +106,19 @@ public class Property : MonoBehaviour {
     [ContextMenu("GetMove")]
     public void GetMove() {
         float dis = 1000f;
+        float dis2 = 1000f;
         GridPanel tempGridB = null;
         GridPanel tempGridS = null;
         for (int i = 0; i < gp.Count; i++) {
             float gridDis = Vector3.Distance(this.transform.position, gp[i].transform.position);
             if (gridDis <= dis) {
                 tempGridS = tempGridB;
+                dis2 = dis;
                 dis = gridDis;
                 tempGridB = gp[i];
+            } else if (gridDis <= dis2) {
+                dis2 = gridDis;
+                tempGridS = gp[i];
             }
         }
         Move = new GridPanel[2];

@@ -285,7 +285,7 @@ public class ProspectiveStaff : MonoBehaviour {
     [ContextMenu("Manifest_Rec")]
     void ReadFromTextFileRec() {
 		string text = string.Empty;
-		string path = Application.dataPath + "/../Desc_Eng_Handyman.txt";
+		string path = Application.dataPath + "/../Desc_Eng_Receptionist.txt";
 		StreamReader sr = new StreamReader(path);
         while ((text = sr.ReadLine()) != null) {
             ProStaff ps = receptionistRoot.gameObject.AddComponent<ProStaff>();

@@ -129,6 +129,7 @@ public class SaveLoadPrompt : MonoBehaviour
             string path = f.FullName;
 
             var bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            bf.Binder = new SaveLoadManager.SaveDataBinder();
             var file = System.IO.File.Open(path, System.IO.FileMode.Open);
 
             SaveData sd = (SaveData)bf.Deserialize(file);

@@ -119,9 +119,11 @@ public class Signboard : MonoBehaviour
             for (float i = 1f; i > 0f; i -= Time.deltaTime)
             {
                 baseDecal.Fade = i * 0.4f;
+                fillDecal.Fade = i * 0.4f;
                 yield return null;
             }
             baseDecal.Fade = 0f;
+            fillDecal.Fade = 0f;
             signBoardDetector.SetActive(false);
         }
     }

@@ -48,6 +48,7 @@ public class MailTests
         Assert.Equal((raised.aName, (wage + mail.intAmount).ToString()), (view.fromText.text, view.newWageText.text));
         view.BtnGiveRaise();
         Assert.Equal(wage + mail.intAmount, raised.aWage);
+        float left = raised.GetComponent<AI_staff>().remainingTime;
         Assert.True(Host.RunUntil(() => !mails.mailList.Contains(mail), 3f));
 
         mail = mails.mailList.Single(m => m.type == Mail.Type.StaffRaise);
@@ -56,6 +57,7 @@ public class MailTests
         Close();
         Assert.Equal(new[] { raised }, Global.staff.staffList);
         Assert.True(Host.RunUntil(() => !refused && !mails.mailList.Contains(mail), 60f));
+        Assert.Equal(left, raised.GetComponent<AI_staff>().remainingTime);
         Assert.Empty(Host.errors);
     }
 

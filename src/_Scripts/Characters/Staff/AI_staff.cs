@@ -296,6 +296,7 @@ public class AI_staff : MonoBehaviour
         ai.AddHappiness(35f + UnityEngine.Random.Range(0f, 15f));
         receivedRaise = true;
         requestedForRaise = false;
+        StopCoroutine("MonthWaitCo");
     }
 
     #region AreaCover

@@ -148,6 +148,8 @@ public class RoomTests
     {
         using var scene = Open(GamblingDen);
         var room = BuildRoom(scene, GamblingDen);
+        Random.InitState(1);
+        Global.gamblingController.CheckIfWon();
         Global.policy.SelectPanel(0);
         for (int i = 0; i < 3; i++) Global.policy._gamblingDenWin.Inc();
         Assert.Equal((3, 80), (Global.policy.gamblingDenWinProbability, Global.gamblingController.probMax));
@@ -158,6 +160,9 @@ public class RoomTests
         odds.Inc();
         odds.Inc();
         Assert.Equal((4, 70), (Global.policy.gamblingDenWinProbability, Global.gamblingController.probMax));
+        // The number drawn at the start (59 of 100) is drawn again once the odds shrink the range below it.
+        for (int i = 0; i < 3; i++) odds.Inc();
+        Assert.Contains(true, Enumerable.Range(0, 40).Select(_ => Global.gamblingController.CheckIfWon()).ToArray());
         Assert.Empty(Host.errors);
     }
 

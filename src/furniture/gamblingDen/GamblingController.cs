@@ -66,7 +66,7 @@ public class GamblingController : MonoBehaviour {
 			break;
 		}
 
-		if (currentNum >= probMax) {
+		if (currentNum >= probMax || winNum >= probMax) {
 			winNumGenerated = false;
 		}
 	}

@@ -230,6 +230,7 @@ public class LoadPrompt : MonoBehaviour
             string _path = f.FullName;
 
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveLoadManager.SaveDataBinder();
             FileStream file = File.Open(_path, FileMode.Open);
 
             try
@@ -300,6 +301,7 @@ public class LoadPrompt : MonoBehaviour
         if (File.Exists(Application.dataPath + "/../AutoSaveFile.sav"))
         {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveLoadManager.SaveDataBinder();
             FileStream file = File.Open(Application.dataPath + "/../AutoSaveFile.sav", FileMode.Open);
 
             try

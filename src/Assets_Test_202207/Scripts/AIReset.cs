@@ -323,7 +323,7 @@ public class AIReset : MonoBehaviour
 			s.myMail = ais.myMail;
 			s.myMail.targetAI = aic;
 			s.remainingTime = ais.remainingTime;
-			s.StartCoroutine(s.MonthWaitCo());
+			s.StartCoroutine("MonthWaitCo");
 		}
 		for (int i = 0; i < s.perks.Length; i++)
 		{

@@ -72,6 +72,8 @@ public class CursorAnimator : MonoBehaviour
 
 	public IEnumerator CursorIdleCo() 
 	{
+		if (idle.Length == 0)
+			yield break;
 		while (true) 
 		{		
 			for (int i = 0; i < idle.Length ; i++ ) 

@@ -31,7 +31,7 @@ public class EnemyAIDetect : MonoBehaviour
     }
     public void OnTriggerEnter(Collider _other)
     {
-        AIDetect a = _other.GetComponent<AIDetect>() as AIDetect;
+        AIDetect a = _other.GetComponent<AIDetect>();
         bool should = true;
         if (a != null)
         {
@@ -50,7 +50,7 @@ public class EnemyAIDetect : MonoBehaviour
 
         if (should)
         {
-            ItemDetect i = _other.GetComponent<ItemDetect>() as ItemDetect;
+            ItemDetect i = _other.GetComponent<ItemDetect>();
             if (i != null)
             {
                 should = false;

@@ -179,6 +179,7 @@ public class Track : MonoBehaviour {
 	//MID MONTH REPORT
 	
 	public void PlayMidReport () {
+		playMidReportTrack = true;
 		StartCoroutine(MidReportCo());
 	}
 	
@@ -202,7 +203,6 @@ public class Track : MonoBehaviour {
 		midReportSpeaker.volume = vol;
 		midReportSpeaker.Play();
 		
-		playMidReportTrack = true;
 		while (playMidReportTrack) {
 			yield return null;
 		}

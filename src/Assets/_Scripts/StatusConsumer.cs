@@ -33,8 +33,8 @@ public class StatusConsumer : MonoBehaviour, IHandleMessage<UnitNavigationEventM
 				break;
 			case UnitNavigationEventMessage.Event.StoppedUnitOutsideGrid:
 				Debug.Log("Unit is outside of grid", message.entity);
-				message.entity.transform.position = Vector3.zero;
 				if (message.entity != null) {
+					message.entity.transform.position = Vector3.zero;
 					message.entity.GetComponent<Navigate>().StoppedNoRouteExists();
 					}
 				break;
